@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OnHammerHit : MonoBehaviour {
+
+	public Hammer hammerScript;
+
+    public void OnHammerHitSth()
+    {
+        hammerScript.OnHammerHit();
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.Debug: a development build (as in the editor) that logs to standard error,
+// so that standard output stays the screen.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static bool isDebugBuild { get { return true; } }
+
+        public static void Log(object message)
+        {
+            Console.Error.WriteLine(message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine("Error: " + message);
+        }
+    }
+}

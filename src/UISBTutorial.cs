@@ -100,6 +100,7 @@ public class UISBTutorial : UIPanelFunc {
     
 
     }
+    public enum AdviceType { CancelRotation = 4 }
 
     protected override void PanelAwake() {
         if (Instance == null) {

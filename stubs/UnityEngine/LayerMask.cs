@@ -11,7 +11,7 @@ namespace UnityEngine
         static readonly Dictionary<string, int> layers = new Dictionary<string, int>
         {
             { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
-            { "Throw", 8 }
+            { "Throw", 14 }
         };
 
         public int value

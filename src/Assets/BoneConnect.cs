@@ -1,0 +1,4 @@
+public class BoneConnect : UnityEngine.MonoBehaviour {
+    public void OnBoneBreak() {
+    }
+}

@@ -1,0 +1,3 @@
+public delegate void OnPurcasePackageSuccess(string skuId);
+
+public delegate void OnFullSCreenExitClosedListener();

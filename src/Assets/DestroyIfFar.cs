@@ -1,0 +1,2 @@
+public class DestroyIfFar : UnityEngine.MonoBehaviour {
+}

@@ -1,0 +1,2 @@
+public class DestroyIfInvisible : UnityEngine.MonoBehaviour {
+}

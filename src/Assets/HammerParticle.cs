@@ -1,0 +1,3 @@
+public class HammerParticle : UnityEngine.MonoBehaviour {
+    public bool isHittingBone;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SetPatientPos : MonoBehaviour
+{
+	public Vector3[] organRect;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GodRayCtl : MonoBehaviour
+{
+    public void GodRayStop()
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BadOrgan : MonoBehaviour
+{
+	public static bool getCurDarkCtl;
+}

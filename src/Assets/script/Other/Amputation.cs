@@ -1,0 +1,4 @@
+public class Amputation : ExpertBase
+{
+    public Amputation(Expert exp) : base(exp) { }
+}

@@ -1,0 +1,4 @@
+public class CutOrgan : ExpertBase
+{
+    public CutOrgan(Expert exp) : base(exp) { }
+}

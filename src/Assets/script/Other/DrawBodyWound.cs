@@ -1,0 +1,4 @@
+public class DrawBodyWound : ExpertBase
+{
+    public DrawBodyWound(Expert exp) : base(exp) { }
+}

@@ -1,0 +1,4 @@
+public class DrawInsideWound : ExpertBase
+{
+    public DrawInsideWound(Expert exp) : base(exp) { }
+}

@@ -1,0 +1,4 @@
+public class DropOrgan : ExpertBase
+{
+    public DropOrgan(Expert exp) : base(exp) { }
+}

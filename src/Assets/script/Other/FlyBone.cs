@@ -1,0 +1,4 @@
+public class FlyBone : ExpertBase
+{
+    public FlyBone(Expert exp) : base(exp) { }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Stomach : MonoBehaviour
+{
+    public static Stomach Instance;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CombineMesh : MonoBehaviour
+{
+    public void CombineChildMesh(Material mat, bool b)
+    {
+    }
+}

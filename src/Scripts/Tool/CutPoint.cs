@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CutPoint : MonoBehaviour
+{
+    public float CutTime;
+    public OrganBase organBaseScript;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TweezersCutton : MonoBehaviour
+{
+    public static GameObject medicineContainer;
+    public static GameObject tarArea;
+}

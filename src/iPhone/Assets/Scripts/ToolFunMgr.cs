@@ -1,0 +1,76 @@
+using UnityEngine;
+
+public class ToolFunMgr : MonoBehaviour
+{
+    // Same numbering as UIPlaying.OperateDescriptin: TutorialStep.txt and TutorialDescription.txt are read side by side.
+    public enum ToolType
+    {
+        Tweezers = 1,
+        Knife = 2,
+        Retractor = 3,
+        Lazer = 4,
+        Syrine = 5,
+        Spray = 6,
+        Needle = 7,
+        Bandage = 8,
+        Hammer = 9,
+        AED = 10,
+        Adrenaline = 11,
+        PowerSaw = 12,
+        Drill = 13,
+        Saw = 14,
+        BloodBag = 15,
+        SuperStypic = 16,
+        Expert = 17,
+        FingerAdvice = 18,
+        Heart = 19
+    }
+
+    public ToolType curType;
+
+    public static string GetToolNameByType(ToolType type)
+    {
+        switch (type)
+        {
+            case ToolType.Tweezers:
+                return "TweezersCutton";
+            case ToolType.Knife:
+                return "Knife";
+            case ToolType.Retractor:
+                return "Retractor";
+            case ToolType.Lazer:
+                return "jiguang";
+            case ToolType.Syrine:
+                return "Syrine";
+            case ToolType.Spray:
+                return "Spray";
+            case ToolType.Needle:
+                return "zhen";
+            case ToolType.Bandage:
+                return "Bandage";
+            case ToolType.Hammer:
+                return "Hammer";
+            case ToolType.AED:
+                return "ChuChan";
+            case ToolType.Adrenaline:
+                return "Adrenaline";
+            case ToolType.PowerSaw:
+                return "zhuanlun1";
+            case ToolType.Drill:
+                return "Drill";
+            case ToolType.Saw:
+                return "Saw";
+            case ToolType.BloodBag:
+                return "BloodBag";
+            case ToolType.SuperStypic:
+                return "SuperStypic";
+            case ToolType.Expert:
+                return "Expert";
+            case ToolType.FingerAdvice:
+                return "Finger";
+            case ToolType.Heart:
+                return "ZZHeart";
+        }
+        return string.Empty;
+    }
+}

@@ -1,0 +1,319 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Opens and closes the UI panels (prefabs UIPanel/<type>), keeps their depths, and loads scenes through the Loading scene
+/// </summary>
+public class UIManager : MonoBehaviour
+{
+    public enum UIPanelType
+    {
+        MainTable,
+        Playing,
+        Tutorial,
+        SBTutorial,
+        LevelSelect,
+        Shop,
+        Energy,
+        Cash,
+        DailyBonus,
+        Sale,
+        Setting,
+        Credits,
+        PlayerProfile,
+        Notice,
+        Warning,
+        Exit,
+        Rating,
+        Pause,
+        GiveUpComfirm,
+        Reborn,
+        GameWin,
+        GameFail,
+        SBAdvice,
+        SBConfirm
+    }
+
+    public static UIManager Instance;
+
+    // The scenes in build order
+    static readonly string[] ScenceNames = { "FirstLoading", "MainUI", "Loading", "OperationScence", "CTRoom", "BattleFieldHospital", "ElevatorScence", "Ambulance" };
+    const int LoadingScenceIndex = 2;
+
+    const string PanelPath = "UIPanel/";
+    const string DisablePanelName = "Disable";
+    // Pop-up panels are 2 apart: a panel's scroll view takes its depth + 1
+    const int PanelDepthStep = 2;
+
+    /// <summary>
+    /// The open pop-up panels (not the main panel MainTable/Playing nor the tutorials), the last one on top
+    /// </summary>
+    public List<UIPanelFunc> panelList = new List<UIPanelFunc>();
+
+    public System.Action OnGeneratePanel;
+    public System.Action OnDisablePanel;
+
+    /// <summary>
+    /// Build index of the scene the Loading scene loads
+    /// </summary>
+    public int loadLevel;
+
+    UIPanelFunc mainPanel;                                          // MainTable or Playing
+    List<UIPanelFunc> guideList = new List<UIPanelFunc>();          // Tutorial, SBTutorial
+    UIPanel disablePanel;                                           // full-screen panel that blocks touches below its depth
+    UIRoot curRoot;
+
+    void Awake()
+    {
+        if (Instance != null && Instance != this)
+        {
+            // MainUI entered again: its managers are already alive
+            Destroy(gameObject);
+            return;
+        }
+        Instance = this;
+        DontDestroyOnLoad(gameObject);
+    }
+
+    void Update()
+    {
+        // A new scene's UI is up: open that scene's main panel
+        if (UIRoot.list.Count == 0 || UIRoot.list[0] == curRoot)
+        {
+            return;
+        }
+        curRoot = UIRoot.list[0];
+        string scence = Application.loadedLevelName;
+        if (scence == "MainUI")
+        {
+            EnableUIPanel(UIPanelType.MainTable);
+        }
+        else if (System.Array.IndexOf(ScenceNames, scence) > LoadingScenceIndex)
+        {
+            EnableUIPanel(UIPanelType.Playing);
+        }
+    }
+
+    public bool IsFirstPlay
+    {
+        get { return DataManager.Instance.IsFirstPlay; }
+        set { DataManager.Instance.IsFirstPlay = value; }
+    }
+
+    public int PanelNum
+    {
+        get
+        {
+            panelList.RemoveAll(p => p == null);
+            return panelList.Count;
+        }
+    }
+
+    public UIPanelType TopPanelType
+    {
+        get
+        {
+            if (PanelNum > 0)
+            {
+                return panelList[panelList.Count - 1].curPanelType;
+            }
+            return mainPanel != null ? mainPanel.curPanelType : UIPanelType.MainTable;
+        }
+    }
+
+    static bool IsMainPanel(UIPanelType type)
+    {
+        return type == UIPanelType.MainTable || type == UIPanelType.Playing;
+    }
+
+    static bool IsGuidePanel(UIPanelType type)
+    {
+        return type == UIPanelType.Tutorial || type == UIPanelType.SBTutorial;
+    }
+
+    UIPanelFunc FindPanel(UIPanelType type)
+    {
+        panelList.RemoveAll(p => p == null);
+        guideList.RemoveAll(p => p == null);
+        if (mainPanel != null && mainPanel.curPanelType == type)
+        {
+            return mainPanel;
+        }
+        foreach (UIPanelFunc panel in guideList)
+        {
+            if (panel.curPanelType == type)
+                return panel;
+        }
+        foreach (UIPanelFunc panel in panelList)
+        {
+            if (panel.curPanelType == type)
+                return panel;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Depth of the top pop-up panel, or of the main panel when none is open
+    /// </summary>
+    int TopDepth
+    {
+        get
+        {
+            if (PanelNum > 0)
+            {
+                return panelList[panelList.Count - 1].Depth;
+            }
+            return mainPanel != null ? mainPanel.Depth : 0;
+        }
+    }
+
+    GameObject CreateUnderRoot(string name)
+    {
+        if (UIRoot.list.Count == 0)
+        {
+            Debug.LogError("UIManager: no UIRoot for " + name);
+            return null;
+        }
+        Object prb = Resources.Load(PanelPath + name);
+        if (prb == null)
+        {
+            Debug.LogError("UIManager: no panel " + PanelPath + name);
+            return null;
+        }
+        GameObject go = Instantiate(prb) as GameObject;
+        go.name = name;
+        Transform t = go.transform;
+        Vector3 pos = t.localPosition;
+        Vector3 scale = t.localScale;
+        t.parent = UIRoot.list[0].transform;
+        t.localPosition = pos;
+        t.localScale = scale;
+        return go;
+    }
+
+    public void EnableUIPanel(UIPanelType type)
+    {
+        if (FindPanel(type) != null)
+        {
+            return;
+        }
+        GameObject go = CreateUnderRoot(type.ToString());
+        if (go == null)
+        {
+            return;
+        }
+        UIPanelFunc panel = go.GetComponent<UIPanelFunc>();
+        if (panel == null)
+        {
+            Debug.LogError("UIManager: no UIPanelFunc on " + type);
+            Destroy(go);
+            return;
+        }
+        panel.curPanelType = type;
+
+        if (IsMainPanel(type))
+        {
+            mainPanel = panel;
+            panel.Depth = 0;
+        }
+        else if (IsGuidePanel(type))
+        {
+            // Tutorials lie above the main panel and below the pop-ups; they raise themselves when needed
+            panel.Depth = TopDepth + 1;
+            guideList.Add(panel);
+        }
+        else
+        {
+            panel.Depth = TopDepth + PanelDepthStep;
+            panelList.Add(panel);
+            if (OnGeneratePanel != null)
+            {
+                OnGeneratePanel();
+            }
+        }
+    }
+
+    public void DisableUIPanel(UIPanelType type)
+    {
+        UIPanelFunc panel = FindPanel(type);
+        if (panel == null)
+        {
+            return;
+        }
+        bool isPopup = panelList.Remove(panel);
+        guideList.Remove(panel);
+        if (panel == mainPanel)
+        {
+            mainPanel = null;
+        }
+        Destroy(panel.gameObject);
+        if (isPopup && OnDisablePanel != null)
+        {
+            OnDisablePanel();
+        }
+    }
+
+    public int GetPanelDepth(UIPanelType type)
+    {
+        UIPanelFunc panel = FindPanel(type);
+        return panel != null ? panel.Depth : -1;
+    }
+
+    /// <summary>
+    /// Blocks touches on the panels below this depth (a negative depth blocks nothing)
+    /// </summary>
+    public void SetDisableDepth(int depth)
+    {
+        if (disablePanel == null)
+        {
+            GameObject go = CreateUnderRoot(DisablePanelName);
+            if (go == null)
+            {
+                return;
+            }
+            disablePanel = go.GetComponent<UIPanel>();
+        }
+        disablePanel.depth = depth;
+    }
+
+    public void ClearAllUIPanel()
+    {
+        foreach (UIPanelFunc panel in panelList)
+        {
+            if (panel != null)
+                Destroy(panel.gameObject);
+        }
+        foreach (UIPanelFunc panel in guideList)
+        {
+            if (panel != null)
+                Destroy(panel.gameObject);
+        }
+        if (mainPanel != null)
+        {
+            Destroy(mainPanel.gameObject);
+        }
+        if (disablePanel != null)
+        {
+            Destroy(disablePanel.gameObject);
+        }
+        panelList.Clear();
+        guideList.Clear();
+        mainPanel = null;
+        disablePanel = null;
+    }
+
+    /// <summary>
+    /// Loads a scene through the Loading scene
+    /// </summary>
+    public void LoadScence(string sceneName)
+    {
+        int index = System.Array.IndexOf(ScenceNames, sceneName);
+        if (index < 0)
+        {
+            Debug.LogError("UIManager: unknown scence " + sceneName);
+            return;
+        }
+        loadLevel = index;
+        Application.LoadLevelAsync(ScenceNames[LoadingScenceIndex]);
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UIPlayingArrow : MonoBehaviour
+{
+    public void HideToolAuto()
+    {
+    }
+}

@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIScrollView: a clipped UIPanel whose content scrolls along `movement`. ResetPosition
 // brings the content's top-left corner to the top-left of the clip region, moving the transform and the panel's
-// clipOffset the opposite ways as NGUI does, so the content stays where the screen shows it.
+// clipOffset the opposite ways as NGUI does, so the content stays where the screen shows it; a drag (from a
+// UIDragScrollView under it) moves the content and the clip offset the other way.
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
@@ -48,6 +49,19 @@ public class UIScrollView : MonoBehaviour
         }
         transform.localPosition = pos;
         mPanel.clipOffset = new Vector2(clip.x - cr.x, clip.y - cr.y);
+    }
+
+    // Moves the content by a drag of delta screen pixels along the movement, keeping what the clip region shows in step.
+    internal void Drag(Vector2 delta)
+    {
+        Camera cam = UICamera.currentCamera;
+        Transform parent = transform.parent;
+        Vector3 d = parent.InverseTransformPoint(cam.ScreenToWorldPoint(new Vector3(delta.x, delta.y, 0f)))
+                  - parent.InverseTransformPoint(cam.ScreenToWorldPoint(Vector3.zero));
+        if (movement == Movement.Horizontal) d = new Vector3(d.x, 0f, 0f);
+        else d = new Vector3(0f, d.y, 0f);
+        transform.localPosition += d;
+        panel.clipOffset -= new Vector2(d.x, d.y);
     }
 
     // Grows min/max by the corners of every active, enabled widget under t, in this scroll view's local space.

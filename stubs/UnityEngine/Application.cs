@@ -29,26 +29,15 @@ namespace UnityEngine
 
         public static bool isLoadingLevel { get { return SceneLoader.IsLoading; } }
 
-        // The scene is loaded at the end of the current frame (between frames: of the next one).
-        public static void LoadLevel(string name)
-        {
-            SceneLoader.Request(name, false);
-        }
-
-        public static void LoadLevel(int index)
-        {
-            SceneLoader.Request(SceneLoader.NameOf(index), false);
-        }
-
         // The scene is loaded at the end of the frame after this one.
         public static AsyncOperation LoadLevelAsync(string name)
         {
-            return SceneLoader.Request(name, true);
+            return SceneLoader.Request(name);
         }
 
         public static AsyncOperation LoadLevelAsync(int index)
         {
-            return SceneLoader.Request(SceneLoader.NameOf(index), true);
+            return SceneLoader.Request(SceneLoader.NameOf(index));
         }
 
         public static void Quit()
@@ -96,7 +85,7 @@ namespace UnityEngine
             return Path.Combine(Driver.SceneFolder, name + ".json");
         }
 
-        internal static AsyncOperation Request(string name, bool async)
+        internal static AsyncOperation Request(string name)
         {
             if (name == null || !File.Exists(FileOf(name)))
             {
@@ -104,8 +93,8 @@ namespace UnityEngine
                 return null;
             }
             // Between frames the "current" frame is the next one to run.
-            int frame = Time.s_FrameCount + (Engine.inFrame ? 0 : 1) + (async ? 1 : 0);
-            Pending p = new Pending { name = name, frame = frame, operation = async ? new AsyncOperation() : null };
+            int frame = Time.s_FrameCount + (Engine.inFrame ? 0 : 1) + 1;
+            Pending p = new Pending { name = name, frame = frame, operation = new AsyncOperation() };
             pending.Add(p);
             return p.operation;
         }
@@ -118,15 +107,12 @@ namespace UnityEngine
                 Pending p = pending[0];
                 pending.RemoveAt(0);
                 Load(p.name);
-                if (p.operation != null)
-                {
-                    p.operation.m_Progress = 1f;
-                    p.operation.m_IsDone = true;
-                }
+                p.operation.m_Progress = 1f;
+                p.operation.m_IsDone = true;
             }
             // A load waiting for a later frame has read its scene: Unity reports 0.9 until it is switched in.
             foreach (Pending p in pending)
-                if (p.operation != null) p.operation.m_Progress = 0.9f;
+                p.operation.m_Progress = 0.9f;
         }
 
         // Destroys the scene's objects (all but the DontDestroyOnLoad trees) and creates the new scene's.

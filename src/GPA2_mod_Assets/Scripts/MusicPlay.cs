@@ -1,32 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// The background music (prefab "Music"): one child AudioSource per AudioManager.AudioType M_*, named by the type,
-/// its clip loaded from Resources/Music/<type>; one music plays at a time
+/// The background music (prefab "Music"): one music plays at a time
 /// </summary>
-public class MusicPlay : MonoBehaviour
+public class MusicPlay : AudioPlay
 {
-    const string ClipPath = "Music/";
-    const float MuteVolum = 0.01f;
-
-    void Awake()
-    {
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            Transform child = transform.GetChild(i);
-            AudioSource source = child.GetComponent<AudioSource>();
-            if (source != null && source.clip == null)
-            {
-                source.clip = Resources.Load(ClipPath + child.name) as AudioClip;
-            }
-        }
-    }
-
-    AudioSource GetSource(AudioManager.AudioType type)
-    {
-        Transform child = transform.Find(type.ToString());
-        return child != null ? child.GetComponent<AudioSource>() : null;
-    }
+    protected override string ClipPath { get { return "Music/"; } }
 
     public void PlayMusic(AudioManager.AudioType type)
     {
@@ -35,14 +14,7 @@ public class MusicPlay : MonoBehaviour
         {
             return;
         }
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            AudioSource source = transform.GetChild(i).GetComponent<AudioSource>();
-            if (source != null && source != music)
-            {
-                source.Stop();
-            }
-        }
+        StopAll(music);
         if (!music.isPlaying)
         {
             music.Play();
@@ -51,39 +23,16 @@ public class MusicPlay : MonoBehaviour
 
     public void StopMusic(AudioManager.AudioType type)
     {
-        AudioSource music = GetSource(type);
-        if (music != null)
-        {
-            music.Stop();
-        }
+        Stop(type);
     }
 
     public void StopAllMusics()
     {
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            AudioSource source = transform.GetChild(i).GetComponent<AudioSource>();
-            if (source != null)
-            {
-                source.Stop();
-            }
-        }
+        StopAll(null);
     }
 
-    /// <summary>
-    /// Applies the music volume of the settings; a volume near 0 mutes
-    /// </summary>
     public void UpdateMusic()
     {
-        float volum = AudioManager.Instance.MusicVolum;
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            AudioSource source = transform.GetChild(i).GetComponent<AudioSource>();
-            if (source != null)
-            {
-                source.volume = volum;
-                source.mute = volum < MuteVolum;
-            }
-        }
+        SetVolum(AudioManager.Instance.MusicVolum);
     }
 }

@@ -34,4 +34,27 @@ static class Play
     {
         return Game.Do(action);
     }
+
+    // A saved game of a returning player that also holds these values: pairs of key and value, an int or a
+    // long (kept as a string, as the game keeps its times).
+    public static string ReturningWith(params object[] keysAndValues)
+    {
+        string dir = NewData();
+        string json = "{\"IsFirstPlay\":{\"int\":0}";
+        for (int i = 0; i + 1 < keysAndValues.Length; i += 2)
+        {
+            object v = keysAndValues[i + 1];
+            json += ",\"" + keysAndValues[i] + "\":" + (v is int ? "{\"int\":" + v + "}" : "{\"string\":\"" + v + "\"}");
+        }
+        File.WriteAllText(Path.Combine(dir, "prefs.json"), json + "}");
+        return dir;
+    }
+
+    // Starts a returning player's game on dir and closes the daily bonus that greets him at the main menu.
+    public static void ToFreeMenu(string dir)
+    {
+        ToMenu(dir);
+        Do("tap DailyBonus/Frame/CrossBtn");
+        Assert.Equal(0, UIManager.Instance.PanelNum);
+    }
 }

@@ -290,7 +290,7 @@ public class UIShop : UIPanelFunc {
 			{
 				if( DataManager.Instance.GetToolNum(type) <= 0 && !DataManager.Instance.IsToolUsed(type) )
 				{
-					DataManager.Instance.SetToolEquipped( (DataManager.ShopToolType)(i+8) );
+					DataManager.Instance.SetToolEquipped( (DataManager.ShopToolType)(i+7) );
 				}
 			}
 		}

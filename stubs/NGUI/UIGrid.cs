@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UIGrid: lays its active children out in cells of cellWidth x cellHeight, in sibling order,
-// left to right then downwards (Horizontal) or top to bottom then rightwards (Vertical), maxPerLine to a line
-// (0 = one line). It does so once at Start and on each Reposition, then calls onReposition.
+// in one line, left to right (Horizontal) or top to bottom (Vertical). It does so once at Start and on each
+// Reposition, then calls onReposition.
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
@@ -9,7 +9,6 @@ public class UIGrid : MonoBehaviour
     public enum Arrangement { Horizontal, Vertical }
 
     public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
     public OnReposition onReposition;
@@ -28,20 +27,15 @@ public class UIGrid : MonoBehaviour
         if (!mStarted && enabled && gameObject.active) return;
 
         int x = 0;
-        int y = 0;
         for (int i = 0; i < transform.childCount; ++i)
         {
             Transform t = transform.GetChild(i);
             if (!t.gameObject.active) continue;
             float z = t.localPosition.z;
             t.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, z)
-                : new Vector3(cellWidth * y, -cellHeight * x, z);
-            if (++x >= maxPerLine && maxPerLine > 0)
-            {
-                x = 0;
-                ++y;
-            }
+                ? new Vector3(cellWidth * x, 0f, z)
+                : new Vector3(0f, -cellHeight * x, z);
+            ++x;
         }
         if (onReposition != null) onReposition();
     }

@@ -9,15 +9,12 @@ namespace UnityEngine
     public static class Driver
     {
         // Where the scene files NAME.json are, and the build order for loading a scene by index.
-        public static string SceneFolder = Path.Combine(AppContext.BaseDirectory, "Scenes");
+        internal static readonly string SceneFolder = Path.Combine(AppContext.BaseDirectory, "Scenes");
         public static string[] SceneNames;
 
         internal static bool s_QuitRequested;
 
         public static bool QuitRequested { get { return s_QuitRequested; } }
-
-        // Exceptions thrown by scripts since the last Reset (each was also written to standard error).
-        public static IReadOnlyList<Exception> Exceptions { get { return Engine.exceptions; } }
 
         // Destroys every live object without messages and forgets pending input, loads, coroutines and delayed
         // calls; game time starts again at 0 with timeScale 1; PlayerPrefs are read again on next use.

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal static readonly List<Component> components = new List<Component>();    // live, creation order
         internal static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
-        internal static readonly List<Exception> exceptions = new List<Exception>();
         internal static bool inFrame;
 
         // ---- activation ----
@@ -257,7 +256,6 @@ namespace UnityEngine
         internal static void ReportException(Exception e, string where)
         {
             if (e is System.Reflection.TargetInvocationException && e.InnerException != null) e = e.InnerException;
-            exceptions.Add(e);
             Console.Error.WriteLine("Exception in " + where + ": " + e);
         }
 
@@ -271,7 +269,6 @@ namespace UnityEngine
             components.Clear();
             destroyQueue.Clear();
             startQueue.Clear();
-            exceptions.Clear();
             Scheduler.Reset();
             SceneLoader.Reset();
             Input.Reset();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Debug: a development build (as in the editor) that logs to standard error,
+// Stand-in for UnityEngine.Debug: the release build, as on the phone, that logs to standard error,
 // so that standard output stays the screen.
 using System;
 
@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
+        public static bool isDebugBuild { get { return false; } }
 
         public static void Log(object message)
         {

@@ -14,6 +14,9 @@ namespace UnityEngine
 
         internal static bool s_QuitRequested;
 
+        // Whether the phone has the network; Reset turns it on.
+        public static bool NetworkAccess = true;
+
         public static bool QuitRequested { get { return s_QuitRequested; } }
 
         // Destroys every live object without messages and forgets pending input, loads, coroutines and delayed
@@ -22,6 +25,7 @@ namespace UnityEngine
         {
             Engine.Reset();
             s_QuitRequested = false;
+            NetworkAccess = true;
         }
 
         // One frame: input, Start, physics, Update, coroutines and delayed calls, animation, LateUpdate,

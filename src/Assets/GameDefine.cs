@@ -1,5 +1,10 @@
-public class GameDefine {
-    public enum GameLayer {
+/// <summary>
+/// The project's layers that the code compares objects with; the tool scripts' masks name the same numbers
+/// </summary>
+public class GameDefine
+{
+    public enum GameLayer
+    {
         WorrectBlood = 17,
         Bone = 20,
         Heart = 21,

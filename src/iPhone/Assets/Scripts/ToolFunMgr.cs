@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// On each tool prefab: drives its tool script while the tool is in hand (SelectTool enables it)
+/// </summary>
 public class ToolFunMgr : MonoBehaviour
 {
     // Same numbering as UIPlaying.OperateDescriptin: TutorialStep.txt and TutorialDescription.txt are read side by side.
@@ -27,6 +30,44 @@ public class ToolFunMgr : MonoBehaviour
     }
 
     public ToolType curType;
+
+    ToolInterface toolScript;
+    /// <summary>
+    /// The current touch began on a button of the UI, not on the patient
+    /// </summary>
+    bool isTouchOnUI;
+
+    void Start()
+    {
+        toolScript = GetComponent<ToolInterface>();
+        if (toolScript != null)
+        {
+            toolScript.ToolBegin();
+        }
+    }
+
+    void Update()
+    {
+        if (toolScript == null)
+        {
+            return;
+        }
+        toolScript.ToolSelfFunction();
+        if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
+        {
+            isTouchOnUI = IsOnUI(Input.GetTouch(0).position);
+        }
+        if (!isTouchOnUI && UIManager.Instance.PanelNum == 0)
+        {
+            toolScript.ToolFunction();
+        }
+    }
+
+    public static bool IsOnUI(Vector2 screenPos)
+    {
+        Camera uiCam = UICamera.mainCamera;
+        return uiCam != null && Physics.Raycast(uiCam.ScreenPointToRay(screenPos), uiCam.farClipPlane - uiCam.nearClipPlane, uiCam.cullingMask);
+    }
 
     public static string GetToolNameByType(ToolType type)
     {

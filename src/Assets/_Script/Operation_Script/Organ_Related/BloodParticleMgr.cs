@@ -1,8 +1,16 @@
 using UnityEngine;
 
+/// <summary>
+/// The blood that spurts where an organ was cut away, one particle system for each place
+/// </summary>
 public class BloodParticleMgr : MonoBehaviour
 {
 	public static BloodParticleMgr Instance;
+
+	/// <summary>
+	/// Indexed by BloodType
+	/// </summary>
+	public ParticleSystem[] bloodParticles;
 
 	public enum BloodType
 	{
@@ -29,5 +37,17 @@ public class BloodParticleMgr : MonoBehaviour
 
 	public void EnableOrganBleeding (BloodType type)
 	{
+		int index = (int)type;
+		if (bloodParticles == null || index >= bloodParticles.Length || bloodParticles [index] == null)
+		{
+			return;
+		}
+		ParticleSystem blood = bloodParticles [index];
+		blood.gameObject.active = true;
+		blood.enableEmission = !DataManager.Instance.IsLowPerformance;
+		if (SelectTool.Instance != null && SelectTool.Instance.bloodParticleList != null)
+		{
+			SelectTool.Instance.bloodParticleList.Add (blood);
+		}
 	}
 }

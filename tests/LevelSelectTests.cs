@@ -28,7 +28,8 @@ public class LevelSelectTests
         Play.Do("tap Page1/Level1");
         Assert.Equal(7, DataManager.Instance.EnergyNum);
         Assert.Equal(6, UIManager.Instance.loadLevel);
-        Assert.Equal("Loading", Application.loadedLevelName);
+        Play.Do("wait 2");
+        Assert.Equal("ElevatorScence", Application.loadedLevelName);
     }
 
     [Fact]

@@ -324,7 +324,7 @@ public class SingleLevel : MonoBehaviour {
             }
             SelectDiseaseAndPatient();
 
-            if (index < -2)
+            if (index < -1)
             {
                 GeneratePatientInfo();
                 switch (index)

@@ -134,10 +134,15 @@ public static class Game
         return box != null ? go.transform.TransformPoint(box.center) : go.transform.position;
     }
 
-    // The screen point of the object through its camera, or null (and a line saying why).
+    // The screen point X,Y as given, or that of the object through its camera, or null (and a line saying why).
     static Vector2? ScreenPointOf(string path, StringBuilder output, out Camera cam)
     {
         cam = null;
+        string[] xy = path.Split(',');
+        float x, y;
+        if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+            && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+            return new Vector2(x, y);
         GameObject go = FindObject(path);
         if (go == null)
         {

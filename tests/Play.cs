@@ -57,4 +57,46 @@ static class Play
         Do("tap DailyBonus/Frame/CrossBtn");
         Assert.Equal(0, UIManager.Instance.PanelNum);
     }
+
+    // Starts level `index` from the level select, as its button there does, on a returning player's saved game that
+    // also holds these values, and waits until its scene is up.
+    public static void ToLevel(int index, params object[] keysAndValues)
+    {
+        object[] values = new object[keysAndValues.Length + 2];
+        values[0] = "LevelStar-2";
+        values[1] = 1;
+        keysAndValues.CopyTo(values, 2);
+        ToFreeMenu(ReturningWith(values));
+        Do("tap LevelBtn");
+        Object("Page1/Level0").GetComponent<SingleLevel>().index = index;
+        Do("tap Page1/Level0");
+        Do("wait 3");
+    }
+
+    // The active object at PATH: a path of names from any object of the first name.
+    public static GameObject Object(string path)
+    {
+        string[] parts = path.Split(new[] { '/' }, 2);
+        foreach (GameObject root in Driver.Roots)
+        {
+            Transform found = Find(root.transform, parts);
+            if (found != null) return found.gameObject;
+        }
+        return null;
+    }
+
+    static Transform Find(Transform t, string[] parts)
+    {
+        if (t.gameObject.name == parts[0])
+        {
+            Transform found = parts.Length == 1 ? t : t.Find(parts[1]);
+            if (found != null && found.gameObject.active) return found;
+        }
+        for (int i = 0; i < t.childCount; i++)
+        {
+            Transform found = Find(t.GetChild(i), parts);
+            if (found != null) return found;
+        }
+        return null;
+    }
 }

@@ -63,10 +63,25 @@ public class ToolFunMgr : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Whether a touch there lands on a button of the UI rather than on the operating area behind it
+    /// </summary>
     public static bool IsOnUI(Vector2 screenPos)
     {
         Camera uiCam = UICamera.mainCamera;
-        return uiCam != null && Physics.Raycast(uiCam.ScreenPointToRay(screenPos), uiCam.farClipPlane - uiCam.nearClipPlane, uiCam.cullingMask);
+        if (uiCam == null)
+        {
+            return false;
+        }
+        RaycastHit[] hits = Physics.RaycastAll(uiCam.ScreenPointToRay(screenPos), uiCam.farClipPlane - uiCam.nearClipPlane, uiCam.cullingMask);
+        for (int i = 0; i < hits.Length; i++)
+        {
+            if (UIPlaying.Instance == null || hits[i].transform.gameObject != UIPlaying.Instance.toolUsedBtn)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     public static string GetToolNameByType(ToolType type)

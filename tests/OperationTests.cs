@@ -1,0 +1,248 @@
+using UnityEngine;
+using Xunit;
+
+// Playing a level: its scene, the HUD, tools, pause, health and the finish.
+public class OperationTests
+{
+    // No. 13 (index 12) is a heart transplant in the operation room and not one of the tutorial levels.
+    const int PlainLevel = 12;
+
+    // A player who has seen the aid tutorials, which would otherwise stop the level the first time they apply.
+    static void ToPlainLevel(params object[] keysAndValues)
+    {
+        object[] values = new object[keysAndValues.Length + 10];
+        string[] seen = { "HasShowChuChanTutorial", "HasShowAdrenalineTutorial", "HasShowSuperStypic", "HasShowExpertTutorial", "HasShowBloodBagTutorial" };
+        for (int i = 0; i < seen.Length; i++)
+        {
+            values[2 * i] = seen[i];
+            values[2 * i + 1] = 0;
+        }
+        keysAndValues.CopyTo(values, 10);
+        Play.ToLevel(PlainLevel, values);
+        Play.Do("tap Profile/CrossBtn");
+    }
+
+    [Fact]
+    public void AnOpenLevelLoadsItsSceneAndTheHudShowsThePatientsCaseHealthAndTools()
+    {
+        Play.ToFreeMenu(Play.ReturningWith("LevelStar-2", 1));
+        Play.Do("tap LevelBtn");
+        Play.Do("tap Page1/Level0");
+        Play.Do("wait 3");
+        Assert.Equal("OperationScence", Application.loadedLevelName);
+        string screen = Play.Do("show");
+        Assert.Contains("panel UIRoot/Playing (depth 0)", screen);
+        Assert.Contains("Playing/Top/HpSlider/Val \"4000\"", screen);
+        Assert.Contains("Playing/Top/Bleeding/Val \"0\"", screen);
+        Assert.Contains("Playing/Top/Time \"[ffffff]00:00:", screen);
+        Assert.Contains("Playing/EnergyBtn/EnergyNum \"7/8\"", screen);
+        Assert.Contains("Playing/Profile/Operation \"Heart transplant", screen);
+        Assert.Contains("Grid/Tool4/Name \"SCALPEL\"", screen);
+        Assert.Contains("Grid/Tool5/Name \"RETRACTOR\"", screen);
+        Assert.Contains("panel UIRoot/SBTutorial", screen);    // No. 1 teaches its steps
+
+        // A new player is led from the welcome to Ex. 1
+        Play.ToMenu(Play.NewData());
+        Play.Do("tap BackBtn");
+        Play.Do("wait 2");
+        Play.Do("tap LevelBtn");
+        Play.Do("tap Tutorial/Level1");
+        Play.Do("wait 3");
+        Assert.Equal("OperationScence", Application.loadedLevelName);
+        Assert.Equal(-4, DataManager.Instance.curLevelIndex);
+        screen = Play.Do("show");
+        Assert.Contains("panel UIRoot/Playing", screen);
+        Assert.Contains("panel UIRoot/Tutorial", screen);
+    }
+
+    [Fact]
+    public void ATakenToolFollowsTheFingerCancelPutsItBackAndTheCameraMovesInAndOut()
+    {
+        ToPlainLevel();
+        Play.Do("tap ToolBox/Arrow");
+        Play.Do("tap Tool3");
+        GameObject tool = SelectTool.Instance.curTool;
+        Assert.Equal("Syrine(Clone)", tool.name);
+        Assert.True(tool.GetComponent<ToolFunMgr>().enabled);
+        Assert.Contains("* UIRoot/Playing/SelectedTool/CancelBtn", Play.Do("show"));
+
+        Camera toolCam = SelectTool.Instance.toolCamera;
+        Play.Do("drag 200,300 300,500");
+        Vector3 seen = toolCam.WorldToScreenPoint(tool.transform.position);
+        Assert.InRange(seen.x, 295f, 305f);
+        Assert.InRange(seen.y, 495f, 505f);
+
+        Play.Do("tap SelectedTool/CancelBtn");
+        Assert.Null(SelectTool.Instance.curTool);
+        Assert.DoesNotContain("SelectedTool/CancelBtn", Play.Do("show"));
+
+        OperationCamMov cam = OperationCamMov.Instance;
+        Vector3 outPos = cam.transform.position;
+        cam.CanMoveIn(Vector3.zero, new Vector3(1f, 15f, -6f), new Vector3(1f, 1f, -6f));
+        Assert.True(cam.isMoving);
+        Play.Do("wait 2");
+        Assert.True(cam.isIn);
+        Assert.False(cam.isMoving);
+        Assert.Equal(new Vector3(1f, 15f, -6f), cam.transform.position);
+        Assert.True(cam.maskGo.active);
+        cam.CanMoveOut();
+        Play.Do("wait 2");
+        Assert.False(cam.isIn);
+        Assert.Equal(outPos, cam.transform.position);
+        Assert.False(cam.maskGo.active);
+    }
+
+    [Fact]
+    public void PauseStopsTheLevelResumeGoesOnAndGivingUpAsksThenFails()
+    {
+        ToPlainLevel();
+        Play.Do("tap PauseBtn");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Contains("panel UIRoot/Pause", Play.Do("show"));
+        long past = DataManager.Instance.milliSecPast;
+        Play.Do("wait 2");
+        Assert.Equal(past, DataManager.Instance.milliSecPast);
+
+        Play.Do("tap Pause/Frame/ResumeBtn");
+        Assert.Equal(1f, Time.timeScale);
+        Play.Do("wait 1");
+        Assert.True(DataManager.Instance.milliSecPast > past);
+        Assert.DoesNotContain("panel UIRoot/Pause", Play.Do("show"));
+
+        Play.Do("tap PauseBtn");
+        Play.Do("tap Pause/Frame/GiveUpBtn");
+        Play.Do("tap GiveUpComfirm/Frame/NoBtn");
+        Assert.DoesNotContain("panel UIRoot/GiveUpComfirm", Play.Do("show"));
+        Play.Do("tap Pause/Frame/GiveUpBtn");
+        Play.Do("tap GiveUpComfirm/Frame/YesBtn");
+        Assert.Contains("panel UIRoot/GameFail", Play.Do("show"));
+    }
+
+    [Fact]
+    public void BleedingDrainsHealthAndAtZeroTheLevelIsLost()
+    {
+        ToPlainLevel("CashNum", 300);
+        UIPlaying.Instance.LoseHealthVal = 400;
+        Play.Do("wait 2");
+        Assert.InRange(UIPlaying.Instance.CurHalth, 3100f, 3300f);
+        Assert.Contains("Playing/Top/Bleeding/Val \"400\"", Play.Do("show"));
+
+        Play.Do("wait 10");
+        Assert.True(UIPlaying.Instance.handleFail);
+        Assert.Contains("panel UIRoot/GameFail", Play.Do("show"));
+        Assert.Equal(300, DataManager.Instance.CashNum);    // a lost level pays nothing
+        Assert.Equal(1, DataManager.Instance.DeathNum);
+    }
+
+    [Fact]
+    public void TheBloodBagBoughtInTheShopGivesHealthAndIsSpent()
+    {
+        ToPlainLevel("ShopToolType" + (int)DataManager.ShopToolType.BloodBag, 2);
+        Assert.Equal(2, DataManager.Instance.GetToolNum(DataManager.ShopToolType.BloodBag));
+        UIPlaying.Instance.CurHalth = 2500;
+        Play.Do("wait 1");
+        Play.Do("tap BloodBagBtn");
+        Play.Do("wait 1");
+        Assert.Equal(3500f, UIPlaying.Instance.CurHalth, 0);
+        Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.BloodBag));
+    }
+
+    [Fact]
+    public void SigningWithTheKeyStepDoneWinsPaysStarsAndOpensTheNextLevel()
+    {
+        // 16 stars won before; No. 14 asks 19
+        ToPlainLevel("CashNum", 100, "LevelStar0", 3, "LevelStar1", 3, "LevelStar2", 3, "LevelStar4", 3, "LevelStar5", 3);
+        Play.Do("tap CaseBtn");
+        Assert.Contains("SignName/Lock", Play.Do("show"));    // no signing before the key step
+        Play.Do("tap Profile/CrossBtn");
+
+        DataManager.Instance.isKeyStepFinish = true;
+        Play.Do("tap CaseBtn");
+        Play.Do("tap Profile/SignName");
+        Play.Do("wait 1");
+        Play.Do("tap Profile/SignName");
+        Play.Do("wait 5");
+        string screen = Play.Do("show");
+        Assert.Contains("panel UIRoot/GameWin", screen);
+        Assert.Equal(3, DataManager.Instance.GetLevelStar(PlainLevel));
+        int reward = int.Parse(System.IO.File.ReadAllLines("Assets/Resources/LevelReward.txt")[PlainLevel]);
+        Assert.Equal(100 + reward, DataManager.Instance.CashNum);
+        Assert.True(PlayerPrefs.HasKey("Unlock13"));
+        Assert.False(PlayerPrefs.HasKey("Unlock14"));
+
+        Play.Do("tap GameWin/Paper/HomeBtn");
+        Play.Do("wait 3");
+        Assert.Equal("MainUI", Application.loadedLevelName);
+    }
+}
+
+// The rules a level rests on: which scene it loads, how health and bleeding count, stars and rewards.
+public class OperationRuleTests
+{
+    [Fact]
+    public void ALevelLoadsTheSceneOfItsKindAndTheFinishButtonsLoadTheirs()
+    {
+        Play.ToLevel(1);
+        Assert.Equal("ElevatorScence", Application.loadedLevelName);
+        Play.ToLevel(2);
+        Assert.Equal("Ambulance", Application.loadedLevelName);
+        Play.ToLevel(3);
+        Assert.Equal("BattleFieldHospital", Application.loadedLevelName);
+
+        // Retrying from the operation room goes through the CT room first; the next level, No. 14, is in the elevator
+        Play.ToLevel(12);
+        Assert.Equal("OperationScence", Application.loadedLevelName);
+        UIManager.Instance.EnableUIPanel(UIManager.UIPanelType.GameWin);
+        Play.Do("wait 1");
+        Play.Do("tap GameWin/Paper/TryAgainBtn");
+        Play.Do("wait 3");
+        Assert.Equal("CTRoom", Application.loadedLevelName);
+        Assert.Equal(12, DataManager.Instance.curLevelIndex);
+
+        Play.ToLevel(12);
+        PlayerPrefs.SetInt("Unlock13", 0);
+        UIManager.Instance.EnableUIPanel(UIManager.UIPanelType.GameWin);
+        Play.Do("wait 1");
+        Play.Do("tap GameWin/Paper/OkBtn");
+        Play.Do("wait 3");
+        Assert.Equal("ElevatorScence", Application.loadedLevelName);
+        Assert.Equal(13, DataManager.Instance.curLevelIndex);
+    }
+
+    [Fact]
+    public void InTheFirstLevelsNewBleedingAndHealthLossCountLess()
+    {
+        Play.ToLevel(2);
+        UIPlaying.Instance.LoseHealthVal = 100;    // 30% off on No. 3
+        Assert.Equal(70, UIPlaying.Instance.LoseHealthVal);
+        UIPlaying.Instance.CurHalth -= 1000;       // half of the loss taken back
+        Assert.Equal(3500f, UIPlaying.Instance.CurHalth, 0);
+
+        Play.ToLevel(12);
+        UIPlaying.Instance.LoseHealthVal = 100;
+        Assert.Equal(100, UIPlaying.Instance.LoseHealthVal);
+        UIPlaying.Instance.CurHalth -= 1000;
+        Assert.Equal(3000f, UIPlaying.Instance.CurHalth, 0);
+        UIPlaying.Instance.CurHalth += 5000;       // never above the start
+        Assert.Equal(4000f, UIPlaying.Instance.CurHalth, 0);
+    }
+
+    [Fact]
+    public void AStarForLifeLeftOneForLittleBleedingOneForTimeAndTheRewardIsPaidByStars()
+    {
+        int reward = int.Parse(System.IO.File.ReadAllLines("Assets/Resources/LevelReward.txt")[12]);
+        Play.ToLevel(12, "CashNum", 0);
+        UIPlaying.Instance.LoseHealthVal = DataManager.Instance.levelBleedingList[12] + 1;
+        UIManager.Instance.EnableUIPanel(UIManager.UIPanelType.GameWin);
+        Play.Do("wait 1");
+        Assert.Equal(2, DataManager.Instance.GetLevelStar(12));
+        Assert.Equal(reward * 2 / 3, DataManager.Instance.CashNum);
+
+        // a later win with fewer stars keeps the best
+        Play.ToLevel(12, "CashNum", 0, "LevelStar12", 3);
+        UIPlaying.Instance.LoseHealthVal = DataManager.Instance.levelBleedingList[12] + 1;
+        UIManager.Instance.EnableUIPanel(UIManager.UIPanelType.GameWin);
+        Play.Do("wait 1");
+        Assert.Equal(3, DataManager.Instance.GetLevelStar(12));
+    }
+}

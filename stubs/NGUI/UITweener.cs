@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UITweener: the base of the tweens. While enabled it moves its factor from 0 to 1 (or back)
-// over `duration` seconds of game time and samples its subclass; Once stops at the end (disabling itself and
+// over `duration` seconds of real time and samples its subclass; Once stops at the end (disabling itself and
 // calling onFinished), Loop starts over, PingPong turns around.
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,6 +30,9 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
+    // As in NGUI, a tween runs on real time, so that it goes on while the game is paused (timeScale 0).
+    public bool ignoreTimeScale = true;
+
     protected virtual void Start()
     {
         Update();
@@ -37,7 +40,7 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        mFactor += amountPerDelta * Time.deltaTime;
+        mFactor += amountPerDelta * (ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime);
 
         if (style == Style.Loop)
         {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Time: game time of the frame loop, one frame being 1/30 s scaled by timeScale.
+// Stand-in for UnityEngine.Time: game time of the frame loop, one frame being 1/30 s scaled by timeScale, and real time.
 using System;
 
 namespace UnityEngine
@@ -16,6 +16,8 @@ namespace UnityEngine
         public static float deltaTime { get { return (float)s_DeltaTime; } }
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static int frameCount { get { return s_FrameCount; } }
+        // Real time goes on at 1/30 s a frame whatever the time scale.
+        public static float unscaledDeltaTime { get { return (float)FrameSeconds; } }
 
         public static float timeScale
         {

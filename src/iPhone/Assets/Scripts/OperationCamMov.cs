@@ -69,14 +69,6 @@ public class OperationCamMov : MonoBehaviour
         }
     }
 
-    void OnDestroy()
-    {
-        if (Instance == this)
-        {
-            Instance = null;
-        }
-    }
-
     /// <summary>
     /// Moves in over the wound: to tarPos, looking down on midPos
     /// </summary>

@@ -169,7 +169,7 @@ public class KnifeFunc : ToolInterface
 
                                 Platform.Flurry_SpecialKnife(DataManager.Instance.curLevelIndex);
                             }
-                            else if (DataManager.Instance.knifeTimes > 1)
+                            else if (DataManager.Instance.curLevelIndex != 1 && DataManager.Instance.knifeTimes > 1)
                             {
                                 DataManager.Instance.knifeTimesValid = false;
 

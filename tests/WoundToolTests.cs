@@ -1,0 +1,358 @@
+using UnityEngine;
+using Xunit;
+
+// The wound tools as a player uses them: the scalpel cuts, the needle sutures, the retractor opens a wound for the
+// camera to move in. No. 13 (index 12) is a heart transplant; No. 22 (index 21) takes a foreign body out of the stomach.
+public class WoundToolTests
+{
+    [Fact]
+    public void ACutAlongTheTargetAreaMakesAWoundThatBleeds()
+    {
+        Wounds.ToLevel(12);
+        Wounds.TakeScalpel();
+        Wounds.CutTargetArea();
+        Assert.Equal(1, SelectTool.Instance.knifeWoundContainer.transform.childCount);
+        Assert.Equal(20, UIPlaying.Instance.LoseHealthVal);               // the basic scalpel: 20 bleeding, 200 health
+        Wounds.AssertHealthLost(4000f, 200f);
+        Assert.Contains("Playing/Hook sprite=jiazi", Play.Do("show"));     // the hook: the cut is where it should be
+        Play.Do("wait 2");
+        Assert.InRange(UIPlaying.Instance.CurHalth, 3745f, 3760f);        // and the patient bleeds on
+        Assert.Contains("Playing/Top/Bleeding/Val \"20\"", Play.Do("show"));
+    }
+
+    [Fact]
+    public void AStabOnTheHeartInsideIsPunished()
+    {
+        Wounds.ToLevel(12);
+        Wounds.OpenAndMoveIn();
+        int bleeding = UIPlaying.Instance.LoseHealthVal;
+        float health = UIPlaying.Instance.CurHalth;
+        Wounds.Take("Tool4");
+        Play.Do("tap " + Wounds.At(Wounds.Heart()));
+        Assert.Equal(bleeding + 25, UIPlaying.Instance.LoseHealthVal);
+        Wounds.AssertHealthLost(health, 500f);
+        MarkNum blood = SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>();
+        Assert.Equal(25f, blood.num);
+        Assert.False(blood.isHammer);
+    }
+
+    [Fact]
+    public void ACutInsideTheStomachOfAForeignBodyLevelShowsTheForeignBodies()
+    {
+        Wounds.ToLevel(21);
+        Assert.Equal(DiseaseMgr.DiseaseType.ForeignBody, DiseaseMgr.Instance.curDiseaseType);
+        KnifeWoundMgr skin = Wounds.OpenAndMoveIn();
+        Assert.Equal(0, skin.forignBodyNum);                              // none in the skin
+        Wounds.Take("Tool4");
+        Vector3 c = skin.transform.position + Vector3.right * 1.5f;
+        Wounds.Cut(c - Vector3.forward, c + Vector3.forward);
+        KnifeWoundMgr stomach = Wounds.Wound(1);
+        Assert.Equal(3, stomach.forignBodyNum);
+        Assert.Equal(3, Wounds.Rings(stomach));
+        Assert.Equal(3, DiseaseMgr.Instance.foreignBodyAppear);
+
+        Wounds.Cut(c + Vector3.right - Vector3.forward, c + Vector3.right + Vector3.forward);
+        Assert.Equal(0, Wounds.Wound(2).forignBodyNum);                   // the level has three
+        Wounds.Take("Tool6");
+        Wounds.SutureAlong(stomach);
+        Assert.False(stomach.isSutured);                                  // not with foreign bodies in it
+        Assert.Empty(stomach.surtureLineList);
+    }
+
+    [Fact]
+    public void StitchesAlongAWoundSutureItAndItsBleedingStops()
+    {
+        Wounds.ToLevel(12);
+        Wounds.TakeScalpel();
+        Wounds.CutTargetArea();
+        KnifeWoundMgr wound = Wounds.Wound(0);
+        Wounds.Cut(wound.transform.position + new Vector3(3f, 0f, -1f), wound.transform.position + new Vector3(3f, 0f, 1f));
+        Assert.Equal(40, UIPlaying.Instance.LoseHealthVal);
+        Wounds.Take("Tool6");
+        Wounds.SutureAlong(wound);
+        Assert.True(wound.isSutured);
+        Assert.Equal(20, UIPlaying.Instance.LoseHealthVal);              // the other wound still bleeds
+        Assert.Same(SelectTool.Instance.cureWoundContainer.transform, wound.transform.parent);
+        Assert.NotEmpty(wound.surtureLineList);
+    }
+
+    [Fact]
+    public void TheRetractorOpensAWoundAndTheCameraMovesInOverItAndOut()
+    {
+        Wounds.ToLevel(12);
+        Wounds.TakeScalpel();
+        Wounds.CutTargetArea();
+        KnifeWoundMgr wound = Wounds.Wound(0);
+        Vector3 centre = Wounds.Centre(wound);
+        float health = UIPlaying.Instance.CurHalth;
+        Wounds.Retract(wound);
+        Assert.True(wound.isRetracted);
+        Assert.Equal(25, UIPlaying.Instance.LoseHealthVal);               // taking hold costs 5 bleeding, 10 health
+        Assert.InRange(UIPlaying.Instance.CurHalth, health - 10f - 25f * 3f, health - 10f - 20f * 1f);
+
+        OperationCamMov cam = OperationCamMov.Instance;
+        Vector3 outPos = cam.transform.position;
+        Play.Do("tap CamMovBtn");
+        Play.Do("wait 1");
+        Assert.True(cam.isIn);
+        Assert.Equal(centre.x, cam.transform.position.x, 3);
+        Assert.Equal(centre.z, cam.transform.position.z, 3);
+        Assert.Equal(UIPlaying.Instance.camTarPos.y, cam.transform.position.y, 3);
+        Assert.True(cam.transform.position.y < outPos.y);
+        Play.Do("tap CamMovBtn");
+        Play.Do("wait 1");
+        Assert.False(cam.isIn);
+        Assert.Equal(outPos, cam.transform.position);
+    }
+}
+
+// The rules the wound tools rest on: what a cut costs by the scalpel and the place, the count of cuts on the first
+// levels, the checks of a stitch, and where the retractor takes hold.
+public class WoundToolRuleTests
+{
+    [Fact]
+    public void ACutCostsByTheScalpelAndAWrongCutIsOnlyInside()
+    {
+        Wounds.ToLevel(12, "EquippedTool", 1 << (int)DataManager.ShopToolType.Knife, "ShopToolType" + (int)DataManager.ShopToolType.Knife, 1);
+        Wounds.TakeScalpel();
+        Play.Do("tap " + Wounds.At(Wounds.Heart()));
+        Play.Do("wait 4");
+        Assert.Equal(0, SelectTool.Instance.knifeWoundContainer.transform.childCount);    // a stab makes no wound
+        Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);               // and outside the heart is out of reach
+        Assert.Equal(4000f, UIPlaying.Instance.CurHalth);
+        Wounds.CutTargetArea();
+        Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);              // the shop's scalpel: 15 bleeding, 100 health
+        Wounds.AssertHealthLost(4000f, 100f);
+
+        KnifeWoundMgr skin = Wounds.Wound(0);
+        Wounds.Retract(skin);
+        Play.Do("tap CamMovBtn");
+        Play.Do("wait 1");
+        Wounds.Take("Tool4");
+        int bleeding = UIPlaying.Instance.LoseHealthVal;
+        float health = UIPlaying.Instance.CurHalth;
+        Play.Do("tap " + Wounds.At(skin.transform.position + Vector3.right * 1.5f));
+        Assert.Equal(bleeding, UIPlaying.Instance.LoseHealthVal);         // a stab beside the heart: neither cut nor harm
+
+        Vector3 c = skin.transform.position + Vector3.right * 1.5f;
+        Wounds.Cut(c - Vector3.forward, c + Vector3.forward);
+        Assert.Equal(bleeding + 15, UIPlaying.Instance.LoseHealthVal);    // inside, a cut bleeds into a blood marked with it
+        Wounds.AssertHealthLost(health, 100f);
+        MarkNum blood = SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>();
+        Assert.Equal(15f, blood.num);
+        Assert.Equal(0, Wounds.Wound(1).forignBodyNum);                   // no foreign body in a heart transplant
+
+        bleeding = UIPlaying.Instance.LoseHealthVal;
+        health = UIPlaying.Instance.CurHalth;
+        Play.Do("tap " + Wounds.At(Wounds.Heart()));
+        Assert.Equal(bleeding + 20, UIPlaying.Instance.LoseHealthVal);    // the shop's scalpel on the heart: 20 and 300
+        Wounds.AssertHealthLost(health, 300f);
+    }
+
+    [Fact]
+    public void CutsAreCountedOnTheFirstLevelsTwoAndOnNo2Three()
+    {
+        int[] counted = { 3, 2, 0 };
+        int[] levels = { 1, 2, 12 };
+        for (int i = 0; i < levels.Length; i++)
+        {
+            Wounds.ToLevel(levels[i]);
+            Wounds.TakeScalpel();
+            for (int k = 0; k < 4; k++)
+            {
+                Vector3 s, e;
+                SelectTool.Instance.GetTarAreaStartEndPos(out s, out e);
+                Vector3 side = Vector3.right * (-1.2f * k);
+                Play.Do("tap Banner/Frame/CrossBtn");                     // the super styptic's banner, past 30 bleeding
+                Wounds.Cut(s + side, e + side);
+            }
+            Assert.Equal(4, SelectTool.Instance.knifeWoundContainer.transform.childCount);
+            Assert.Equal(counted[i], DataManager.Instance.knifeTimes);
+            Assert.Equal(counted[i] == 0, DataManager.Instance.knifeTimesValid);
+        }
+    }
+
+    [Fact]
+    public void AStitchMustCrossBothSidesAndOneStitchLeavesALongWoundOpen()
+    {
+        Wounds.ToLevel(12);
+        Wounds.TakeScalpel();
+        Wounds.CutTargetArea();
+        KnifeWoundMgr wound = Wounds.Wound(0);
+        Wounds.Take("Tool6");
+        Wounds.Stitch(wound, 0, 2);                                       // both on the left side
+        Assert.Empty(wound.surtureLineList);
+        Wounds.Stitch(wound, 4, 5);
+        Assert.NotEmpty(wound.surtureLineList);
+        Assert.False(wound.isSutured);
+        Assert.Equal(20, UIPlaying.Instance.LoseHealthVal);
+    }
+
+    [Fact]
+    public void TheRetractorTakesHoldOnlyAtAWoundsMiddleAndTheCameraMovesInOnlyOverARetractedWound()
+    {
+        Wounds.ToLevel(12);
+        Vector3 outPos = OperationCamMov.Instance.transform.position;
+        Play.Do("tap CamMovBtn");
+        Play.Do("wait 1");
+        Assert.Equal(outPos, OperationCamMov.Instance.transform.position);
+
+        Wounds.TakeScalpel();
+        Wounds.CutTargetArea();
+        KnifeWoundMgr wound = Wounds.Wound(0);
+        Wounds.Take("Tool5");
+        string beside = Wounds.At(Wounds.Centre(wound) + Vector3.right);
+        Play.Do("drag " + beside + " " + beside);
+        Assert.Equal(20, UIPlaying.Instance.LoseHealthVal);
+        Wounds.Spread(Wounds.Centre(wound));
+        Assert.False(wound.isRetracted);
+        Play.Do("tap CamMovBtn");
+        Play.Do("wait 1");
+        Assert.False(OperationCamMov.Instance.isIn);
+    }
+}
+
+// Playing the wound tools: the level, the tools in the box, touches at points of the patient.
+static class Wounds
+{
+    // Starts level `index` for a player who has seen the aid tutorials, with these saved values too, and closes the
+    // patient's case if it shows.
+    public static void ToLevel(int index, params object[] keysAndValues)
+    {
+        object[] values = { "HasShowChuChanTutorial", 0, "HasShowAdrenalineTutorial", 0, "HasShowSuperStypic", 0, "HasShowExpertTutorial", 0, "HasShowBloodBagTutorial", 0 };
+        System.Array.Resize(ref values, 10 + keysAndValues.Length);
+        keysAndValues.CopyTo(values, 10);
+        Play.ToLevel(index, values);
+        Play.Do("tap Profile/CrossBtn");
+    }
+
+    // Takes the scalpel from the tool box scrolled to the wound tools: Tool4 the scalpel, Tool5 the retractor, Tool6
+    // the needle. The scalpel in hand keeps the camera from panning with the drag that scrolls.
+    public static void TakeScalpel()
+    {
+        Take("Tool4");
+        OpenToolBox();
+        Play.Do("drag Tool4 Tool2");
+    }
+
+    public static void Take(string tool)
+    {
+        OpenToolBox();
+        Play.Do("tap " + tool);
+    }
+
+    static void OpenToolBox()
+    {
+        if (!UIPlaying.Instance.arrowScript.isShown)
+            Play.Do("tap ToolBox/Arrow");
+    }
+
+    // The screen point where the main camera sees this point of the world.
+    public static string At(Vector3 world)
+    {
+        Vector3 p = Camera.mainCamera.WorldToScreenPoint(world);
+        return Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
+    }
+
+    public static string Cut(Vector3 from, Vector3 to)
+    {
+        return Play.Do("drag " + At(from) + " " + At(to));
+    }
+
+    // A cut along the target area of the level's disease, a little beyond its ends.
+    public static void CutTargetArea()
+    {
+        Vector3 s, e;
+        SelectTool.Instance.GetTarAreaStartEndPos(out s, out e);
+        Vector3 dir = (e - s).normalized;
+        Cut(s - dir * 0.4f, e + dir * 0.2f);
+    }
+
+    public static KnifeWoundMgr Wound(int i)
+    {
+        return SelectTool.Instance.knifeWoundContainer.transform.GetChild(i).GetComponent<KnifeWoundMgr>();
+    }
+
+    // The patient lost this much health since `before`, besides what he bled since at the present rate (for a second
+    // at most).
+    public static void AssertHealthLost(float before, float cost)
+    {
+        Assert.InRange(UIPlaying.Instance.CurHalth, before - cost - UIPlaying.Instance.LoseHealthVal, before - cost);
+    }
+
+    // The heart, where a cut inside is wrong: a cut there hits its collider (layer 21). The scene's heart has none
+    // yet, so it is given the plainest one.
+    public static Vector3 Heart()
+    {
+        GameObject heart = SelectTool.Instance.heart;
+        if (heart.GetComponent<Collider>() == null)
+            heart.AddComponent<BoxCollider>();
+        return heart.transform.position;
+    }
+
+    // The middle of a wound, where the retractor takes hold of it.
+    public static Vector3 Centre(KnifeWoundMgr wound)
+    {
+        Mesh m = wound.GetComponent<MeshFilter>().mesh;
+        return m.vertices[m.vertices.Length / 6 * 3] + wound.transform.position;
+    }
+
+    // Takes the retractor, holds it on the wound's middle and spreads two fingers there.
+    public static void Retract(KnifeWoundMgr wound)
+    {
+        Take("Tool5");
+        Play.Do("drag " + At(Centre(wound)) + " " + At(Centre(wound)));
+        Spread(Centre(wound));
+    }
+
+    // Two fingers on either side of the point spread apart, three times.
+    public static void Spread(Vector3 world)
+    {
+        Vector3 c = Camera.mainCamera.WorldToScreenPoint(world);
+        for (int k = 0; k < 3; k++)
+        {
+            for (int f = 0; f <= 10; f++)
+            {
+                TouchPhase phase = f == 0 ? TouchPhase.Began : f == 10 ? TouchPhase.Ended : TouchPhase.Moved;
+                Driver.Touch(new Vector2(c.x - 20 - 20 * f, c.y), phase, new Vector2(-20, 0));
+                Driver.Touch(new Vector2(c.x + 20 + 20 * f, c.y), phase, new Vector2(20, 0));
+                Driver.Step();
+            }
+        }
+        Play.Do("wait 0.5");
+    }
+
+    // Retracts the first wound cut along the target area and moves the camera in over it.
+    public static KnifeWoundMgr OpenAndMoveIn()
+    {
+        TakeScalpel();
+        CutTargetArea();
+        KnifeWoundMgr wound = Wound(0);
+        Retract(wound);
+        Play.Do("tap CamMovBtn");
+        Play.Do("wait 1");
+        Assert.True(OperationCamMov.Instance.isIn);
+        return wound;
+    }
+
+    public static int Rings(KnifeWoundMgr wound)
+    {
+        int n = 0;
+        for (int i = 0; i < wound.transform.childCount; i++)
+            if (wound.transform.GetChild(i).name == "ring(Clone)") n++;
+        return n;
+    }
+
+    // Stitches across the wound at every other pair of its suture areas (one on each side) until it is sutured.
+    public static void SutureAlong(KnifeWoundMgr wound)
+    {
+        for (int k = 0; !wound.isSutured && 2 * k + 1 < wound.hitAreaList.Count; k += 2)
+            Stitch(wound, 2 * k, 2 * k + 1);
+    }
+
+    // A stitch of the needle from one of the wound's suture areas to another.
+    public static void Stitch(KnifeWoundMgr wound, int from, int to)
+    {
+        Play.Do("drag " + At(wound.hitAreaList[from].transform.position) + " " + At(wound.hitAreaList[to].transform.position));
+    }
+}

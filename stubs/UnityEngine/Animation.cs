@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Animation and AnimationState: plays named clips on game time. The clips hold no curves
 // (no art), so each lasts 1 second: a clip plays until then, or keeps playing with WrapMode.Loop, and nothing is posed.
+// The default clip's animation events (set on the clip in the editor, here in the prefab: "events") send their
+// method to the animated object when the clip passes their time.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,9 +21,19 @@ namespace UnityEngine
         }
     }
 
+    // An event of a clip: at that time of the clip, the named method of the animated object's scripts is called.
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
+
     public class Animation : Behaviour
     {
         public WrapMode wrapMode { get; set; } = WrapMode.Default;
+
+        // The default clip's events.
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 
         // The states by clip name, in the order they were first named; the first is the default clip.
         readonly List<AnimationState> m_States = new List<AnimationState>();
@@ -82,10 +94,13 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            foreach (AnimationState s in m_States)
+            for (int i = 0; i < m_States.Count; i++)
             {
+                AnimationState s = m_States[i];
                 if (!s.playing) continue;
+                float from = s.time;
                 s.time += dt;
+                if (i == 0) SendEvents(from, from + dt);
                 WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
                 if (mode == WrapMode.Loop)
                 {
@@ -98,11 +113,22 @@ namespace UnityEngine
             }
         }
 
+        // The events whose time lies in [from, to) of the clip's time, or one length later for a looping clip.
+        void SendEvents(float from, float to)
+        {
+            foreach (AnimationEvent e in events)
+            {
+                if ((e.time >= from && e.time < to) || (e.time + AnimationState.Length >= from && e.time + AnimationState.Length < to))
+                    gameObject.SendMessage(e.functionName, null, SendMessageOptions.RequireReceiver);
+            }
+        }
+
         internal override void CopyStateFrom(Component source, Cloner cloner)
         {
             Animation a = (Animation)source;
             m_Enabled = a.m_Enabled;
             wrapMode = a.wrapMode;
+            events = a.events;
             foreach (AnimationState s in a.m_States)
                 this[s.name].wrapMode = s.wrapMode;
         }

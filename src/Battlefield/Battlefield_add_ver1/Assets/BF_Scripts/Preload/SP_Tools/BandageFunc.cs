@@ -144,7 +144,7 @@ public class BandageFunc : ToolInterface
     /// </summary>
     public override void ToolSelfFunction()
     {
-        if (Input.GetMouseButtonUp(0))
+        if (Input.GetMouseButtonUp(0) && Input.touchCount == 0)
         {
             CheckCureWound();
         }

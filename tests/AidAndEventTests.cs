@@ -1,0 +1,211 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The hammer, the bandage, the aids (blood bag, adrenaline, AED) and the level's events, played as a player plays
+// them. No. 13 (index 12) is a heart transplant in the operation room; No. 4 (index 3) is the first level in the
+// battlefield hospital.
+public class AidAndEventTests
+{
+    const int PlainLevel = 12;
+    const int BattleLevel = 3;
+
+    // Tools of the box in its sorted order
+    const int Hammer = 10, Aed = 11, Bandage = 7;
+
+    // A level for a player who has seen the aid tutorials, which would otherwise stop it the first time they apply.
+    static void ToLevel(int index, params object[] keysAndValues)
+    {
+        object[] values = { "HasShowChuChanTutorial", 0, "HasShowAdrenalineTutorial", 0, "HasShowSuperStypic", 0, "HasShowExpertTutorial", 0, "HasShowBloodBagTutorial", 0 };
+        System.Array.Resize(ref values, 10 + keysAndValues.Length);
+        keysAndValues.CopyTo(values, 10);
+        Play.ToLevel(index, values);
+        Play.Do("tap Profile/CrossBtn");
+    }
+
+    static void OpenToolBox()
+    {
+        if (!UIPlaying.Instance.arrowScript.isShown)
+            Play.Do("tap ToolBox/Arrow");
+    }
+
+    // Takes Tool`n` of the box, dragging the box up or down (by two cells) until it shows in the box's view. A tool in
+    // hand keeps the view from panning with those drags; each drag also takes the tool it starts on.
+    static void Take(int tool)
+    {
+        OpenToolBox();
+        for (int k = 0; k < 8; k++)
+        {
+            float y = UICamera.mainCamera.WorldToScreenPoint(Play.Object("Tool" + tool).transform.position).y;
+            if (y > 100 && y < 600)
+                break;
+            if (SelectTool.Instance.curTool == null)
+            {
+                Play.Do("tap 75,280");
+                OpenToolBox();
+            }
+            Play.Do(y < 100 ? "drag 75,140 75,420" : "drag 75,420 75,140");
+            OpenToolBox();
+        }
+        Play.Do("tap Tool" + tool);
+    }
+
+    // The screen point where the main camera sees this point of the world.
+    static string At(Vector3 world)
+    {
+        Vector3 p = Camera.mainCamera.WorldToScreenPoint(world);
+        return Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
+    }
+
+    // Strikes the AED in hand when its bar is in the target window (at No. 13 from 0.58 of the bar to its end), or at once.
+    static void StrikeAed(bool inWindow)
+    {
+        UISprite bar = Play.Object("CTGame/Fill").GetComponent<UISprite>();
+        while (inWindow && bar.fillAmount < 0.7f)
+            Play.Do("wait 0.1");
+        Assert.True(inWindow || bar.fillAmount < 0.3f);
+        Play.Do("tap ToolUsedBtn");
+    }
+
+    // The picture the ECG shows: 0 a full beat, 1 a weak one, 2 the flat line.
+    static float Ecg()
+    {
+        Material m = Play.Object("Top/XinDianTu").GetComponent<MeshRenderer>().material;
+        Dictionary<string, float> floats = (Dictionary<string, float>)typeof(Material).GetField("m_Floats", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m);
+        return floats["_SelectTex"];
+    }
+
+    [Fact]
+    public void HammerTapsBreakTheChestBonesOffAndAfterFiveTheRestFly()
+    {
+        ToLevel(PlainLevel);
+        Take(Hammer);
+        Assert.Equal("Hammer(Clone)", SelectTool.Instance.curTool.name);
+        Transform thrown = SelectTool.Instance.throwContainer.transform;
+        Transform rib = Play.Object("TutorialBone/RibLeft").transform;
+        Vector3 ribPos = rib.position;
+        for (int i = 0; i < 5; i++)
+        {
+            GameObject bone = Play.Object("TutorialBone/Bone" + i);
+            Play.Do("tap TutorialBone/Bone" + i);
+            Assert.Same(thrown, bone.transform.parent);
+            Assert.Equal((int)GameDefine.GameLayer.FlyBone, bone.layer);
+            Assert.True(bone.transform.position.y > 5f);                  // knocked up, loose
+        }
+        Assert.Contains("Playing/CompletePercent/Label \"100%\"", Play.Do("show"));
+        Assert.True(DataManager.Instance.isBoneFlys);
+        Assert.Equal(4000f, UIPlaying.Instance.CurHalth, 0);               // a blow on bone costs nothing
+        Play.Do("wait 2");
+        Assert.Equal(0, thrown.childCount);                               // flown out of sight
+        Assert.True(rib.position.y > ribPos.y + 5f);                      // the rest of the chest flies off
+    }
+
+    [Fact]
+    public void ABandageOverASuturedWoundInTheBattlefieldCuresIt()
+    {
+        ToLevel(BattleLevel);
+        Assert.Equal("BattleFieldHospital", Application.loadedLevelName);
+        Wounds.TakeScalpel();
+        Wounds.Cut(new Vector3(-1.5f, 1.2f, -2f), new Vector3(1.5f, 1.2f, -2f));
+        Wounds.Cut(new Vector3(-1.5f, 1.2f, -5f), new Vector3(1.5f, 1.2f, -5f));
+        Play.Do("tap Banner/Frame/CrossBtn");                             // the styptic's offer for the bleeding
+        KnifeWoundMgr wound = Wounds.Wound(0);
+        Wounds.Take("Tool6");
+        Wounds.SutureAlong(wound);
+        Assert.True(wound.isSutured);
+        int bleeding = UIPlaying.Instance.LoseHealthVal;
+
+        Take(Bandage);
+        Assert.Equal("Bandage(Clone)", SelectTool.Instance.curTool.name);
+        Play.Do("drag " + At(new Vector3(-1.8f, 1.2f, -2f)) + " " + At(new Vector3(1.8f, 1.2f, -2f)));
+        Assert.True(wound == null);
+        Assert.Equal(0, SelectTool.Instance.cureWoundContainer.transform.childCount);
+        Assert.Equal(0, SelectTool.Instance.bandageContainer.transform.childCount);
+        Assert.Equal(bleeding - wound.loseVal / 5, UIPlaying.Instance.LoseHealthVal);   // the basic bandage: a fifth
+        Assert.Contains("Playing/Hook sprite=jiazi", Play.Do("show"));
+    }
+
+    [Fact]
+    public void AdrenalineBoughtInTheShopIsInjectedAndGivesHealth()
+    {
+        ToLevel(PlainLevel, "ShopToolType" + (int)DataManager.ShopToolType.NeedleB, 2);
+        UIPlaying.Instance.CurHalth = 1000;
+        Vector3 camOut = Camera.mainCamera.transform.position;
+        Play.Do("tap AdrenalineBtn");
+        Assert.Equal("Adrenaline(Clone)", SelectTool.Instance.curTool.name);
+        Assert.NotEqual(camOut, Camera.mainCamera.transform.position);     // over the chest
+        Assert.Equal(1000f, UIPlaying.Instance.CurHalth, 0);               // not before the syringe is empty
+        Play.Do("wait 3");
+        Assert.Equal(3500f, UIPlaying.Instance.CurHalth, 0);
+        Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.NeedleB));
+        Assert.Contains("Playing/AdrenalineBtn/Icon/Num \"x1\"", Play.Do("show"));
+        Assert.Null(SelectTool.Instance.curTool);
+        Assert.Equal(camOut, Camera.mainCamera.transform.position);
+    }
+
+    [Fact]
+    public void TheAedStruckInItsWindowGivesHealth()
+    {
+        ToLevel(PlainLevel);
+        UIPlaying.Instance.CurHalth = 1500;
+        Vector3 camOut = Camera.mainCamera.transform.position;
+        Take(Aed);
+        Assert.Equal("ChuChan(Clone)", SelectTool.Instance.curTool.name);
+        Assert.Contains("UIRoot/Playing/CTGame/Fill", Play.Do("show"));
+        StrikeAed(true);
+        Assert.Equal(2000f, UIPlaying.Instance.CurHalth, 0);
+        Assert.True(DataManager.Instance.HasUsedAED);
+        Play.Do("wait 1");
+        Assert.Null(SelectTool.Instance.curTool);
+        Assert.DoesNotContain("CTGame", Play.Do("show"));
+        Assert.Equal(camOut, Camera.mainCamera.transform.position);
+    }
+
+    [Fact]
+    public void TheEcgFollowsTheHealth()
+    {
+        ToLevel(PlainLevel);
+        Play.Do("wait 1");
+        Assert.Equal(0f, Ecg());
+        UIPlaying.Instance.CurHalth = 1500;
+        Play.Do("wait 1");
+        Assert.Equal(1f, Ecg());
+        UIPlaying.Instance.CurHalth = 0;
+        Play.Do("wait 1");
+        Assert.Equal(2f, Ecg());
+    }
+
+    [Fact]
+    public void TheAedMissedCostsHealthAndServesOnceALevel()
+    {
+        ToLevel(PlainLevel);
+        UIPlaying.Instance.CurHalth = 1500;
+        Take(Aed);
+        StrikeAed(false);
+        Assert.Equal(1200f, UIPlaying.Instance.CurHalth, 0);
+        Assert.False(DataManager.Instance.HasUsedAED);
+        Play.Do("wait 1");
+        Assert.Null(SelectTool.Instance.curTool);
+
+        Take(Aed);                                                        // spent: its button takes nothing
+        Assert.Null(SelectTool.Instance.curTool);
+    }
+
+    [Fact]
+    public void AnAidNotBoughtOpensTheShopAndGivesNothing()
+    {
+        ToLevel(PlainLevel);
+        UIPlaying.Instance.CurHalth = 2500;
+        Play.Do("tap BloodBagBtn");
+        Assert.Contains("panel UIRoot/Shop", Play.Do("show"));
+        Assert.Null(SelectTool.Instance.curTool);
+        Play.Do("tap Shop/Frame/CrossBtn");
+        Play.Do("tap AdrenalineBtn");
+        Assert.Contains("panel UIRoot/Shop", Play.Do("show"));
+        Assert.Null(SelectTool.Instance.curTool);
+        Assert.Equal(2500f, UIPlaying.Instance.CurHalth, 0);
+        Assert.Equal(0, DataManager.Instance.GetToolNum(DataManager.ShopToolType.BloodBag));
+        Assert.Equal(0, DataManager.Instance.GetToolNum(DataManager.ShopToolType.NeedleB));
+    }
+}

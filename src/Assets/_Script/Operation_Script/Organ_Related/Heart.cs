@@ -8,7 +8,7 @@ public class Heart : OrganBase
 	
 	protected override void DisableOperate ()
 	{
-		if(DiseaseMgr.Instance.curDiseaseType == DiseaseMgr.DiseaseType.HeartLeft_Cure)
+		if(DiseaseMgr.Instance.curDiseaseType == DiseaseMgr.DiseaseType.Heart_Change)
 		{
 			SkinnedMeshRenderer mesRen = transform.GetComponent<SkinnedMeshRenderer>();
 			mesRen.material = badOrganMat;

@@ -52,7 +52,6 @@ public class ToolFunMgr : MonoBehaviour
         {
             return;
         }
-        toolScript.ToolSelfFunction();
         if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
         {
             isTouchOnUI = IsOnUI(Input.GetTouch(0).position);
@@ -61,6 +60,8 @@ public class ToolFunMgr : MonoBehaviour
         {
             toolScript.ToolFunction();
         }
+        // After ToolFunction: what a tool keeps here is the last frame's for its next ToolFunction (HeartTool's lastCanToolUsed)
+        toolScript.ToolSelfFunction();
     }
 
     /// <summary>

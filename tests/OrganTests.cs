@@ -1,0 +1,331 @@
+using UnityEngine;
+using Xunit;
+
+// The organs: the laser cuts the diseased organ off at its cut points, the new heart takes the old one's place,
+// the finger pushes organ parts away.
+public class OrganTests
+{
+    // No. 13 (index 12) is a heart transplant in the operation room; No. 5 (index 4) a lung operation there;
+    // No. 19 (index 18) a liver transplant in the ambulance.
+    const int HeartLevel = 12;
+    const int LungLevel = 4;
+    const int LiverLevel = 18;
+
+    // Starts level `index` for a player who has seen the aid tutorials. A disease given is set in place of the one
+    // the level draws as its button is let go, before the operation scene comes up.
+    internal static void ToLevel(int index, DiseaseMgr.DiseaseType? disease = null)
+    {
+        Play.ToFreeMenu(Play.ReturningWith("LevelStar-2", 1, "HasShowChuChanTutorial", 0, "HasShowAdrenalineTutorial", 0,
+            "HasShowSuperStypic", 0, "HasShowExpertTutorial", 0, "HasShowBloodBagTutorial", 0));
+        Play.Do("tap LevelBtn");
+        GameObject button = Play.Object("Page1/Level0");
+        button.GetComponent<SingleLevel>().index = index;
+        Vector2 point = UICamera.mainCamera.WorldToScreenPoint(button.transform.position);
+        Driver.Touch(point, TouchPhase.Began, Vector2.zero);
+        Driver.Step();
+        Driver.Touch(point, TouchPhase.Ended, Vector2.zero);
+        Driver.Step();
+        if (disease != null)
+        {
+            DiseaseMgr.Instance.curDiseaseType = disease.Value;
+        }
+        Play.Do("wait 3");
+        Play.Do("tap Profile/CrossBtn");
+    }
+
+    // The camera moves in over the organ, as it does over an opened wound.
+    internal static void MoveInOver(GameObject organ)
+    {
+        Vector3 pos = organ.transform.position;
+        OperationCamMov.Instance.CanMoveIn(Vector3.zero, new Vector3(pos.x, 15f, pos.z), new Vector3(pos.x, 1f, pos.z));
+        Play.Do("wait 2");
+    }
+
+    static float ToolY(int n)
+    {
+        return UICamera.mainCamera.WorldToScreenPoint(Play.Object("Grid/Tool" + n).transform.position).y;
+    }
+
+    static void OpenToolBox()
+    {
+        if (UICamera.mainCamera.WorldToScreenPoint(Play.Object("Grid/Tool1").transform.position).x < 0f)
+        {
+            Play.Do("tap ToolBox/Arrow");
+        }
+    }
+
+    // Takes the tool of button ToolN, scrolling the tool box to it as a player does: a drag that scrolls the box
+    // also takes the tool it starts on (one that does nothing by itself), and the box is opened again where it closed.
+    internal static void TakeTool(int n)
+    {
+        int[] plainTools = { 2, 3, 6, 7, 8, 9, 13 };
+        OpenToolBox();
+        while (ToolY(n) < 100f || ToolY(n) > 700f)
+        {
+            float shift = 400f - ToolY(n);
+            int from = 0;
+            foreach (int i in plainTools)
+            {
+                if (ToolY(i) > 100f && ToolY(i) < 700f && (from == 0 || (shift > 0f) == (ToolY(i) < ToolY(from))))
+                {
+                    from = i;
+                }
+            }
+            Play.Do("drag Tool" + from + " 75," + (int)Mathf.Clamp(ToolY(from) + shift, 10f, 790f));
+            OpenToolBox();
+        }
+        Play.Do("tap Tool" + n);
+    }
+
+    // The screen point of the world point; the laser's beam falls 50 pixels left of the finger.
+    internal static string At(Vector3 world, float right = 0f)
+    {
+        Vector3 p = Camera.mainCamera.WorldToScreenPoint(world);
+        return (int)(p.x + right) + "," + (int)p.y;
+    }
+
+    // Strokes the laser over the cut point until it is cut through (or as many times as given); the number of
+    // strokes it took.
+    internal static int Laser(GameObject cutPoint, int maxStrokes = 10)
+    {
+        string point = At(cutPoint.transform.position + Vector3.up * 0.2f, 50f);
+        int strokes = 0;
+        while (cutPoint != null && strokes < maxStrokes)
+        {
+            Play.Do("drag " + point + " " + point);
+            strokes++;
+        }
+        return strokes;
+    }
+
+    internal static void LaserAll(GameObject organ)
+    {
+        while (organ.transform.Find("CutPoint") != null)
+        {
+            Assert.True(Laser(organ.transform.Find("CutPoint").gameObject) < 10);
+        }
+    }
+
+    [Fact]
+    public void TheLaserCutsTheBadHeartOffAtItsCutPointsWithTheCompletionShown()
+    {
+        ToLevel(HeartLevel);
+        GameObject heart = Play.Object("Organs/Heart");
+        MoveInOver(heart);
+        TakeTool(9);
+        Assert.Equal("jiguang(Clone)", SelectTool.Instance.curTool.name);
+
+        LaserAll(heart);
+        Assert.Equal("ThrowContainer", heart.transform.parent.name);
+        Assert.True(heart.GetComponent<Heart>().isCutOff);
+        Assert.Contains("Playing/CompletePercent/Label \"100%\"", Play.Do("show"));
+    }
+
+    [Fact]
+    public void TheNewHeartPutWhereTheOldOneWasFinishesTheKeyStep()
+    {
+        ToLevel(HeartLevel);
+        GameObject heart = Play.Object("Organs/Heart");
+        Vector3 place = heart.transform.position;
+        MoveInOver(heart);
+        TakeTool(9);
+        LaserAll(heart);
+        Assert.False(DataManager.Instance.isKeyStepFinish);
+
+        TakeTool(1);
+        Assert.Equal("ZZHeart(Clone)", SelectTool.Instance.curTool.name);
+        GameObject newHeart = SelectTool.Instance.curTool.transform.Find("Heart").gameObject;
+        Play.Do("tap " + At(place));
+        Play.Do("wait 1");
+        Assert.True(DataManager.Instance.isKeyStepFinish);
+        Assert.Equal(place, newHeart.transform.position);
+        Assert.Null(newHeart.transform.parent);
+        Assert.True(newHeart.animation.isPlaying);
+        Assert.Null(SelectTool.Instance.curTool);
+    }
+
+    [Fact]
+    public void TheFingerPushesTheLiverPartItTouchesAndOffItComes()
+    {
+        ToLevel(LiverLevel);
+        Assert.Equal(DiseaseMgr.DiseaseType.Liver_Change, DiseaseMgr.Instance.curDiseaseType);
+        GameObject part = Play.Object("Liver/LiverMid");
+        Vector3 start = part.transform.position;
+        MoveInOver(part);
+        TakeTool(13);
+        Assert.Equal("Finger(Clone)", SelectTool.Instance.curTool.name);
+
+        Play.Do("drag " + At(start) + " " + At(start + new Vector3(2f, 0f, 0f)));
+        Assert.True(part.transform.position.x > start.x + 1f);
+        Play.Do("wait 1");
+        Assert.Equal("ThrowContainer", part.transform.parent.name);
+        Assert.True(DataManager.Instance.canDropNewOrgan);
+    }
+}
+
+// The rules the organ jobs rest on: how many cuts each organ takes, what a cut-off organ does to bleeding and the
+// key step, which laser hits cost the patient, where the new heart takes.
+public class OrganRuleTests
+{
+    const int HeartLevel = 12;
+    const int LungLevel = 4;
+    const int EarlyLevel = 1;
+
+    static bool Bleeds(string blood)
+    {
+        return Play.Object("Operation/Blood/" + blood) != null;
+    }
+
+    [Fact]
+    public void TheDiseasedHeartIsMarkedAndComesOffAtItsFourthCutPointBleedingWhileTheKeyStepWaitsForTheNewHeart()
+    {
+        OrganTests.ToLevel(HeartLevel);
+        GameObject heart = Play.Object("Organs/Heart");
+        Material dark = heart.GetComponent<Heart>().badOrganMat;
+        Color before = dark.color;
+        Play.Do("wait 0.5");
+        Assert.NotEqual(before, dark.color);    // the mark darkens and clears in turn
+        Assert.Equal("BadOrgan (Instance)", heart.renderer.material.name);
+        Assert.Null(Play.Object("Organs/KidneyLeft").GetComponent<BadOrgan>());
+        Assert.Null(Play.Object("Organs/KidneyLeft/CutPoint"));   // nothing to cut on a healthy organ
+
+        OrganTests.MoveInOver(heart);
+        OrganTests.TakeTool(9);
+        for (int i = 0; i < 3; i++)
+        {
+            OrganTests.Laser(heart.transform.Find("CutPoint").gameObject);
+        }
+        Assert.Equal("Organs", heart.transform.parent.name);
+        Assert.Contains("Playing/CompletePercent/Label \"75%\"", Play.Do("show"));
+        Assert.False(Bleeds("HeartUp"));
+        int bleeding = UIPlaying.Instance.LoseHealthVal;
+        OrganTests.Laser(heart.transform.Find("CutPoint").gameObject);
+        Assert.True(UIPlaying.Instance.LoseHealthVal >= bleeding + 15);
+        Assert.Equal("ThrowContainer", heart.transform.parent.name);
+        Assert.True(Bleeds("HeartUp"));
+        Assert.True(Bleeds("HeartDown"));
+        Assert.True(DataManager.Instance.canDropNewOrgan);
+        Assert.False(DataManager.Instance.isKeyStepFinish);
+    }
+
+    [Fact]
+    public void ALungLobeComesOffAtItsFifthCutPointFinishingTheKeyStepWhileTheHealthyLungStays()
+    {
+        OrganTests.ToLevel(LungLevel, DiseaseMgr.DiseaseType.LungLeftMax_Cut);
+        GameObject lung = Play.Object("Organs/LungLeft");
+        GameObject lobe = Play.Object("LungLeft/LungLeftMax");
+        Assert.NotNull(lobe.GetComponent<BadOrgan>());
+        Assert.NotNull(Play.Object("LungLeft/LungLeftMin").GetComponent<BadOrgan>());
+        Assert.Null(Play.Object("LungRight/LungRightMax").GetComponent<BadOrgan>());
+
+        OrganTests.MoveInOver(lobe);
+        OrganTests.TakeTool(9);
+        OrganTests.Laser(lung.transform.Find("CutPoint").gameObject);
+        Assert.Equal("Organs", lung.transform.parent.name);
+        for (int i = 0; i < 4; i++)
+        {
+            OrganTests.Laser(lobe.transform.Find("CutPoint").gameObject);
+        }
+        Assert.Equal(lung.transform, lobe.transform.parent);
+        Assert.False(DataManager.Instance.isKeyStepFinish);
+        OrganTests.Laser(lobe.transform.Find("CutPoint").gameObject);
+        Assert.Equal("ThrowContainer", lobe.transform.parent.name);
+        Assert.True(Bleeds("LungLeftMid"));
+        Assert.True(DataManager.Instance.isKeyStepFinish);
+    }
+
+    [Fact]
+    public void AKidneyComesOffAtItsThirdCutPointItsExcisionFinishesTheKeyStepItsChangeWaitsForTheNewOne()
+    {
+        OrganTests.ToLevel(LungLevel, DiseaseMgr.DiseaseType.KidneyLeft_Excise);
+        GameObject kidney = Play.Object("Organs/KidneyLeft");
+        Assert.Null(Play.Object("Organs/KidneyRight/CutPoint"));
+        OrganTests.MoveInOver(kidney);
+        OrganTests.TakeTool(9);
+        OrganTests.Laser(kidney.transform.Find("CutPoint").gameObject);
+        OrganTests.Laser(kidney.transform.Find("CutPoint").gameObject);
+        Assert.Equal("Organs", kidney.transform.parent.name);
+        OrganTests.Laser(kidney.transform.Find("CutPoint").gameObject);
+        Assert.Equal("ThrowContainer", kidney.transform.parent.name);
+        Assert.True(Bleeds("KidneyLeft"));
+        Assert.True(Bleeds("KidneyLeftDown"));
+        Assert.True(DataManager.Instance.isKeyStepFinish);
+
+        OrganTests.ToLevel(LungLevel, DiseaseMgr.DiseaseType.KidneyRight_Change);
+        kidney = Play.Object("Organs/KidneyRight");
+        OrganTests.MoveInOver(kidney);
+        OrganTests.TakeTool(9);
+        OrganTests.LaserAll(kidney);
+        Assert.Equal("ThrowContainer", kidney.transform.parent.name);
+        Assert.True(Bleeds("KidneyRight"));
+        Assert.True(DataManager.Instance.canDropNewOrgan);
+        Assert.False(DataManager.Instance.isKeyStepFinish);
+    }
+
+    // A laser stroke on the patient's skin with the camera out: what it adds to the bleeding.
+    static int LaserTheSkinFromOutside(int level)
+    {
+        OrganTests.ToLevel(level);
+        OrganTests.MoveInOver(Play.Object("Organs/Heart"));
+        OrganTests.TakeTool(9);
+        OperationCamMov.Instance.CanMoveOut();
+        Play.Do("wait 2");
+        int bleeding = UIPlaying.Instance.LoseHealthVal;
+        Play.Do("tap " + OrganTests.At(SelectTool.Instance.patientBody.transform.TransformPoint(new Vector3(0f, 70f, 1.2f))));
+        return UIPlaying.Instance.LoseHealthVal - bleeding;
+    }
+
+    [Fact]
+    public void LaseringTheSkinFromOutsideOrMovingOntoAnotherOrganCostsBleedingAndLosesTheCutBegun()
+    {
+        Assert.Equal(5, LaserTheSkinFromOutside(HeartLevel));
+        Assert.Equal(0, LaserTheSkinFromOutside(EarlyLevel));    // not in the first levels
+
+        OrganTests.ToLevel(HeartLevel);
+        GameObject heart = Play.Object("Organs/Heart");
+        OrganTests.MoveInOver(heart);
+        OrganTests.TakeTool(9);
+        string onHeart = OrganTests.At(new Vector3(1f, 1.4f, -6.6f), 50f);
+        string onLung = OrganTests.At(new Vector3(4.1f, 1.4f, -6.5f), 50f);
+        int bleeding = UIPlaying.Instance.LoseHealthVal;
+        Play.Do("drag " + onHeart + " " + onHeart);
+        int onOneOrgan = UIPlaying.Instance.LoseHealthVal - bleeding;
+        bleeding = UIPlaying.Instance.LoseHealthVal;
+        Play.Do("drag " + onHeart + " " + onLung);
+        Assert.Equal(onOneOrgan + 5, UIPlaying.Instance.LoseHealthVal - bleeding);
+
+        CutPoint begun = heart.transform.Find("CutPoint").GetComponent<CutPoint>();
+        OrganTests.Laser(begun.gameObject, 1);
+        Assert.True(heart.GetComponent<Heart>().CutTime > 0f);
+        OrganTests.Laser(Play.Object("LungLeft/LungLeftMax/CutPoint"), 1);
+        Assert.Equal(0f, begun.CutTime);
+        Assert.Equal(0f, heart.GetComponent<Heart>().CutTime);
+    }
+
+    [Fact]
+    public void TheNewHeartTakesTheOldOnesPlaceOnlyOnceThatIsOffAndOnlyDroppedNearIt()
+    {
+        OrganTests.ToLevel(HeartLevel);
+        GameObject heart = Play.Object("Organs/Heart");
+        Vector3 place = heart.transform.position;
+        OrganTests.MoveInOver(heart);
+        OrganTests.TakeTool(1);
+        GameObject newHeart = SelectTool.Instance.curTool.transform.Find("Heart").gameObject;
+        Play.Do("tap " + OrganTests.At(place));
+        Play.Do("wait 1");
+        Assert.NotEqual(Vector3.one * 100f, newHeart.transform.position);    // let fall
+        Assert.NotEqual(place, newHeart.transform.position);
+        Assert.False(DataManager.Instance.isKeyStepFinish);
+
+        OrganTests.TakeTool(9);
+        OrganTests.LaserAll(heart);
+        Assert.True(heart.GetComponent<Heart>().isCutOff);
+        OrganTests.TakeTool(1);
+        newHeart = SelectTool.Instance.curTool.transform.Find("Heart").gameObject;
+        Play.Do("tap " + OrganTests.At(place + new Vector3(0f, 0f, -5.5f)));
+        Play.Do("wait 1");
+        Assert.NotEqual(Vector3.one * 100f, newHeart.transform.position);
+        Assert.NotEqual(place, newHeart.transform.position);
+        Assert.False(DataManager.Instance.isKeyStepFinish);
+    }
+}

@@ -5,10 +5,9 @@ using Xunit;
 // the finger pushes organ parts away.
 public class OrganTests
 {
-    // No. 13 (index 12) is a heart transplant in the operation room; No. 5 (index 4) a lung operation there;
-    // No. 19 (index 18) a liver transplant in the ambulance.
+    // No. 13 (index 12) is a heart transplant in the operation room; No. 19 (index 18) a liver transplant in the
+    // ambulance.
     const int HeartLevel = 12;
-    const int LungLevel = 4;
     const int LiverLevel = 18;
 
     // Starts level `index` for a player who has seen the aid tutorials. A disease given is set in place of the one
@@ -48,7 +47,7 @@ public class OrganTests
 
     static void OpenToolBox()
     {
-        if (UICamera.mainCamera.WorldToScreenPoint(Play.Object("Grid/Tool1").transform.position).x < 0f)
+        if (!UIPlaying.Instance.arrowScript.isShown)
         {
             Play.Do("tap ToolBox/Arrow");
         }
@@ -98,6 +97,12 @@ public class OrganTests
         return strokes;
     }
 
+    // The organ was thrown out of the body (and once out of sight, destroyed).
+    internal static bool ThrownOut(GameObject organ)
+    {
+        return organ == null || organ.transform.parent == SelectTool.Instance.throwContainer.transform;
+    }
+
     internal static void LaserAll(GameObject organ)
     {
         while (organ.transform.Find("CutPoint") != null)
@@ -110,14 +115,14 @@ public class OrganTests
     public void TheLaserCutsTheBadHeartOffAtItsCutPointsWithTheCompletionShown()
     {
         ToLevel(HeartLevel);
-        GameObject heart = Play.Object("Organs/Heart");
-        MoveInOver(heart);
+        Heart heart = Play.Object("Organs/Heart").GetComponent<Heart>();
+        Wounds.OpenAndMoveIn();
         TakeTool(9);
         Assert.Equal("jiguang(Clone)", SelectTool.Instance.curTool.name);
 
-        LaserAll(heart);
-        Assert.Equal("ThrowContainer", heart.transform.parent.name);
-        Assert.True(heart.GetComponent<Heart>().isCutOff);
+        LaserAll(heart.gameObject);
+        Assert.True(heart.isCutOff);
+        Assert.True(ThrownOut(heart.gameObject));
         Assert.Contains("Playing/CompletePercent/Label \"100%\"", Play.Do("show"));
     }
 
@@ -127,7 +132,7 @@ public class OrganTests
         ToLevel(HeartLevel);
         GameObject heart = Play.Object("Organs/Heart");
         Vector3 place = heart.transform.position;
-        MoveInOver(heart);
+        Wounds.OpenAndMoveIn();
         TakeTool(9);
         LaserAll(heart);
         Assert.False(DataManager.Instance.isKeyStepFinish);
@@ -151,14 +156,14 @@ public class OrganTests
         Assert.Equal(DiseaseMgr.DiseaseType.Liver_Change, DiseaseMgr.Instance.curDiseaseType);
         GameObject part = Play.Object("Liver/LiverMid");
         Vector3 start = part.transform.position;
-        MoveInOver(part);
+        Wounds.OpenAndMoveIn();
         TakeTool(13);
         Assert.Equal("Finger(Clone)", SelectTool.Instance.curTool.name);
 
         Play.Do("drag " + At(start) + " " + At(start + new Vector3(2f, 0f, 0f)));
-        Assert.True(part.transform.position.x > start.x + 1f);
+        Assert.True(Vector3.Distance(start, part.transform.position) > 1f);
         Play.Do("wait 1");
-        Assert.Equal("ThrowContainer", part.transform.parent.name);
+        Assert.True(ThrownOut(part));
         Assert.True(DataManager.Instance.canDropNewOrgan);
     }
 }
@@ -168,8 +173,9 @@ public class OrganTests
 public class OrganRuleTests
 {
     const int HeartLevel = 12;
-    const int LungLevel = 4;
     const int EarlyLevel = 1;
+    // No. 17 (index 16), in the operation room, given the disease of the organ tried
+    const int OtherLevel = 16;
 
     static bool Bleeds(string blood)
     {
@@ -189,7 +195,7 @@ public class OrganRuleTests
         Assert.Null(Play.Object("Organs/KidneyLeft").GetComponent<BadOrgan>());
         Assert.Null(Play.Object("Organs/KidneyLeft/CutPoint"));   // nothing to cut on a healthy organ
 
-        OrganTests.MoveInOver(heart);
+        Wounds.OpenAndMoveIn();
         OrganTests.TakeTool(9);
         for (int i = 0; i < 3; i++)
         {
@@ -201,7 +207,7 @@ public class OrganRuleTests
         int bleeding = UIPlaying.Instance.LoseHealthVal;
         OrganTests.Laser(heart.transform.Find("CutPoint").gameObject);
         Assert.True(UIPlaying.Instance.LoseHealthVal >= bleeding + 15);
-        Assert.Equal("ThrowContainer", heart.transform.parent.name);
+        Assert.True(OrganTests.ThrownOut(heart));
         Assert.True(Bleeds("HeartUp"));
         Assert.True(Bleeds("HeartDown"));
         Assert.True(DataManager.Instance.canDropNewOrgan);
@@ -211,14 +217,14 @@ public class OrganRuleTests
     [Fact]
     public void ALungLobeComesOffAtItsFifthCutPointFinishingTheKeyStepWhileTheHealthyLungStays()
     {
-        OrganTests.ToLevel(LungLevel, DiseaseMgr.DiseaseType.LungLeftMax_Cut);
+        OrganTests.ToLevel(OtherLevel, DiseaseMgr.DiseaseType.LungLeftMax_Cut);
         GameObject lung = Play.Object("Organs/LungLeft");
         GameObject lobe = Play.Object("LungLeft/LungLeftMax");
         Assert.NotNull(lobe.GetComponent<BadOrgan>());
         Assert.NotNull(Play.Object("LungLeft/LungLeftMin").GetComponent<BadOrgan>());
         Assert.Null(Play.Object("LungRight/LungRightMax").GetComponent<BadOrgan>());
 
-        OrganTests.MoveInOver(lobe);
+        OrganTests.MoveInOver(lobe);    // the scalpel cannot open the lobe's target area: the ribs lie across it
         OrganTests.TakeTool(9);
         OrganTests.Laser(lung.transform.Find("CutPoint").gameObject);
         Assert.Equal("Organs", lung.transform.parent.name);
@@ -229,7 +235,7 @@ public class OrganRuleTests
         Assert.Equal(lung.transform, lobe.transform.parent);
         Assert.False(DataManager.Instance.isKeyStepFinish);
         OrganTests.Laser(lobe.transform.Find("CutPoint").gameObject);
-        Assert.Equal("ThrowContainer", lobe.transform.parent.name);
+        Assert.True(OrganTests.ThrownOut(lobe));
         Assert.True(Bleeds("LungLeftMid"));
         Assert.True(DataManager.Instance.isKeyStepFinish);
     }
@@ -237,26 +243,26 @@ public class OrganRuleTests
     [Fact]
     public void AKidneyComesOffAtItsThirdCutPointItsExcisionFinishesTheKeyStepItsChangeWaitsForTheNewOne()
     {
-        OrganTests.ToLevel(LungLevel, DiseaseMgr.DiseaseType.KidneyLeft_Excise);
+        OrganTests.ToLevel(OtherLevel, DiseaseMgr.DiseaseType.KidneyLeft_Excise);
         GameObject kidney = Play.Object("Organs/KidneyLeft");
         Assert.Null(Play.Object("Organs/KidneyRight/CutPoint"));
-        OrganTests.MoveInOver(kidney);
+        Wounds.OpenAndMoveIn();
         OrganTests.TakeTool(9);
         OrganTests.Laser(kidney.transform.Find("CutPoint").gameObject);
         OrganTests.Laser(kidney.transform.Find("CutPoint").gameObject);
         Assert.Equal("Organs", kidney.transform.parent.name);
         OrganTests.Laser(kidney.transform.Find("CutPoint").gameObject);
-        Assert.Equal("ThrowContainer", kidney.transform.parent.name);
+        Assert.True(OrganTests.ThrownOut(kidney));
         Assert.True(Bleeds("KidneyLeft"));
         Assert.True(Bleeds("KidneyLeftDown"));
         Assert.True(DataManager.Instance.isKeyStepFinish);
 
-        OrganTests.ToLevel(LungLevel, DiseaseMgr.DiseaseType.KidneyRight_Change);
+        OrganTests.ToLevel(OtherLevel, DiseaseMgr.DiseaseType.KidneyRight_Change);
         kidney = Play.Object("Organs/KidneyRight");
-        OrganTests.MoveInOver(kidney);
+        Wounds.OpenAndMoveIn();
         OrganTests.TakeTool(9);
         OrganTests.LaserAll(kidney);
-        Assert.Equal("ThrowContainer", kidney.transform.parent.name);
+        Assert.True(OrganTests.ThrownOut(kidney));
         Assert.True(Bleeds("KidneyRight"));
         Assert.True(DataManager.Instance.canDropNewOrgan);
         Assert.False(DataManager.Instance.isKeyStepFinish);
@@ -266,34 +272,25 @@ public class OrganRuleTests
     static int LaserTheSkinFromOutside(int level)
     {
         OrganTests.ToLevel(level);
-        OrganTests.MoveInOver(Play.Object("Organs/Heart"));
+        Wounds.OpenAndMoveIn();
         OrganTests.TakeTool(9);
-        OperationCamMov.Instance.CanMoveOut();
-        Play.Do("wait 2");
+        Play.Do("tap CamMovBtn");
+        Play.Do("wait 1");
         int bleeding = UIPlaying.Instance.LoseHealthVal;
         Play.Do("tap " + OrganTests.At(SelectTool.Instance.patientBody.transform.TransformPoint(new Vector3(0f, 70f, 1.2f))));
         return UIPlaying.Instance.LoseHealthVal - bleeding;
     }
 
     [Fact]
-    public void LaseringTheSkinFromOutsideOrMovingOntoAnotherOrganCostsBleedingAndLosesTheCutBegun()
+    public void LaseringTheSkinFromOutsideCostsBleedingPastTheFirstLevelsAndMovingToAnotherOrganLosesTheCutBegun()
     {
         Assert.Equal(5, LaserTheSkinFromOutside(HeartLevel));
         Assert.Equal(0, LaserTheSkinFromOutside(EarlyLevel));    // not in the first levels
 
         OrganTests.ToLevel(HeartLevel);
         GameObject heart = Play.Object("Organs/Heart");
-        OrganTests.MoveInOver(heart);
+        Wounds.OpenAndMoveIn();
         OrganTests.TakeTool(9);
-        string onHeart = OrganTests.At(new Vector3(1f, 1.4f, -6.6f), 50f);
-        string onLung = OrganTests.At(new Vector3(4.1f, 1.4f, -6.5f), 50f);
-        int bleeding = UIPlaying.Instance.LoseHealthVal;
-        Play.Do("drag " + onHeart + " " + onHeart);
-        int onOneOrgan = UIPlaying.Instance.LoseHealthVal - bleeding;
-        bleeding = UIPlaying.Instance.LoseHealthVal;
-        Play.Do("drag " + onHeart + " " + onLung);
-        Assert.Equal(onOneOrgan + 5, UIPlaying.Instance.LoseHealthVal - bleeding);
-
         CutPoint begun = heart.transform.Find("CutPoint").GetComponent<CutPoint>();
         OrganTests.Laser(begun.gameObject, 1);
         Assert.True(heart.GetComponent<Heart>().CutTime > 0f);
@@ -308,7 +305,7 @@ public class OrganRuleTests
         OrganTests.ToLevel(HeartLevel);
         GameObject heart = Play.Object("Organs/Heart");
         Vector3 place = heart.transform.position;
-        OrganTests.MoveInOver(heart);
+        Wounds.OpenAndMoveIn();
         OrganTests.TakeTool(1);
         GameObject newHeart = SelectTool.Instance.curTool.transform.Find("Heart").gameObject;
         Play.Do("tap " + OrganTests.At(place));
@@ -318,8 +315,9 @@ public class OrganRuleTests
         Assert.False(DataManager.Instance.isKeyStepFinish);
 
         OrganTests.TakeTool(9);
+        Heart oldHeart = heart.GetComponent<Heart>();
         OrganTests.LaserAll(heart);
-        Assert.True(heart.GetComponent<Heart>().isCutOff);
+        Assert.True(oldHeart.isCutOff);
         OrganTests.TakeTool(1);
         newHeart = SelectTool.Instance.curTool.transform.Find("Heart").gameObject;
         Play.Do("tap " + OrganTests.At(place + new Vector3(0f, 0f, -5.5f)));

@@ -161,11 +161,11 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// One finger with no tool in hand moves the view over the patient
+    /// One finger on the patient with no tool in hand moves the view over him
     /// </summary>
     void Pan(Touch touch)
     {
-        if (touch.phase != TouchPhase.Moved || SelectTool.Instance == null || SelectTool.Instance.curTool != null)
+        if (touch.phase != TouchPhase.Moved || SelectTool.Instance == null || SelectTool.Instance.curTool != null || ToolFunMgr.IsOnUI(touch.position))
         {
             return;
         }

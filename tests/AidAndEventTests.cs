@@ -30,8 +30,8 @@ public class AidAndEventTests
             Play.Do("tap ToolBox/Arrow");
     }
 
-    // Takes Tool`n` of the box, dragging the box up or down (by two cells) until it shows in the box's view. A tool in
-    // hand keeps the view from panning with those drags; each drag also takes the tool it starts on.
+    // Takes Tool`n` of the box, dragging the box up or down (by two cells) until it shows in the box's view; each drag
+    // also takes the tool it starts on.
     static void Take(int tool)
     {
         OpenToolBox();
@@ -40,11 +40,6 @@ public class AidAndEventTests
             float y = UICamera.mainCamera.WorldToScreenPoint(Play.Object("Tool" + tool).transform.position).y;
             if (y > 100 && y < 600)
                 break;
-            if (SelectTool.Instance.curTool == null)
-            {
-                Play.Do("tap 75,280");
-                OpenToolBox();
-            }
             Play.Do(y < 100 ? "drag 75,140 75,420" : "drag 75,420 75,140");
             OpenToolBox();
         }
@@ -56,6 +51,23 @@ public class AidAndEventTests
     {
         Vector3 p = Camera.mainCamera.WorldToScreenPoint(world);
         return Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
+    }
+
+    // The heart, where a blow is wrong, with the chest open over it: the patient's box, which stands for his skin here,
+    // is taken away, and the bone over the heart broken.
+    static Vector3 OpenHeart()
+    {
+        SelectTool.Instance.patientBody.GetComponent<Collider>().enabled = false;
+        Play.Do("tap TutorialBone/Bone3");
+        return SelectTool.Instance.heart.transform.position;
+    }
+
+    static int Count(string name)
+    {
+        int n = 0;
+        foreach (GameObject root in Driver.Roots)
+            if (root.name == name) n++;
+        return n;
     }
 
     // Strikes the AED in hand when its bar is in the target window (at No. 13 from 0.58 of the bar to its end), or at once.
@@ -95,9 +107,10 @@ public class AidAndEventTests
         }
         Assert.Contains("Playing/CompletePercent/Label \"100%\"", Play.Do("show"));
         Assert.True(DataManager.Instance.isBoneFlys);
-        Assert.Equal(4000f, UIPlaying.Instance.CurHalth, 0);               // a blow on bone costs nothing
+        Assert.Equal(4000f, UIPlaying.Instance.CurHalth, 0);
         Play.Do("wait 2");
         Assert.Equal(0, thrown.childCount);                               // flown out of sight
+        Assert.Equal(0, Count("OperatPos(Clone)"));                       // and the strikes' bursts are over
         Assert.True(rib.position.y > ribPos.y + 5f);                      // the rest of the chest flies off
     }
 
@@ -174,6 +187,46 @@ public class AidAndEventTests
         UIPlaying.Instance.CurHalth = 0;
         Play.Do("wait 1");
         Assert.Equal(2f, Ecg());
+    }
+
+    [Fact]
+    public void AHammerBlowOnTheHeartIsPunishedOnceAndMarksItAndInsideItBleeds()
+    {
+        ToLevel(PlainLevel);
+        OperationCamMov.Instance.CanMoveIn(Vector3.zero, new Vector3(1f, 15f, -6f), new Vector3(1f, 1f, -6f));
+        Play.Do("wait 2");
+        Take(Hammer);
+        Vector3 heart = OpenHeart();
+        Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);                // a blow on bone costs nothing
+        float health = UIPlaying.Instance.CurHalth;
+
+        Play.Do("tap " + At(heart));
+        Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
+        Assert.InRange(UIPlaying.Instance.CurHalth, health - 200f - 15f, health - 200f);
+        Assert.Equal(1, Count("HammerWoundCenter(Clone)"));
+        Transform blood = SelectTool.Instance.wrongOptBloodContainer.transform;
+        Assert.Equal(1, blood.childCount);
+        Assert.Equal(15f, blood.GetChild(0).GetComponent<MarkNum>().num);
+        Assert.True(blood.GetChild(0).GetComponent<MarkNum>().isHammer);
+
+        Play.Do("tap " + At(heart));                                      // the heart is punished once
+        Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
+        Assert.Equal(1, blood.childCount);
+        Assert.Equal(2, Count("HammerWoundCenter(Clone)"));               // but marked again
+    }
+
+    [Fact]
+    public void OnTheFirstLevelsAHammerBlowOnTheHeartIsOnlyMarkedAndOutsideItDoesNotBleed()
+    {
+        ToLevel(2);
+        Take(Hammer);
+        Vector3 heart = OpenHeart();
+        float health = UIPlaying.Instance.CurHalth;
+        Play.Do("tap " + At(heart));
+        Assert.Equal(1, Count("HammerWoundCenter(Clone)"));
+        Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);
+        Assert.Equal(health, UIPlaying.Instance.CurHalth, 0);
+        Assert.Equal(0, SelectTool.Instance.wrongOptBloodContainer.transform.childCount);
     }
 
     [Fact]

@@ -174,6 +174,39 @@ public class OperationTests
         Play.Do("wait 3");
         Assert.Equal("MainUI", Application.loadedLevelName);
     }
+
+    [Fact]
+    public void AHeartTransplantPlayedWithItsToolsIsWon()
+    {
+        OrganTests.ToLevel(PlainLevel);
+        int cash = DataManager.Instance.CashNum;
+        Vector3 place = Play.Object("Organs/Heart").transform.position;
+        KnifeWoundMgr wound = Wounds.OpenAndMoveIn();          // scalpel, retractor, camera in
+        OrganTests.TakeTool(9);                                 // the laser cuts the failing heart off
+        OrganTests.LaserAll(Play.Object("Organs/Heart"));
+        OrganTests.TakeTool(1);                                 // the new heart goes in its place
+        Play.Do("tap " + OrganTests.At(place));
+        Play.Do("wait 1");
+        Assert.True(DataManager.Instance.isKeyStepFinish);
+
+        Play.Do("tap CamMovBtn");
+        Play.Do("wait 2");
+        Assert.False(OperationCamMov.Instance.isIn);
+        Play.Do("tap Banner/Frame/CrossBtn");                   // the styptic offer for the bleeding
+        OrganTests.TakeTool(6);                                 // the needle closes the wound
+        Assert.Equal("zhen(Clone)", SelectTool.Instance.curTool.name);
+        Wounds.SutureAlong(wound);
+        Assert.True(wound.isSutured);
+
+        Play.Do("tap CaseBtn");
+        Play.Do("tap Profile/SignName");
+        Play.Do("wait 1");
+        Play.Do("tap Profile/SignName");
+        Play.Do("wait 5");
+        Assert.Contains("panel UIRoot/GameWin", Play.Do("show"));
+        Assert.True(DataManager.Instance.GetLevelStar(PlainLevel) > 0);
+        Assert.True(DataManager.Instance.CashNum > cash);
+    }
 }
 
 // The rules a level rests on: which scene it loads, how health and bleeding count, stars and rewards.

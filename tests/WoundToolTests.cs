@@ -158,6 +158,7 @@ public class WoundToolRuleTests
         {
             Wounds.ToLevel(levels[i]);
             Wounds.TakeScalpel();
+            Play.Do("tap SBConfirm/Frame/YesBtn");                        // No. 2 and 3 advise the narcosis first: go on alone
             for (int k = 0; k < 4; k++)
             {
                 Vector3 s, e;

@@ -1,0 +1,90 @@
+using UnityEngine;
+using Xunit;
+
+// The tutorials: the first play through Ex. 1, the nurse's step advice in the first levels and the aid tutorials
+// that show once, when the level first calls for them.
+public class TutorialTests
+{
+    [Fact]
+    public void InNo1TheNurseLeadsThroughTheCaseAndLeavingHerStepAsksWhetherToGoOnAlone()
+    {
+        Play.ToLevel(0);
+        Assert.Equal("As a doctor, you must learn to read patient profile.", AdviceText());
+        Play.Do("tap SBTutorial/BackBtn");
+        Play.Do("wait 1");
+        Assert.StartsWith("The red part in the CT image", AdviceText());
+        Assert.Contains("SBTutorial/RedArea", Play.Do("show"));
+        Play.Do("tap SBTutorial/BackBtn");
+        Play.Do("wait 1");
+        Play.Do("tap SBTutorial/BackBtn");
+        Play.Do("wait 1");
+        Assert.Equal("Now let's begin.", AdviceText());
+        Play.Do("tap SBTutorial/ProfileCrossBtn");
+        Play.Do("wait 1");
+        Assert.StartsWith("As the patient has a heart problem", AdviceText());
+        Assert.Contains("SBTutorial/Finger/Left", Play.Do("show"));
+        Play.Do("tap 240,400");
+        Play.Do("tap 240,400");
+        Assert.False(UISBTutorial.Instance.isShown);
+
+        // The scalpel is not the first step: No puts it back and the nurse goes on advising
+        Wounds.Take("Tool4");
+        Assert.Contains("panel UIRoot/SBConfirm", Play.Do("show"));
+        Play.Do("tap SBConfirm/Frame/NoBtn");
+        Assert.Null(SelectTool.Instance.curTool);
+        Assert.True(UIPlaying.Instance.needAdvice);
+        Assert.DoesNotContain("SBConfirm", Play.Do("show"));
+
+        // Yes keeps the scalpel and drops the advice: the nurse waits at her button
+        Wounds.Take("Tool4");
+        Play.Do("tap SBConfirm/Frame/YesBtn");
+        Assert.Equal("Knife(Clone)", SelectTool.Instance.curTool.name);
+        Assert.False(UIPlaying.Instance.needAdvice);
+        string screen = Play.Do("show");
+        Assert.DoesNotContain("SBConfirm", screen);
+        Assert.Contains("* UIRoot/Playing/Nurse", screen);
+    }
+
+    [Fact]
+    public void TheAidTutorialsShowOnceWhenALevelFirstCallsForThem()
+    {
+        // No. 5 first shows the expert: the nurse points at his button, which starts him for free
+        Play.ToLevel(4);
+        Assert.Equal(UITutorial.TutorialStep.ExpertStart, UITutorial.Instance.curTutorialStep);
+        Assert.Equal("If you don't know what to do next, just call the expert doctor to help you.", TutorialText());
+        Play.Do("wait 1");
+        Play.Do("tap Tutorial/BackBtn");
+        Assert.Contains("* UIRoot/Tutorial/ExpertBtn", Play.Do("show"));
+        Play.Do("tap Tutorial/ExpertBtn");
+        Play.Do("wait 1");
+        Assert.True(UIPlaying.Instance.isExpertOperate);
+        Assert.True(PlayerPrefs.HasKey("HasShowExpertTutorial"));
+        Assert.Contains("* UIRoot/Playing/ExpertBtn", Play.Do("show"));
+        Play.ToLevel(4, "HasShowExpertTutorial", 0);
+        Assert.True(UITutorial.Instance == null);
+
+        // A patient under 2000 HP first shows the blood bag, which the tutorial gives
+        Play.ToLevel(12, "HasShowChuChanTutorial", 0, "HasShowSuperStypic", 0);
+        Play.Do("tap Profile/CrossBtn");
+        UIPlaying.Instance.LoseHealthVal = 400;
+        Play.Do("wait 6");
+        Assert.Equal(UITutorial.TutorialStep.BloodBagStart, UITutorial.Instance.curTutorialStep);
+        Assert.Contains("* UIRoot/Tutorial/BloodBagBtn", Play.Do("show"));
+        float health = UIPlaying.Instance.CurHalth;
+        Play.Do("tap Tutorial/BloodBagBtn");
+        Assert.InRange(UIPlaying.Instance.CurHalth, health + 800, health + 1000);    // its 1000, less the bleeding meanwhile
+        Assert.True(PlayerPrefs.HasKey("HasShowBloodBagTutorial"));
+        Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.BloodBag));
+        Assert.Contains("* UIRoot/Playing/BloodBagBtn", Play.Do("show"));
+    }
+
+    static string TutorialText()
+    {
+        return UITutorial.Instance.tutorialText.text;
+    }
+
+    static string AdviceText()
+    {
+        return UISBTutorial.Instance.transform.Find("Sprite/Label").GetComponent<UILabel>().text;
+    }
+}

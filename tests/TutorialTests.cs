@@ -6,6 +6,70 @@ using Xunit;
 public class TutorialTests
 {
     [Fact]
+    public void ANewPlayerIsLedFromTheWelcomeThroughEx1AndBackToTheFreeMainMenu()
+    {
+        Play.ToMenu(Play.NewData());
+        Assert.Equal("Good day doctor, there are many patients need help everyday! We'd be hurry!", TutorialText());
+        Play.Do("tap BackBtn");
+        Play.Do("wait 2");
+        Assert.Contains("* UIRoot/Tutorial/LevelBtn", Play.Do("show"));
+        Play.Do("tap LevelBtn");
+        Assert.Contains("UIRoot/Tutorial/Level1/IndexLabel \"Ex. 1\"", Play.Do("show"));
+        Play.Do("tap Tutorial/Level1");
+        Play.Do("wait 3");
+        Assert.Equal(-4, DataManager.Instance.curLevelIndex);
+        Assert.False(DataManager.Instance.IsFirstPlay);
+
+        // The HP bar, then a drag of the view, then the tool box
+        Assert.StartsWith("This is the HP bar of the patient", TutorialText());
+        Assert.Contains("UIRoot/Tutorial/Fill sprite=xuetiao", Play.Do("show"));
+        Play.Do("tap BackBtn");
+        Play.Do("wait 2");
+        Assert.Equal("You can drag to adjust the view of this room.", TutorialText());
+        Assert.Contains("UIRoot/Tutorial/RightAndLeftGesture", Play.Do("show"));
+        Play.Do("drag Tutorial/ToolUsedBtn 400,400");
+        Play.Do("wait 2");
+        Assert.StartsWith("Before start a surgery, you need to disinfect the patient.", TutorialText());
+        Assert.Contains("UIRoot/Tutorial/RightDragGesture", Play.Do("show"));
+        Play.Do("tap Tutorial/Arrow");
+        Assert.Equal(UITutorial.TutorialStep.SelectTweezers, UITutorial.Instance.curTutorialStep);
+
+        // The scalpel's cut along the marked place, shown by a gesture, opens the patient
+        Play.Do("tap Tool3");
+        Assert.Contains("UIRoot/Tutorial/MovStraightGesture", Play.Do("show"));
+        Vector3 t = SelectTool.Instance.tutorialPos;
+        Wounds.Cut(t - Vector3.forward * 1.3f, t + Vector3.forward * 1.3f);
+        Assert.Equal("It's time to open cut. The wound start to bleed, hurry!", TutorialText());
+        Assert.Null(SelectTool.Instance.curTool);
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool4");
+        Assert.Contains("UIRoot/Tutorial/ClickGesture/Hand", Play.Do("show"));
+        KnifeWoundMgr wound = Wounds.Wound(0);
+        Play.Do("drag " + Wounds.At(Wounds.Centre(wound)) + " " + Wounds.At(Wounds.Centre(wound)));
+        Wounds.Spread(Wounds.Centre(wound));
+        Assert.StartsWith("You can get into the patient", TutorialText());
+        Play.Do("tap Tutorial/CamMovBtn");
+        Play.Do("wait 2");
+        Assert.Equal("Great! You have finished open cut for surgery correctly!", TutorialText());
+        Play.Do("tap Tutorial/BackBtn");
+        Play.Do("wait 2");
+        string screen = Play.Do("show");
+        Assert.Contains("panel UIRoot/GameWin", screen);
+        Assert.Contains("UIRoot/Tutorial/ClickGesture/Hand", screen);    // pointing at the next exercise
+        Assert.True(PlayerPrefs.HasKey("Unlock-3"));
+
+        // Home, the menus are free: no tutorial, and the back key closes the daily bonus
+        Play.Do("tap GameWin/Paper/HomeBtn");
+        Play.Do("wait 3");
+        Assert.Equal("MainUI", Application.loadedLevelName);
+        screen = Play.Do("show");
+        Assert.DoesNotContain("panel UIRoot/Tutorial", screen);
+        Assert.Contains("panel UIRoot/DailyBonus", screen);
+        Play.Do("back");
+        Assert.Equal(0, UIManager.Instance.PanelNum);
+    }
+
+    [Fact]
     public void InNo1TheNurseLeadsThroughTheCaseAndLeavingHerStepAsksWhetherToGoOnAlone()
     {
         Play.ToLevel(0);

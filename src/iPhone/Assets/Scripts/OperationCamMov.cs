@@ -153,11 +153,26 @@ public class OperationCamMov : MonoBehaviour
             {
                 OnMovInFinishListener();
             }
+            TutorialGetInFinish();
         }
         else if (OnMovOutFinishListener != null)
         {
             OnMovOutFinishListener();
         }
+    }
+
+    /// <summary>
+    /// Ex. 1 ends once the camera is in the opened patient: the nurse praises the open cut, and a tap on her ends the level
+    /// </summary>
+    void TutorialGetInFinish()
+    {
+        if (DataManager.Instance.curLevelIndex != -4 || UITutorial.Instance == null)
+        {
+            return;
+        }
+        UITutorial.Instance.curTutorialStep = UITutorial.TutorialStep.GetInFinish;
+        UITutorial.Instance.ShowNurseLabel(UITutorial.LabelTextType.FinishGetIn);
+        UITutorial.Instance.backBtn.active = true;
     }
 
     /// <summary>

@@ -152,3 +152,31 @@ public class TutorialTests
         return UISBTutorial.Instance.transform.Find("Sprite/Label").GetComponent<UILabel>().text;
     }
 }
+
+// The rules the tutorials rest on: which tool a step advises, and what No to the advice confirmation undoes.
+public class TutorialRuleTests
+{
+    [Fact]
+    public void TheConfirmationComesForAnotherToolThanTheAdvisedOneAndNoStepsBackBeforeTheCamera()
+    {
+        // No. 3 advises the forceps first (TutorialStep.txt): it is taken as it is; the narcosis asks first
+        Play.ToLevel(2);
+        Wounds.Take("Tool2");
+        Assert.Equal("TweezersCutton(Clone)", SelectTool.Instance.curTool.name);
+        Assert.DoesNotContain("SBConfirm", Play.Do("show"));
+        Wounds.Take("Tool3");
+        Assert.Contains("panel UIRoot/SBConfirm", Play.Do("show"));
+
+        // No. 5, the chest opened by the expert, advises the hammer: No to the scalpel puts it back, and the advice
+        // steps back before the camera
+        ExpertTests.ToLevel(4, 1);
+        Play.Do("tap ExpertBtn");
+        Play.Do("wait 3");
+        Assert.Equal(4, UIPlaying.Instance.adviceIndex);
+        Wounds.Take("Tool4");
+        Play.Do("tap SBConfirm/Frame/NoBtn");
+        Assert.Null(SelectTool.Instance.curTool);
+        Assert.True(UIPlaying.Instance.needAdvice);
+        Assert.Equal(3, UIPlaying.Instance.adviceIndex);
+    }
+}

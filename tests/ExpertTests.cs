@@ -29,8 +29,8 @@ public class ExpertTests
     [Fact]
     public void EachTapHasTheExpertDoTheNextStepOfTheLevel()
     {
-        ToLevel(HeartTransplant, 3);
-        Assert.Contains("Playing/ExpertBtn/Icon/Num \"x3\"", Play.Do("show"));
+        ToLevel(HeartTransplant, 5);
+        Assert.Contains("Playing/ExpertBtn/Icon/Num \"x5\"", Play.Do("show"));
 
         // 1: he cuts the skin where the operation goes in and opens the wound with the retractor
         Play.Do("tap ExpertBtn");
@@ -45,15 +45,36 @@ public class ExpertTests
         Assert.Null(SelectTool.Instance.curTool);
         string screen = Play.Do("show");
         Assert.DoesNotContain("ExpertPanel", screen);
-        Assert.Contains("Playing/ExpertBtn/Icon/Num \"x2\"", screen);
+        Assert.Contains("Playing/ExpertBtn/Icon/Num \"x4\"", screen);
 
         // 2: he moves in and breaks the ribs, which fly
         Play.Do("tap ExpertBtn");
         Play.Do("wait 2");
         Assert.True(OperationCamMov.Instance.isIn);
         Assert.True(DataManager.Instance.isBoneFlys);
-        Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.Expert));
         Assert.True(UIPlaying.Instance.expertScript.isFinish);
+
+        // 3: he cuts the failing heart off with the laser; it is thrown out, so the throw is done too
+        Play.Do("tap ExpertBtn");
+        Play.Do("wait 1");
+        Assert.Equal("jiguang(Clone)", SelectTool.Instance.curTool.name);
+        Play.Do("wait 4");
+        Assert.True(DataManager.Instance.canDropNewOrgan);
+        Assert.False(DataManager.Instance.isKeyStepFinish);
+        Assert.Null(SelectTool.Instance.curTool);
+
+        // 4: he drops the new heart in its place: the key step
+        Play.Do("tap ExpertBtn");
+        Play.Do("wait 2");
+        Assert.True(DataManager.Instance.isKeyStepFinish);
+
+        // 5, the last: he moves out and sutures the skin; the button is spent
+        Play.Do("tap ExpertBtn");
+        Play.Do("wait 3");
+        Assert.False(OperationCamMov.Instance.isIn);
+        Assert.True(wound.isSutured);
+        Assert.False(Play.Object("Playing/ExpertBtn").GetComponent<BoxCollider>().enabled);
+        Assert.Equal(0, DataManager.Instance.GetToolNum(DataManager.ShopToolType.Expert));
     }
 
     // The middle of the target area, where the standard wound goes
@@ -93,6 +114,27 @@ public class ExpertRuleTests
         Assert.False(Play.Object("Playing/ExpertBtn").GetComponent<BoxCollider>().enabled);
         Play.Do("tap ExpertBtn");
         Assert.DoesNotContain("panel UIRoot/Shop", Play.Do("show"));
+    }
+
+    [Fact]
+    public void InAForeignBodyLevelHeOpensTheIntestineAndTakesTheForeignBodyOutOfIt()
+    {
+        // No. 61 (index 60): a foreign body in the large intestine, in the operation room
+        ExpertTests.ToLevel(60, 3);
+        Play.Do("tap ExpertBtn");
+        Play.Do("wait 3");
+        Play.Do("tap ExpertBtn");
+        Play.Do("wait 2");
+        Assert.Equal(2, SelectTool.Instance.knifeWoundContainer.transform.childCount);
+        KnifeWoundMgr inside = SelectTool.Instance.knifeWoundContainer.transform.GetChild(1).GetComponent<KnifeWoundMgr>();
+        Assert.Equal(1, inside.forignBodyNum);
+        Assert.Equal(1, Wounds.Rings(inside));
+
+        Play.Do("tap ExpertBtn");
+        Play.Do("wait 2");
+        Assert.True(DataManager.Instance.isKeyStepFinish);
+        Assert.True(inside.isSutured);
+        Assert.Equal(0, Wounds.Rings(inside));
     }
 
     [Fact]

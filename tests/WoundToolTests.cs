@@ -158,7 +158,6 @@ public class WoundToolRuleTests
         {
             Wounds.ToLevel(levels[i]);
             Wounds.TakeScalpel();
-            Play.Do("tap SBConfirm/Frame/YesBtn");                        // No. 2 and 3 advise the narcosis first: go on alone
             for (int k = 0; k < 4; k++)
             {
                 Vector3 s, e;
@@ -232,6 +231,7 @@ static class Wounds
     public static void TakeScalpel()
     {
         Take("Tool4");
+        Play.Do("tap SBConfirm/Frame/YesBtn");    // the first levels advise other tools first: go on without the advice
         OpenToolBox();
         Play.Do("drag Tool4 Tool2");
     }

@@ -37,11 +37,11 @@ public abstract class ExpertBase
     }
 
     /// <summary>
-    /// 步骤完成后的操作：专家的操作结束，由玩家继续
+    /// 步骤完成后的操作：显示该步骤已完成
     /// </summary>
     public virtual void OptFinish()
     {
-        UIPlaying.Instance.isUsingExpert = false;
+        UIPlaying.Instance.SetCompletePercentLabel(1);
     }
 
     /// <summary>

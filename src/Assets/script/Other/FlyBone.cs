@@ -27,7 +27,6 @@ public class FlyBone : ExpertBase
             return;
         }
         AudioManager.Instance.PlaySound(AudioManager.AudioType.S_Hammer);
-        UIPlaying.Instance.SetCompletePercentLabel(1);
         SelectTool.Instance.FlyBones();
     }
 }

@@ -9,27 +9,10 @@ public class ExpertTests
     public const int HeartTransplant = 12;
     public const int AmputationLevel = 28;
 
-    // A level played by a player who has seen the aid tutorials and holds this many experts.
-    public static void ToLevel(int index, int experts, params object[] keysAndValues)
-    {
-        object[] values = new object[keysAndValues.Length + 12];
-        string[] seen = { "HasShowChuChanTutorial", "HasShowAdrenalineTutorial", "HasShowSuperStypic", "HasShowExpertTutorial", "HasShowBloodBagTutorial" };
-        for (int i = 0; i < seen.Length; i++)
-        {
-            values[2 * i] = seen[i];
-            values[2 * i + 1] = 0;
-        }
-        values[10] = "ShopToolType" + (int)DataManager.ShopToolType.Expert;
-        values[11] = experts;
-        keysAndValues.CopyTo(values, 12);
-        Play.ToLevel(index, values);
-        Play.Do("tap Profile/CrossBtn");
-    }
-
     [Fact]
     public void EachTapHasTheExpertDoTheNextStepOfTheLevel()
     {
-        ToLevel(HeartTransplant, 5);
+        Experts.ToLevel(HeartTransplant, 5);
         Assert.Contains("Playing/ExpertBtn/Icon/Num \"x5\"", Play.Do("show"));
 
         // 1: he cuts the skin where the operation goes in and opens the wound with the retractor
@@ -93,7 +76,7 @@ public class ExpertRuleTests
     [Fact]
     public void WithoutAnExpertTheButtonOpensTheShopAndAfterTheLastStepItIsSpent()
     {
-        ExpertTests.ToLevel(ExpertTests.AmputationLevel, 0, "CashNum", 1000);
+        Experts.ToLevel(ExpertTests.AmputationLevel, 0, "CashNum", 1000);
         Play.Do("tap ExpertBtn");
         string screen = Play.Do("show");
         Assert.Contains("panel UIRoot/Shop", screen);
@@ -120,7 +103,7 @@ public class ExpertRuleTests
     public void InAForeignBodyLevelHeOpensTheIntestineAndTakesTheForeignBodyOutOfIt()
     {
         // No. 61 (index 60): a foreign body in the large intestine, in the operation room
-        ExpertTests.ToLevel(60, 3);
+        Experts.ToLevel(60, 3);
         Play.Do("tap ExpertBtn");
         Play.Do("wait 3");
         Play.Do("tap ExpertBtn");
@@ -141,7 +124,7 @@ public class ExpertRuleTests
     public void AStepThePlayerHasDoneIsSkippedAndTheExpertKeepsHisToolInHand()
     {
         // The player opens the chest and moves in himself: the expert goes on with the ribs
-        ExpertTests.ToLevel(ExpertTests.HeartTransplant, 2);
+        Experts.ToLevel(ExpertTests.HeartTransplant, 2);
         Wounds.OpenAndMoveIn();
         Play.Do("tap SelectedTool/CancelBtn");
         Play.Do("tap ExpertBtn");
@@ -150,12 +133,32 @@ public class ExpertRuleTests
         Assert.Equal(1, SelectTool.Instance.knifeWoundContainer.transform.childCount);
 
         // Put down while he opens the skin, the retractor comes back to his hand
-        ExpertTests.ToLevel(ExpertTests.HeartTransplant, 1);
+        Experts.ToLevel(ExpertTests.HeartTransplant, 1);
         Play.Do("tap ExpertBtn");
         Play.Do("wait 1");
         Assert.Equal("Retractor(Clone)", SelectTool.Instance.curTool.name);
         Play.Do("tap SelectedTool/CancelBtn");
         Play.Do("wait 4");
         Assert.True(SelectTool.Instance.knifeWoundContainer.transform.GetChild(0).GetComponent<KnifeWoundMgr>().isRetracted);
+    }
+}
+
+static class Experts
+{
+    // A level played by a player who has seen the aid tutorials and holds this many experts.
+    public static void ToLevel(int index, int experts, params object[] keysAndValues)
+    {
+        object[] values = new object[keysAndValues.Length + 12];
+        string[] seen = { "HasShowChuChanTutorial", "HasShowAdrenalineTutorial", "HasShowSuperStypic", "HasShowExpertTutorial", "HasShowBloodBagTutorial" };
+        for (int i = 0; i < seen.Length; i++)
+        {
+            values[2 * i] = seen[i];
+            values[2 * i + 1] = 0;
+        }
+        values[10] = "ShopToolType" + (int)DataManager.ShopToolType.Expert;
+        values[11] = experts;
+        keysAndValues.CopyTo(values, 12);
+        Play.ToLevel(index, values);
+        Play.Do("tap Profile/CrossBtn");
     }
 }

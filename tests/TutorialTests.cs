@@ -169,7 +169,7 @@ public class TutorialRuleTests
 
         // No. 5, the chest opened by the expert, advises the hammer: No to the scalpel puts it back, and the advice
         // steps back before the camera
-        ExpertTests.ToLevel(4, 1);
+        Experts.ToLevel(4, 1);
         Play.Do("tap ExpertBtn");
         Play.Do("wait 3");
         Assert.Equal(4, UIPlaying.Instance.adviceIndex);
@@ -178,5 +178,77 @@ public class TutorialRuleTests
         Assert.Null(SelectTool.Instance.curTool);
         Assert.True(UIPlaying.Instance.needAdvice);
         Assert.Equal(3, UIPlaying.Instance.adviceIndex);
+    }
+
+    [Fact]
+    public void TheAedAndAdrenalineTutorialsLeadThroughTheirAidOnceAndTheSuperStypticsShowsPastThirtyBleeding()
+    {
+        Play.ToLevel(12, "HasShowSuperStypic", 0, "HasShowExpertTutorial", 0, "HasShowBloodBagTutorial", 0);
+        Play.Do("tap Profile/CrossBtn");
+
+        // Under 3000 HP: the AED, taken from the tool box and struck in its window
+        UIPlaying.Instance.CurHalth = 2999;
+        Play.Do("wait 1");
+        Assert.StartsWith("Attention! The patient's HP is too low", UITutorial.Instance.tutorialText.text);
+        Play.Do("tap Tutorial/BackBtn");
+        TakeTool(11);
+        Assert.Equal("ChuChan(Clone)", SelectTool.Instance.curTool.name);
+        Play.Do("wait 1");
+        Assert.StartsWith("AED is not hard to execute", UITutorial.Instance.tutorialText.text);
+        Assert.Contains("UIRoot/Tutorial/CTGame/Fill", Play.Do("show"));
+        Play.Do("tap Tutorial/BackBtn");
+        UISprite bar = Play.Object("CTGame/Fill").GetComponent<UISprite>();
+        while (bar.fillAmount > 0.3f)
+            Play.Do("wait 0.1");
+        while (bar.fillAmount < 0.7f)
+            Play.Do("wait 0.1");
+        Play.Do("tap ToolUsedBtn");
+        Play.Do("wait 1");
+        Assert.Equal("Great!The patient is safe now!", UITutorial.Instance.tutorialText.text);
+        Play.Do("tap Tutorial/BackBtn");
+        Play.Do("wait 1");
+        Assert.True(PlayerPrefs.HasKey("HasShowChuChanTutorial"));
+        Assert.DoesNotContain("panel UIRoot/Tutorial", Play.Do("show"));
+        UIPlaying.Instance.CurHalth = 2900;
+        Play.Do("wait 1");
+        Assert.DoesNotContain("panel UIRoot/Tutorial", Play.Do("show"));
+
+        // Under 1000 HP: the adrenaline, from its button, given for the tutorial
+        UIPlaying.Instance.CurHalth = 900;
+        Play.Do("wait 1");
+        Assert.StartsWith("Warning! The patient is in the state of shock!", UITutorial.Instance.tutorialText.text);
+        Play.Do("tap Tutorial/BackBtn");
+        Play.Do("tap Tutorial/AdrenalineBtn");
+        Play.Do("wait 4");
+        Assert.Equal(UITutorial.TutorialStep.AdrenalineEnd, UITutorial.Instance.curTutorialStep);
+        Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.NeedleB));
+        Play.Do("tap Tutorial/BackBtn");
+        Play.Do("wait 1");
+        Assert.True(PlayerPrefs.HasKey("HasShowAdrenalineTutorial"));
+        Assert.DoesNotContain("panel UIRoot/Tutorial", Play.Do("show"));
+
+        // Bleeding past 30: the super styptic's button
+        Play.ToLevel(12, "HasShowExpertTutorial", 0, "HasShowChuChanTutorial", 0);
+        Play.Do("tap Profile/CrossBtn");
+        UIPlaying.Instance.LoseHealthVal = 40;
+        Play.Do("wait 1");
+        Assert.StartsWith("Massive hemorrhage!", UITutorial.Instance.tutorialText.text);
+        Play.Do("tap Tutorial/BackBtn");
+        Assert.Contains("* UIRoot/Tutorial/SuperStypicBtn", Play.Do("show"));
+    }
+
+    // Takes Tool`n`, scrolling the tool box until it shows.
+    static void TakeTool(int n)
+    {
+        for (int k = 0; k < 8; k++)
+        {
+            if (!UIPlaying.Instance.arrowScript.isShown)
+                Play.Do("tap ToolBox/Arrow");
+            float y = UICamera.mainCamera.WorldToScreenPoint(Play.Object("Tool" + n).transform.position).y;
+            if (y > 100 && y < 600)
+                break;
+            Play.Do(y < 100 ? "drag 75,140 75,420" : "drag 75,420 75,140");
+        }
+        Play.Do("tap Tool" + n);
     }
 }

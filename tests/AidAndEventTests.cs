@@ -41,9 +41,11 @@ public class AidAndEventTests
             if (y > 100 && y < 600)
                 break;
             Play.Do(y < 100 ? "drag 75,140 75,420" : "drag 75,420 75,140");
+            Play.Do("tap SBConfirm/Frame/YesBtn");    // the first levels advise other tools first: go on without the advice
             OpenToolBox();
         }
         Play.Do("tap Tool" + tool);
+        Play.Do("tap SBConfirm/Frame/YesBtn");
     }
 
     // The screen point where the main camera sees this point of the world.

@@ -231,6 +231,7 @@ static class Wounds
     public static void TakeScalpel()
     {
         Take("Tool4");
+        Play.Do("tap SBConfirm/Frame/YesBtn");    // the first levels advise other tools first: go on without the advice
         OpenToolBox();
         Play.Do("drag Tool4 Tool2");
     }

@@ -1,0 +1,254 @@
+using UnityEngine;
+using Xunit;
+
+// The tutorials: the first play through Ex. 1, the nurse's step advice in the first levels and the aid tutorials
+// that show once, when the level first calls for them.
+public class TutorialTests
+{
+    [Fact]
+    public void ANewPlayerIsLedFromTheWelcomeThroughEx1AndBackToTheFreeMainMenu()
+    {
+        Play.ToMenu(Play.NewData());
+        Assert.Equal("Good day doctor, there are many patients need help everyday! We'd be hurry!", TutorialText());
+        Play.Do("tap BackBtn");
+        Play.Do("wait 2");
+        Assert.Contains("* UIRoot/Tutorial/LevelBtn", Play.Do("show"));
+        Play.Do("tap LevelBtn");
+        Assert.Contains("UIRoot/Tutorial/Level1/IndexLabel \"Ex. 1\"", Play.Do("show"));
+        Play.Do("tap Tutorial/Level1");
+        Play.Do("wait 3");
+        Assert.Equal(-4, DataManager.Instance.curLevelIndex);
+        Assert.False(DataManager.Instance.IsFirstPlay);
+
+        // The HP bar, then a drag of the view, then the tool box
+        Assert.StartsWith("This is the HP bar of the patient", TutorialText());
+        Assert.Contains("UIRoot/Tutorial/Fill sprite=xuetiao", Play.Do("show"));
+        Play.Do("tap BackBtn");
+        Play.Do("wait 2");
+        Assert.Equal("You can drag to adjust the view of this room.", TutorialText());
+        Assert.Contains("UIRoot/Tutorial/RightAndLeftGesture", Play.Do("show"));
+        Play.Do("drag Tutorial/ToolUsedBtn 400,400");
+        Play.Do("wait 2");
+        Assert.StartsWith("Before start a surgery, you need to disinfect the patient.", TutorialText());
+        Assert.Contains("UIRoot/Tutorial/RightDragGesture", Play.Do("show"));
+        Play.Do("tap Tutorial/Arrow");
+        Assert.Equal(UITutorial.TutorialStep.SelectTweezers, UITutorial.Instance.curTutorialStep);
+
+        // The scalpel's cut along the marked place, shown by a gesture, opens the patient
+        Play.Do("tap Tool3");
+        Assert.Contains("UIRoot/Tutorial/MovStraightGesture", Play.Do("show"));
+        Vector3 t = SelectTool.Instance.tutorialPos;
+        Wounds.Cut(t - Vector3.forward * 1.3f, t + Vector3.forward * 1.3f);
+        Assert.Equal("It's time to open cut. The wound start to bleed, hurry!", TutorialText());
+        Assert.Null(SelectTool.Instance.curTool);
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool4");
+        Assert.Contains("UIRoot/Tutorial/ClickGesture/Hand", Play.Do("show"));
+        KnifeWoundMgr wound = Wounds.Wound(0);
+        Play.Do("drag " + Wounds.At(Wounds.Centre(wound)) + " " + Wounds.At(Wounds.Centre(wound)));
+        Wounds.Spread(Wounds.Centre(wound));
+        Assert.StartsWith("You can get into the patient", TutorialText());
+        Play.Do("tap Tutorial/CamMovBtn");
+        Play.Do("wait 2");
+        Assert.Equal("Great! You have finished open cut for surgery correctly!", TutorialText());
+        Play.Do("tap Tutorial/BackBtn");
+        Play.Do("wait 2");
+        string screen = Play.Do("show");
+        Assert.Contains("panel UIRoot/GameWin", screen);
+        Assert.Contains("UIRoot/Tutorial/ClickGesture/Hand", screen);    // pointing at the next exercise
+        Assert.True(PlayerPrefs.HasKey("Unlock-3"));
+
+        // Home, the menus are free: no tutorial, and the back key closes the daily bonus
+        Play.Do("tap GameWin/Paper/HomeBtn");
+        Play.Do("wait 3");
+        Assert.Equal("MainUI", Application.loadedLevelName);
+        screen = Play.Do("show");
+        Assert.DoesNotContain("panel UIRoot/Tutorial", screen);
+        Assert.Contains("panel UIRoot/DailyBonus", screen);
+        Play.Do("back");
+        Assert.Equal(0, UIManager.Instance.PanelNum);
+    }
+
+    [Fact]
+    public void InNo1TheNurseLeadsThroughTheCaseAndLeavingHerStepAsksWhetherToGoOnAlone()
+    {
+        Play.ToLevel(0);
+        Assert.Equal("As a doctor, you must learn to read patient profile.", AdviceText());
+        Play.Do("tap SBTutorial/BackBtn");
+        Play.Do("wait 1");
+        Assert.StartsWith("The red part in the CT image", AdviceText());
+        Assert.Contains("SBTutorial/RedArea", Play.Do("show"));
+        Play.Do("tap SBTutorial/BackBtn");
+        Play.Do("wait 1");
+        Play.Do("tap SBTutorial/BackBtn");
+        Play.Do("wait 1");
+        Assert.Equal("Now let's begin.", AdviceText());
+        Play.Do("tap SBTutorial/ProfileCrossBtn");
+        Play.Do("wait 1");
+        Assert.StartsWith("As the patient has a heart problem", AdviceText());
+        Assert.Contains("SBTutorial/Finger/Left", Play.Do("show"));
+        Play.Do("tap 240,400");
+        Play.Do("tap 240,400");
+        Assert.False(UISBTutorial.Instance.isShown);
+
+        // The scalpel is not the first step: No puts it back and the nurse goes on advising
+        Wounds.Take("Tool4");
+        Assert.Contains("panel UIRoot/SBConfirm", Play.Do("show"));
+        Play.Do("tap SBConfirm/Frame/NoBtn");
+        Assert.Null(SelectTool.Instance.curTool);
+        Assert.True(UIPlaying.Instance.needAdvice);
+        Assert.DoesNotContain("SBConfirm", Play.Do("show"));
+
+        // Yes keeps the scalpel and drops the advice: the nurse waits at her button
+        Wounds.Take("Tool4");
+        Play.Do("tap SBConfirm/Frame/YesBtn");
+        Assert.Equal("Knife(Clone)", SelectTool.Instance.curTool.name);
+        Assert.False(UIPlaying.Instance.needAdvice);
+        string screen = Play.Do("show");
+        Assert.DoesNotContain("SBConfirm", screen);
+        Assert.Contains("* UIRoot/Playing/Nurse", screen);
+    }
+
+    [Fact]
+    public void TheAidTutorialsShowOnceWhenALevelFirstCallsForThem()
+    {
+        // No. 5 first shows the expert: the nurse points at his button, which starts him for free
+        Play.ToLevel(4);
+        Assert.Equal(UITutorial.TutorialStep.ExpertStart, UITutorial.Instance.curTutorialStep);
+        Assert.Equal("If you don't know what to do next, just call the expert doctor to help you.", TutorialText());
+        Play.Do("wait 1");
+        Play.Do("tap Tutorial/BackBtn");
+        Assert.Contains("* UIRoot/Tutorial/ExpertBtn", Play.Do("show"));
+        Play.Do("tap Tutorial/ExpertBtn");
+        Play.Do("wait 1");
+        Assert.True(UIPlaying.Instance.isExpertOperate);
+        Assert.True(PlayerPrefs.HasKey("HasShowExpertTutorial"));
+        Assert.Contains("* UIRoot/Playing/ExpertBtn", Play.Do("show"));
+        Play.ToLevel(4, "HasShowExpertTutorial", 0);
+        Assert.True(UITutorial.Instance == null);
+
+        // A patient under 2000 HP first shows the blood bag, which the tutorial gives
+        Play.ToLevel(12, "HasShowChuChanTutorial", 0, "HasShowSuperStypic", 0);
+        Play.Do("tap Profile/CrossBtn");
+        UIPlaying.Instance.LoseHealthVal = 400;
+        Play.Do("wait 6");
+        Assert.Equal(UITutorial.TutorialStep.BloodBagStart, UITutorial.Instance.curTutorialStep);
+        Assert.Contains("* UIRoot/Tutorial/BloodBagBtn", Play.Do("show"));
+        float health = UIPlaying.Instance.CurHalth;
+        Play.Do("tap Tutorial/BloodBagBtn");
+        Assert.InRange(UIPlaying.Instance.CurHalth, health + 800, health + 1000);    // its 1000, less the bleeding meanwhile
+        Assert.True(PlayerPrefs.HasKey("HasShowBloodBagTutorial"));
+        Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.BloodBag));
+        Assert.Contains("* UIRoot/Playing/BloodBagBtn", Play.Do("show"));
+    }
+
+    static string TutorialText()
+    {
+        return UITutorial.Instance.tutorialText.text;
+    }
+
+    static string AdviceText()
+    {
+        return UISBTutorial.Instance.transform.Find("Sprite/Label").GetComponent<UILabel>().text;
+    }
+}
+
+// The rules the tutorials rest on: which tool a step advises, and what No to the advice confirmation undoes.
+public class TutorialRuleTests
+{
+    [Fact]
+    public void TheConfirmationComesForAnotherToolThanTheAdvisedOneAndNoStepsBackBeforeTheCamera()
+    {
+        // No. 3 advises the forceps first (TutorialStep.txt): it is taken as it is; the narcosis asks first
+        Play.ToLevel(2);
+        Wounds.Take("Tool2");
+        Assert.Equal("TweezersCutton(Clone)", SelectTool.Instance.curTool.name);
+        Assert.DoesNotContain("SBConfirm", Play.Do("show"));
+        Wounds.Take("Tool3");
+        Assert.Contains("panel UIRoot/SBConfirm", Play.Do("show"));
+
+        // No. 5, the chest opened by the expert, advises the hammer: No to the scalpel puts it back, and the advice
+        // steps back before the camera
+        Experts.ToLevel(4, 1);
+        Play.Do("tap ExpertBtn");
+        Play.Do("wait 3");
+        Assert.Equal(4, UIPlaying.Instance.adviceIndex);
+        Wounds.Take("Tool4");
+        Play.Do("tap SBConfirm/Frame/NoBtn");
+        Assert.Null(SelectTool.Instance.curTool);
+        Assert.True(UIPlaying.Instance.needAdvice);
+        Assert.Equal(3, UIPlaying.Instance.adviceIndex);
+    }
+
+    [Fact]
+    public void TheAedAndAdrenalineTutorialsLeadThroughTheirAidOnceAndTheSuperStypticsShowsPastThirtyBleeding()
+    {
+        Play.ToLevel(12, "HasShowSuperStypic", 0, "HasShowExpertTutorial", 0, "HasShowBloodBagTutorial", 0);
+        Play.Do("tap Profile/CrossBtn");
+
+        // Under 3000 HP: the AED, taken from the tool box and struck in its window
+        UIPlaying.Instance.CurHalth = 2999;
+        Play.Do("wait 1");
+        Assert.StartsWith("Attention! The patient's HP is too low", UITutorial.Instance.tutorialText.text);
+        Play.Do("tap Tutorial/BackBtn");
+        TakeTool(11);
+        Assert.Equal("ChuChan(Clone)", SelectTool.Instance.curTool.name);
+        Play.Do("wait 1");
+        Assert.StartsWith("AED is not hard to execute", UITutorial.Instance.tutorialText.text);
+        Assert.Contains("UIRoot/Tutorial/CTGame/Fill", Play.Do("show"));
+        Play.Do("tap Tutorial/BackBtn");
+        UISprite bar = Play.Object("CTGame/Fill").GetComponent<UISprite>();
+        while (bar.fillAmount > 0.3f)
+            Play.Do("wait 0.1");
+        while (bar.fillAmount < 0.7f)
+            Play.Do("wait 0.1");
+        Play.Do("tap ToolUsedBtn");
+        Play.Do("wait 1");
+        Assert.Equal("Great!The patient is safe now!", UITutorial.Instance.tutorialText.text);
+        Play.Do("tap Tutorial/BackBtn");
+        Play.Do("wait 1");
+        Assert.True(PlayerPrefs.HasKey("HasShowChuChanTutorial"));
+        Assert.DoesNotContain("panel UIRoot/Tutorial", Play.Do("show"));
+        UIPlaying.Instance.CurHalth = 2900;
+        Play.Do("wait 1");
+        Assert.DoesNotContain("panel UIRoot/Tutorial", Play.Do("show"));
+
+        // Under 1000 HP: the adrenaline, from its button, given for the tutorial
+        UIPlaying.Instance.CurHalth = 900;
+        Play.Do("wait 1");
+        Assert.StartsWith("Warning! The patient is in the state of shock!", UITutorial.Instance.tutorialText.text);
+        Play.Do("tap Tutorial/BackBtn");
+        Play.Do("tap Tutorial/AdrenalineBtn");
+        Play.Do("wait 4");
+        Assert.Equal(UITutorial.TutorialStep.AdrenalineEnd, UITutorial.Instance.curTutorialStep);
+        Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.NeedleB));
+        Play.Do("tap Tutorial/BackBtn");
+        Play.Do("wait 1");
+        Assert.True(PlayerPrefs.HasKey("HasShowAdrenalineTutorial"));
+        Assert.DoesNotContain("panel UIRoot/Tutorial", Play.Do("show"));
+
+        // Bleeding past 30: the super styptic's button
+        Play.ToLevel(12, "HasShowExpertTutorial", 0, "HasShowChuChanTutorial", 0);
+        Play.Do("tap Profile/CrossBtn");
+        UIPlaying.Instance.LoseHealthVal = 40;
+        Play.Do("wait 1");
+        Assert.StartsWith("Massive hemorrhage!", UITutorial.Instance.tutorialText.text);
+        Play.Do("tap Tutorial/BackBtn");
+        Assert.Contains("* UIRoot/Tutorial/SuperStypicBtn", Play.Do("show"));
+    }
+
+    // Takes Tool`n`, scrolling the tool box until it shows.
+    static void TakeTool(int n)
+    {
+        for (int k = 0; k < 8; k++)
+        {
+            if (!UIPlaying.Instance.arrowScript.isShown)
+                Play.Do("tap ToolBox/Arrow");
+            float y = UICamera.mainCamera.WorldToScreenPoint(Play.Object("Tool" + n).transform.position).y;
+            if (y > 100 && y < 600)
+                break;
+            Play.Do(y < 100 ? "drag 75,140 75,420" : "drag 75,420 75,140");
+        }
+        Play.Do("tap Tool" + n);
+    }
+}

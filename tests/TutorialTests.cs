@@ -34,10 +34,27 @@ public class TutorialTests
         Play.Do("tap Tutorial/Arrow");
         Assert.Equal(UITutorial.TutorialStep.SelectTweezers, UITutorial.Instance.curTutorialStep);
 
+        // The forceps wipe the marked place, then the narcosis goes in there, each shown by a gesture
+        Play.Do("tap Tool1");
+        Assert.Contains("UIRoot/Tutorial/MovAroundGesture/Hand", Play.Do("show"));
+        Vector3 t = SelectTool.Instance.tutorialPos;
+        Wounds.Cut(t - Vector3.right, t + Vector3.right);
+        Assert.StartsWith("After disinfection, we need to make the patient narcosis", TutorialText());
+        Assert.Equal(UITutorial.TutorialStep.SelectSyrine, UITutorial.Instance.curTutorialStep);
+        Assert.Null(SelectTool.Instance.curTool);
+        Assert.Contains("UIRoot/Tutorial/RightDragGesture", Play.Do("show"));   // back to the tool box
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool2");
+        Assert.Contains("UIRoot/Tutorial/ClickGesture/Hand", Play.Do("show"));
+        Play.Do("tap " + Wounds.At(t));
+        Assert.Equal("Important step is coming, select scalpel now.", TutorialText());
+        Assert.Equal(UITutorial.TutorialStep.SelectKnife, UITutorial.Instance.curTutorialStep);
+        Assert.Null(SelectTool.Instance.curTool);
+
         // The scalpel's cut along the marked place, shown by a gesture, opens the patient
+        Play.Do("tap Tutorial/Arrow");
         Play.Do("tap Tool3");
         Assert.Contains("UIRoot/Tutorial/MovStraightGesture", Play.Do("show"));
-        Vector3 t = SelectTool.Instance.tutorialPos;
         Wounds.Cut(t - Vector3.forward * 1.3f, t + Vector3.forward * 1.3f);
         Assert.Equal("It's time to open cut. The wound start to bleed, hurry!", TutorialText());
         Assert.Null(SelectTool.Instance.curTool);
@@ -181,7 +198,7 @@ public class TutorialRuleTests
     }
 
     [Fact]
-    public void TheAedAndAdrenalineTutorialsLeadThroughTheirAidOnceAndTheSuperStypticsShowsPastThirtyBleeding()
+    public void TheAedAdrenalineAndSuperStypticTutorialsLeadThroughTheirAidOnce()
     {
         Play.ToLevel(12, "HasShowSuperStypic", 0, "HasShowExpertTutorial", 0, "HasShowBloodBagTutorial", 0);
         Play.Do("tap Profile/CrossBtn");
@@ -227,7 +244,7 @@ public class TutorialRuleTests
         Assert.True(PlayerPrefs.HasKey("HasShowAdrenalineTutorial"));
         Assert.DoesNotContain("panel UIRoot/Tutorial", Play.Do("show"));
 
-        // Bleeding past 30: the super styptic's button
+        // Bleeding past 30: the super styptic, from its button
         Play.ToLevel(12, "HasShowExpertTutorial", 0, "HasShowChuChanTutorial", 0);
         Play.Do("tap Profile/CrossBtn");
         UIPlaying.Instance.LoseHealthVal = 40;
@@ -235,6 +252,17 @@ public class TutorialRuleTests
         Assert.StartsWith("Massive hemorrhage!", UITutorial.Instance.tutorialText.text);
         Play.Do("tap Tutorial/BackBtn");
         Assert.Contains("* UIRoot/Tutorial/SuperStypicBtn", Play.Do("show"));
+
+        // which stops the bleeding for free, and one is given besides
+        Play.Do("tap Tutorial/SuperStypicBtn");
+        Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);
+        Assert.Equal(UITutorial.TutorialStep.SuperStypicEnd, UITutorial.Instance.curTutorialStep);
+        Assert.True(PlayerPrefs.HasKey("HasShowSuperStypic"));
+        Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.SuperStyptic));
+        string screen = Play.Do("show");
+        Assert.Contains("* UIRoot/Playing/SuperStypicBtn", screen);
+        Assert.DoesNotContain("UIRoot/Tutorial/ClickGesture", screen);
+        Assert.Contains("* UIRoot/Playing/ShopBtn", screen);
     }
 
     // Takes Tool`n`, scrolling the tool box until it shows.

@@ -800,7 +800,7 @@ public class KnifeFunc : ToolInterface
 
         if (!OperationCamMov.Instance.isIn)
         {
-            UIPlaying.Instance.CurHalth -= wrongVal;
+            UIPlaying.Instance.CurHalth -= wrongVal * factor;
             DataManager.Instance.undoHealth = (int)(wrongVal * factor);
             UIPlaying.Instance.LoseHealthVal += okVal;
             knifeBleeding = okVal;

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The arrow of the tool box: a tap slides the tool box out or back; it hides by itself when a tool is taken
+/// The arrow of the tool box: a tap slides the tool box out, with the advice of the level's next step, or back;
+/// it hides by itself when a tool is taken
 /// </summary>
 public class UIPlayingArrow : MonoBehaviour
 {
@@ -25,6 +26,7 @@ public class UIPlayingArrow : MonoBehaviour
         {
             isShown = true;
             toolBoxTween.PlayForward();
+            UIPlaying.Instance.ShowAdvice();
         }
     }
 

@@ -14,47 +14,6 @@ public class AidAndEventTests
     // Tools of the box in its sorted order
     const int Hammer = 10, Aed = 11, Bandage = 7;
 
-    // A level for a player who has seen the aid tutorials, which would otherwise stop it the first time they apply.
-    static void ToLevel(int index, params object[] keysAndValues)
-    {
-        object[] values = { "HasShowChuChanTutorial", 0, "HasShowAdrenalineTutorial", 0, "HasShowSuperStypic", 0, "HasShowExpertTutorial", 0, "HasShowBloodBagTutorial", 0 };
-        System.Array.Resize(ref values, 10 + keysAndValues.Length);
-        keysAndValues.CopyTo(values, 10);
-        Play.ToLevel(index, values);
-        Play.Do("tap Profile/CrossBtn");
-    }
-
-    static void OpenToolBox()
-    {
-        if (!UIPlaying.Instance.arrowScript.isShown)
-            Play.Do("tap ToolBox/Arrow");
-    }
-
-    // Takes Tool`n` of the box, dragging the box up or down (by two cells) until it shows in the box's view; each drag
-    // also takes the tool it starts on.
-    static void Take(int tool)
-    {
-        OpenToolBox();
-        for (int k = 0; k < 8; k++)
-        {
-            float y = UICamera.mainCamera.WorldToScreenPoint(Play.Object("Tool" + tool).transform.position).y;
-            if (y > 100 && y < 600)
-                break;
-            Play.Do(y < 100 ? "drag 75,140 75,420" : "drag 75,420 75,140");
-            Play.Do("tap SBConfirm/Frame/YesBtn");    // the first levels advise other tools first: go on without the advice
-            OpenToolBox();
-        }
-        Play.Do("tap Tool" + tool);
-        Play.Do("tap SBConfirm/Frame/YesBtn");
-    }
-
-    // The screen point where the main camera sees this point of the world.
-    static string At(Vector3 world)
-    {
-        Vector3 p = Camera.mainCamera.WorldToScreenPoint(world);
-        return Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
-    }
-
     // The heart, where a blow is wrong, with the chest open over it: the patient's box, which stands for his skin here,
     // is taken away, and the bone over the heart broken.
     static Vector3 OpenHeart()
@@ -93,8 +52,8 @@ public class AidAndEventTests
     [Fact]
     public void HammerTapsBreakTheChestBonesOffAndAfterFiveTheRestFly()
     {
-        ToLevel(PlainLevel);
-        Take(Hammer);
+        Play.ToSeenLevel(PlainLevel);
+        Play.TakeTool(Hammer);
         Assert.Equal("Hammer(Clone)", SelectTool.Instance.curTool.name);
         Transform thrown = SelectTool.Instance.throwContainer.transform;
         Transform rib = Play.Object("TutorialBone/RibLeft").transform;
@@ -119,7 +78,7 @@ public class AidAndEventTests
     [Fact]
     public void ABandageOverASuturedWoundInTheBattlefieldCuresIt()
     {
-        ToLevel(BattleLevel);
+        Play.ToSeenLevel(BattleLevel);
         Assert.Equal("BattleFieldHospital", Application.loadedLevelName);
         Wounds.TakeScalpel();
         Wounds.Cut(new Vector3(-1.5f, 1.2f, -2f), new Vector3(1.5f, 1.2f, -2f));
@@ -131,9 +90,9 @@ public class AidAndEventTests
         Assert.True(wound.isSutured);
         int bleeding = UIPlaying.Instance.LoseHealthVal;
 
-        Take(Bandage);
+        Play.TakeTool(Bandage);
         Assert.Equal("Bandage(Clone)", SelectTool.Instance.curTool.name);
-        Play.Do("drag " + At(new Vector3(-1.8f, 1.2f, -2f)) + " " + At(new Vector3(1.8f, 1.2f, -2f)));
+        Play.Do("drag " + Play.At(new Vector3(-1.8f, 1.2f, -2f)) + " " + Play.At(new Vector3(1.8f, 1.2f, -2f)));
         Assert.True(wound == null);
         Assert.Equal(0, SelectTool.Instance.cureWoundContainer.transform.childCount);
         Assert.Equal(0, SelectTool.Instance.bandageContainer.transform.childCount);
@@ -144,7 +103,7 @@ public class AidAndEventTests
     [Fact]
     public void AdrenalineBoughtInTheShopIsInjectedAndGivesHealth()
     {
-        ToLevel(PlainLevel, "ShopToolType" + (int)DataManager.ShopToolType.NeedleB, 2);
+        Play.ToSeenLevel(PlainLevel, "ShopToolType" + (int)DataManager.ShopToolType.NeedleB, 2);
         UIPlaying.Instance.CurHalth = 1000;
         Vector3 camOut = Camera.mainCamera.transform.position;
         Play.Do("tap AdrenalineBtn");
@@ -162,10 +121,10 @@ public class AidAndEventTests
     [Fact]
     public void TheAedStruckInItsWindowGivesHealth()
     {
-        ToLevel(PlainLevel);
+        Play.ToSeenLevel(PlainLevel);
         UIPlaying.Instance.CurHalth = 1500;
         Vector3 camOut = Camera.mainCamera.transform.position;
-        Take(Aed);
+        Play.TakeTool(Aed);
         Assert.Equal("ChuChan(Clone)", SelectTool.Instance.curTool.name);
         Assert.Contains("UIRoot/Playing/CTGame/Fill", Play.Do("show"));
         StrikeAed(true);
@@ -180,7 +139,7 @@ public class AidAndEventTests
     [Fact]
     public void TheEcgFollowsTheHealth()
     {
-        ToLevel(PlainLevel);
+        Play.ToSeenLevel(PlainLevel);
         Play.Do("wait 1");
         Assert.Equal(0f, Ecg());
         UIPlaying.Instance.CurHalth = 1500;
@@ -194,15 +153,15 @@ public class AidAndEventTests
     [Fact]
     public void AHammerBlowOnTheHeartIsPunishedOnceAndMarksItAndInsideItBleeds()
     {
-        ToLevel(PlainLevel);
+        Play.ToSeenLevel(PlainLevel);
         OperationCamMov.Instance.CanMoveIn(Vector3.zero, new Vector3(1f, 15f, -6f), new Vector3(1f, 1f, -6f));
         Play.Do("wait 2");
-        Take(Hammer);
+        Play.TakeTool(Hammer);
         Vector3 heart = OpenHeart();
         Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);                // a blow on bone costs nothing
         float health = UIPlaying.Instance.CurHalth;
 
-        Play.Do("tap " + At(heart));
+        Play.Do("tap " + Play.At(heart));
         Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, health - 200f - 15f, health - 200f);
         Assert.Equal(1, Count("HammerWoundCenter(Clone)"));
@@ -211,7 +170,7 @@ public class AidAndEventTests
         Assert.Equal(15f, blood.GetChild(0).GetComponent<MarkNum>().num);
         Assert.True(blood.GetChild(0).GetComponent<MarkNum>().isHammer);
 
-        Play.Do("tap " + At(heart));                                      // the heart is punished once
+        Play.Do("tap " + Play.At(heart));                                      // the heart is punished once
         Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
         Assert.Equal(1, blood.childCount);
         Assert.Equal(2, Count("HammerWoundCenter(Clone)"));               // but marked again
@@ -220,11 +179,11 @@ public class AidAndEventTests
     [Fact]
     public void OnTheFirstLevelsAHammerBlowOnTheHeartIsOnlyMarkedAndOutsideItDoesNotBleed()
     {
-        ToLevel(2);
-        Take(Hammer);
+        Play.ToSeenLevel(2);
+        Play.TakeTool(Hammer);
         Vector3 heart = OpenHeart();
         float health = UIPlaying.Instance.CurHalth;
-        Play.Do("tap " + At(heart));
+        Play.Do("tap " + Play.At(heart));
         Assert.Equal(1, Count("HammerWoundCenter(Clone)"));
         Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);
         Assert.Equal(health, UIPlaying.Instance.CurHalth, 0);
@@ -234,23 +193,23 @@ public class AidAndEventTests
     [Fact]
     public void TheAedMissedCostsHealthAndServesOnceALevel()
     {
-        ToLevel(PlainLevel);
+        Play.ToSeenLevel(PlainLevel);
         UIPlaying.Instance.CurHalth = 1500;
-        Take(Aed);
+        Play.TakeTool(Aed);
         StrikeAed(false);
         Assert.Equal(1200f, UIPlaying.Instance.CurHalth, 0);
         Assert.False(DataManager.Instance.HasUsedAED);
         Play.Do("wait 1");
         Assert.Null(SelectTool.Instance.curTool);
 
-        Take(Aed);                                                        // spent: its button takes nothing
+        Play.TakeTool(Aed);                                                        // spent: its button takes nothing
         Assert.Null(SelectTool.Instance.curTool);
     }
 
     [Fact]
     public void AnAidNotBoughtOpensTheShopAndGivesNothing()
     {
-        ToLevel(PlainLevel);
+        Play.ToSeenLevel(PlainLevel);
         UIPlaying.Instance.CurHalth = 2500;
         Play.Do("tap BloodBagBtn");
         Assert.Contains("panel UIRoot/Shop", Play.Do("show"));

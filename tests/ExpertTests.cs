@@ -148,17 +148,10 @@ static class Experts
     // A level played by a player who has seen the aid tutorials and holds this many experts.
     public static void ToLevel(int index, int experts, params object[] keysAndValues)
     {
-        object[] values = new object[keysAndValues.Length + 12];
-        string[] seen = { "HasShowChuChanTutorial", "HasShowAdrenalineTutorial", "HasShowSuperStypic", "HasShowExpertTutorial", "HasShowBloodBagTutorial" };
-        for (int i = 0; i < seen.Length; i++)
-        {
-            values[2 * i] = seen[i];
-            values[2 * i + 1] = 0;
-        }
-        values[10] = "ShopToolType" + (int)DataManager.ShopToolType.Expert;
-        values[11] = experts;
-        keysAndValues.CopyTo(values, 12);
-        Play.ToLevel(index, values);
-        Play.Do("tap Profile/CrossBtn");
+        object[] values = new object[keysAndValues.Length + 2];
+        values[0] = "ShopToolType" + (int)DataManager.ShopToolType.Expert;
+        values[1] = experts;
+        keysAndValues.CopyTo(values, 2);
+        Play.ToSeenLevel(index, values);
     }
 }

@@ -7,19 +7,9 @@ public class OperationTests
     // No. 13 (index 12) is a heart transplant in the operation room and not one of the tutorial levels.
     const int PlainLevel = 12;
 
-    // A player who has seen the aid tutorials, which would otherwise stop the level the first time they apply.
     static void ToPlainLevel(params object[] keysAndValues)
     {
-        object[] values = new object[keysAndValues.Length + 10];
-        string[] seen = { "HasShowChuChanTutorial", "HasShowAdrenalineTutorial", "HasShowSuperStypic", "HasShowExpertTutorial", "HasShowBloodBagTutorial" };
-        for (int i = 0; i < seen.Length; i++)
-        {
-            values[2 * i] = seen[i];
-            values[2 * i + 1] = 0;
-        }
-        keysAndValues.CopyTo(values, 10);
-        Play.ToLevel(PlainLevel, values);
-        Play.Do("tap Profile/CrossBtn");
+        Play.ToSeenLevel(PlainLevel, keysAndValues);
     }
 
     [Fact]

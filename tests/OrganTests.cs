@@ -14,8 +14,7 @@ public class OrganTests
     // the level draws as its button is let go, before the operation scene comes up.
     internal static void ToLevel(int index, DiseaseMgr.DiseaseType? disease = null)
     {
-        Play.ToFreeMenu(Play.ReturningWith("LevelStar-2", 1, "HasShowChuChanTutorial", 0, "HasShowAdrenalineTutorial", 0,
-            "HasShowSuperStypic", 0, "HasShowExpertTutorial", 0, "HasShowBloodBagTutorial", 0));
+        Play.ToFreeMenu(Play.ReturningWith(Play.AidTutorialsSeenAnd("LevelStar-2", 1)));
         Play.Do("tap LevelBtn");
         GameObject button = Play.Object("Page1/Level0");
         button.GetComponent<SingleLevel>().index = index;
@@ -45,20 +44,12 @@ public class OrganTests
         return UICamera.mainCamera.WorldToScreenPoint(Play.Object("Grid/Tool" + n).transform.position).y;
     }
 
-    static void OpenToolBox()
-    {
-        if (!UIPlaying.Instance.arrowScript.isShown)
-        {
-            Play.Do("tap ToolBox/Arrow");
-        }
-    }
-
     // Takes the tool of button ToolN, scrolling the tool box to it as a player does: a drag that scrolls the box
     // also takes the tool it starts on (one that does nothing by itself), and the box is opened again where it closed.
     internal static void TakeTool(int n)
     {
         int[] plainTools = { 2, 3, 6, 7, 8, 9, 13 };
-        OpenToolBox();
+        Play.OpenToolBox();
         while (ToolY(n) < 100f || ToolY(n) > 700f)
         {
             float shift = 400f - ToolY(n);
@@ -71,7 +62,7 @@ public class OrganTests
                 }
             }
             Play.Do("drag Tool" + from + " 75," + (int)Mathf.Clamp(ToolY(from) + shift, 10f, 790f));
-            OpenToolBox();
+            Play.OpenToolBox();
         }
         Play.Do("tap Tool" + n);
     }

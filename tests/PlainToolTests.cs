@@ -24,7 +24,7 @@ public class PlainToolTests
         Vector3 s, e;
         SelectTool.Instance.GetTarAreaStartEndPos(out s, out e);
         Wounds.Take("Tool3");
-        Play.Do("tap " + Wounds.At((s + e) / 2));
+        Play.Do("tap " + Play.At((s + e) / 2));
     }
 
     // With the camera in, a hammer blow on the heart, the chest open over it: a wrong operation that bleeds 15.
@@ -35,7 +35,7 @@ public class PlainToolTests
         OrganTests.TakeTool(Hammer);
         SelectTool.Instance.patientBody.GetComponent<Collider>().enabled = false;
         Play.Do("tap TutorialBone/Bone3");
-        Play.Do("tap " + Wounds.At(Wounds.Heart()));
+        Play.Do("tap " + Play.At(Wounds.Heart()));
         return SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>();
     }
 
@@ -43,13 +43,13 @@ public class PlainToolTests
     internal static void SprayOn(Vector3 world)
     {
         for (int i = 0; i < 3; i++)
-            Play.Do("drag " + Wounds.At(world) + " " + Wounds.At(world + Vector3.right * 0.1f));
+            Play.Do("drag " + Play.At(world) + " " + Play.At(world + Vector3.right * 0.1f));
     }
 
     [Fact]
     public void TheForcepsDisinfectTheTargetAreaAndACutThereCostsLess()
     {
-        Wounds.ToLevel(PlainLevel);
+        Play.ToSeenLevel(PlainLevel);
         Disinfect();
         Assert.Equal("TweezersCutton(Clone)", SelectTool.Instance.curTool.name);
         Assert.True(TweezersCutton.tarArea.active);                       // the place to disinfect shows
@@ -63,7 +63,7 @@ public class PlainToolTests
     [Fact]
     public void TheNarcosisAnaesthetisesWhereItIsInjectedAndACutThereCostsLess()
     {
-        Wounds.ToLevel(PlainLevel);
+        Play.ToSeenLevel(PlainLevel);
         Anaesthetise();
         Assert.Equal("Syrine(Clone)", SelectTool.Instance.curTool.name);
         Assert.Single(SelectTool.Instance.anesthesiaPosList);
@@ -75,7 +75,7 @@ public class PlainToolTests
     [Fact]
     public void TheSprayWashesAWrongOperationsBloodAwayAndItsBleedingStops()
     {
-        Wounds.ToLevel(PlainLevel);
+        Play.ToSeenLevel(PlainLevel);
         MarkNum blood = HammerBlowOnTheHeart();
         Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
         OrganTests.TakeTool(Spray);
@@ -90,7 +90,7 @@ public class PlainToolTests
     [Fact]
     public void TheSuperStypticStopsTheBleedingAndIsSpent()
     {
-        Wounds.ToLevel(PlainLevel, "ShopToolType" + (int)DataManager.ShopToolType.SuperStyptic, 2);
+        Play.ToSeenLevel(PlainLevel, "ShopToolType" + (int)DataManager.ShopToolType.SuperStyptic, 2);
         Wounds.TakeScalpel();
         Wounds.CutTargetArea();
         Assert.Equal(20, UIPlaying.Instance.LoseHealthVal);
@@ -114,7 +114,7 @@ public class PlainToolRuleTests
     public void TheAlloyForcepsAndTheProNarcosisTakeMoreOff()
     {
         int forceps = (int)DataManager.ShopToolType.Tweezers, narcosis = (int)DataManager.ShopToolType.NeedleA;
-        Wounds.ToLevel(PlainToolTests.PlainLevel, "EquippedTool", (1 << forceps) | (1 << narcosis),
+        Play.ToSeenLevel(PlainToolTests.PlainLevel, "EquippedTool", (1 << forceps) | (1 << narcosis),
             "ShopToolType" + forceps, 1, "ShopToolType" + narcosis, 1);
         PlainToolTests.Disinfect();
         PlainToolTests.Anaesthetise();
@@ -126,12 +126,12 @@ public class PlainToolRuleTests
     [Fact]
     public void OnNo2TheBloodWashedAwayInsideIsTheNursesNextAdviceAndAScalpelsBloodBleedsOnTillSutured()
     {
-        Wounds.ToLevel(1);
+        Play.ToSeenLevel(1);
         OperationCamMov.Instance.CanMoveIn(Vector3.zero, new Vector3(1f, 15f, -6f), new Vector3(1f, 1f, -6f));
         Play.Do("wait 2");
         Wounds.Take("Tool4");
         Play.Do("tap SBConfirm/Frame/YesBtn");
-        Play.Do("tap " + Wounds.At(Wounds.Heart()));                     // a stab on the heart: a wrong cut's blood
+        Play.Do("tap " + Play.At(Wounds.Heart()));                     // a stab on the heart: a wrong cut's blood
         int bleeding = UIPlaying.Instance.LoseHealthVal;
         Assert.True(bleeding > 0);
         OrganTests.TakeTool(PlainToolTests.Spray);
@@ -144,7 +144,7 @@ public class PlainToolRuleTests
     [Fact]
     public void AWoundTheSuperStypticStoppedTakesNothingOffLaterBleedingWhenSutured()
     {
-        Wounds.ToLevel(PlainToolTests.PlainLevel, "ShopToolType" + (int)DataManager.ShopToolType.SuperStyptic, 1);
+        Play.ToSeenLevel(PlainToolTests.PlainLevel, "ShopToolType" + (int)DataManager.ShopToolType.SuperStyptic, 1);
         Wounds.TakeScalpel();
         Wounds.CutTargetArea();
         KnifeWoundMgr wound = Wounds.Wound(0);

@@ -73,6 +73,58 @@ static class Play
         Do("wait 3");
     }
 
+    // The aid tutorials, which stop a level the first time they apply, as seen.
+    static readonly object[] AidTutorialsSeen = { "HasShowChuChanTutorial", 0, "HasShowAdrenalineTutorial", 0, "HasShowSuperStypic", 0, "HasShowExpertTutorial", 0, "HasShowBloodBagTutorial", 0 };
+
+    // These saved values, and the aid tutorials seen.
+    public static object[] AidTutorialsSeenAnd(params object[] keysAndValues)
+    {
+        object[] values = new object[AidTutorialsSeen.Length + keysAndValues.Length];
+        AidTutorialsSeen.CopyTo(values, 0);
+        keysAndValues.CopyTo(values, AidTutorialsSeen.Length);
+        return values;
+    }
+
+    // Starts level `index` for a player who has seen the aid tutorials, with these saved values too, and closes the
+    // patient's case.
+    public static void ToSeenLevel(int index, params object[] keysAndValues)
+    {
+        ToLevel(index, AidTutorialsSeenAnd(keysAndValues));
+        Do("tap Profile/CrossBtn");
+    }
+
+    public static void OpenToolBox()
+    {
+        if (!UIPlaying.Instance.arrowScript.isShown)
+            Do("tap ToolBox/Arrow");
+    }
+
+    // Takes Tool`n` of the box, dragging the box up or down (by two cells) until it shows in the box's view; each drag
+    // also takes the tool it starts on. The first levels advise other tools first: the confirmation that asks so is
+    // answered yes, going on without the advice.
+    public static void TakeTool(int n)
+    {
+        OpenToolBox();
+        for (int k = 0; k < 8; k++)
+        {
+            float y = UICamera.mainCamera.WorldToScreenPoint(Object("Tool" + n).transform.position).y;
+            if (y > 100 && y < 600)
+                break;
+            Do(y < 100 ? "drag 75,140 75,420" : "drag 75,420 75,140");
+            Do("tap SBConfirm/Frame/YesBtn");
+            OpenToolBox();
+        }
+        Do("tap Tool" + n);
+        Do("tap SBConfirm/Frame/YesBtn");
+    }
+
+    // The screen point where the main camera sees this point of the world.
+    public static string At(Vector3 world)
+    {
+        Vector3 p = Camera.mainCamera.WorldToScreenPoint(world);
+        return Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
+    }
+
     // The active object at PATH: a path of names from any object of the first name.
     public static GameObject Object(string path)
     {

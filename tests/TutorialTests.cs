@@ -46,7 +46,7 @@ public class TutorialTests
         Play.Do("tap Tutorial/Arrow");
         Play.Do("tap Tool2");
         Assert.Contains("UIRoot/Tutorial/ClickGesture/Hand", Play.Do("show"));
-        Play.Do("tap " + Wounds.At(t));
+        Play.Do("tap " + Play.At(t));
         Assert.Equal("Important step is coming, select scalpel now.", TutorialText());
         Assert.Equal(UITutorial.TutorialStep.SelectKnife, UITutorial.Instance.curTutorialStep);
         Assert.Null(SelectTool.Instance.curTool);
@@ -62,7 +62,7 @@ public class TutorialTests
         Play.Do("tap Tool4");
         Assert.Contains("UIRoot/Tutorial/ClickGesture/Hand", Play.Do("show"));
         KnifeWoundMgr wound = Wounds.Wound(0);
-        Play.Do("drag " + Wounds.At(Wounds.Centre(wound)) + " " + Wounds.At(Wounds.Centre(wound)));
+        Play.Do("drag " + Play.At(Wounds.Centre(wound)) + " " + Play.At(Wounds.Centre(wound)));
         Wounds.Spread(Wounds.Centre(wound));
         Assert.StartsWith("You can get into the patient", TutorialText());
         Play.Do("tap Tutorial/CamMovBtn");
@@ -208,7 +208,7 @@ public class TutorialRuleTests
         Play.Do("wait 1");
         Assert.StartsWith("Attention! The patient's HP is too low", UITutorial.Instance.tutorialText.text);
         Play.Do("tap Tutorial/BackBtn");
-        TakeTool(11);
+        Play.TakeTool(11);
         Assert.Equal("ChuChan(Clone)", SelectTool.Instance.curTool.name);
         Play.Do("wait 1");
         Assert.StartsWith("AED is not hard to execute", UITutorial.Instance.tutorialText.text);
@@ -263,20 +263,5 @@ public class TutorialRuleTests
         Assert.Contains("* UIRoot/Playing/SuperStypicBtn", screen);
         Assert.DoesNotContain("UIRoot/Tutorial/ClickGesture", screen);
         Assert.Contains("* UIRoot/Playing/ShopBtn", screen);
-    }
-
-    // Takes Tool`n`, scrolling the tool box until it shows.
-    static void TakeTool(int n)
-    {
-        for (int k = 0; k < 8; k++)
-        {
-            if (!UIPlaying.Instance.arrowScript.isShown)
-                Play.Do("tap ToolBox/Arrow");
-            float y = UICamera.mainCamera.WorldToScreenPoint(Play.Object("Tool" + n).transform.position).y;
-            if (y > 100 && y < 600)
-                break;
-            Play.Do(y < 100 ? "drag 75,140 75,420" : "drag 75,420 75,140");
-        }
-        Play.Do("tap Tool" + n);
     }
 }

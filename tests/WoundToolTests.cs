@@ -8,7 +8,7 @@ public class WoundToolTests
     [Fact]
     public void ACutAlongTheTargetAreaMakesAWoundThatBleeds()
     {
-        Wounds.ToLevel(12);
+        Play.ToSeenLevel(12);
         Wounds.TakeScalpel();
         Wounds.CutTargetArea();
         Assert.Equal(1, SelectTool.Instance.knifeWoundContainer.transform.childCount);
@@ -23,12 +23,12 @@ public class WoundToolTests
     [Fact]
     public void AStabOnTheHeartInsideIsPunished()
     {
-        Wounds.ToLevel(12);
+        Play.ToSeenLevel(12);
         Wounds.OpenAndMoveIn();
         int bleeding = UIPlaying.Instance.LoseHealthVal;
         float health = UIPlaying.Instance.CurHalth;
         Wounds.Take("Tool4");
-        Play.Do("tap " + Wounds.At(Wounds.Heart()));
+        Play.Do("tap " + Play.At(Wounds.Heart()));
         Assert.Equal(bleeding + 25, UIPlaying.Instance.LoseHealthVal);
         Wounds.AssertHealthLost(health, 500f);
         MarkNum blood = SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>();
@@ -39,7 +39,7 @@ public class WoundToolTests
     [Fact]
     public void ACutInsideTheStomachOfAForeignBodyLevelShowsTheForeignBodies()
     {
-        Wounds.ToLevel(21);
+        Play.ToSeenLevel(21);
         Assert.Equal(DiseaseMgr.DiseaseType.ForeignBody, DiseaseMgr.Instance.curDiseaseType);
         KnifeWoundMgr skin = Wounds.OpenAndMoveIn();
         Assert.Equal(0, skin.forignBodyNum);                              // none in the skin
@@ -62,7 +62,7 @@ public class WoundToolTests
     [Fact]
     public void StitchesAlongAWoundSutureItAndItsBleedingStops()
     {
-        Wounds.ToLevel(12);
+        Play.ToSeenLevel(12);
         Wounds.TakeScalpel();
         Wounds.CutTargetArea();
         KnifeWoundMgr wound = Wounds.Wound(0);
@@ -79,7 +79,7 @@ public class WoundToolTests
     [Fact]
     public void TheRetractorOpensAWoundAndTheCameraMovesInOverItAndOut()
     {
-        Wounds.ToLevel(12);
+        Play.ToSeenLevel(12);
         Wounds.TakeScalpel();
         Wounds.CutTargetArea();
         KnifeWoundMgr wound = Wounds.Wound(0);
@@ -113,9 +113,9 @@ public class WoundToolRuleTests
     [Fact]
     public void ACutCostsByTheScalpelAndAWrongCutIsOnlyInside()
     {
-        Wounds.ToLevel(12, "EquippedTool", 1 << (int)DataManager.ShopToolType.Knife, "ShopToolType" + (int)DataManager.ShopToolType.Knife, 1);
+        Play.ToSeenLevel(12, "EquippedTool", 1 << (int)DataManager.ShopToolType.Knife, "ShopToolType" + (int)DataManager.ShopToolType.Knife, 1);
         Wounds.TakeScalpel();
-        Play.Do("tap " + Wounds.At(Wounds.Heart()));
+        Play.Do("tap " + Play.At(Wounds.Heart()));
         Play.Do("wait 4");
         Assert.Equal(0, SelectTool.Instance.knifeWoundContainer.transform.childCount);    // a stab makes no wound
         Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);               // and outside the heart is out of reach
@@ -131,7 +131,7 @@ public class WoundToolRuleTests
         Wounds.Take("Tool4");
         int bleeding = UIPlaying.Instance.LoseHealthVal;
         float health = UIPlaying.Instance.CurHalth;
-        Play.Do("tap " + Wounds.At(skin.transform.position + Vector3.right * 1.5f));
+        Play.Do("tap " + Play.At(skin.transform.position + Vector3.right * 1.5f));
         Assert.Equal(bleeding, UIPlaying.Instance.LoseHealthVal);         // a stab beside the heart: neither cut nor harm
 
         Vector3 c = skin.transform.position + Vector3.right * 1.5f;
@@ -144,7 +144,7 @@ public class WoundToolRuleTests
 
         bleeding = UIPlaying.Instance.LoseHealthVal;
         health = UIPlaying.Instance.CurHalth;
-        Play.Do("tap " + Wounds.At(Wounds.Heart()));
+        Play.Do("tap " + Play.At(Wounds.Heart()));
         Assert.Equal(bleeding + 20, UIPlaying.Instance.LoseHealthVal);    // the shop's scalpel on the heart: 20 and 300
         Wounds.AssertHealthLost(health, 300f);
     }
@@ -156,7 +156,7 @@ public class WoundToolRuleTests
         int[] levels = { 1, 2, 12 };
         for (int i = 0; i < levels.Length; i++)
         {
-            Wounds.ToLevel(levels[i]);
+            Play.ToSeenLevel(levels[i]);
             Wounds.TakeScalpel();
             for (int k = 0; k < 4; k++)
             {
@@ -175,7 +175,7 @@ public class WoundToolRuleTests
     [Fact]
     public void AStitchMustCrossBothSidesAndOneStitchLeavesALongWoundOpen()
     {
-        Wounds.ToLevel(12);
+        Play.ToSeenLevel(12);
         Wounds.TakeScalpel();
         Wounds.CutTargetArea();
         KnifeWoundMgr wound = Wounds.Wound(0);
@@ -191,7 +191,7 @@ public class WoundToolRuleTests
     [Fact]
     public void TheRetractorTakesHoldOnlyAtAWoundsMiddleAndTheCameraMovesInOnlyOverARetractedWound()
     {
-        Wounds.ToLevel(12);
+        Play.ToSeenLevel(12);
         Vector3 outPos = OperationCamMov.Instance.transform.position;
         Play.Do("tap CamMovBtn");
         Play.Do("wait 1");
@@ -201,7 +201,7 @@ public class WoundToolRuleTests
         Wounds.CutTargetArea();
         KnifeWoundMgr wound = Wounds.Wound(0);
         Wounds.Take("Tool5");
-        string beside = Wounds.At(Wounds.Centre(wound) + Vector3.right);
+        string beside = Play.At(Wounds.Centre(wound) + Vector3.right);
         Play.Do("drag " + beside + " " + beside);
         Assert.Equal(20, UIPlaying.Instance.LoseHealthVal);
         Wounds.Spread(Wounds.Centre(wound));
@@ -215,49 +215,25 @@ public class WoundToolRuleTests
 // Playing the wound tools: the level, the tools in the box, touches at points of the patient.
 static class Wounds
 {
-    // Starts level `index` for a player who has seen the aid tutorials, with these saved values too, and closes the
-    // patient's case if it shows.
-    public static void ToLevel(int index, params object[] keysAndValues)
-    {
-        object[] values = { "HasShowChuChanTutorial", 0, "HasShowAdrenalineTutorial", 0, "HasShowSuperStypic", 0, "HasShowExpertTutorial", 0, "HasShowBloodBagTutorial", 0 };
-        System.Array.Resize(ref values, 10 + keysAndValues.Length);
-        keysAndValues.CopyTo(values, 10);
-        Play.ToLevel(index, values);
-        Play.Do("tap Profile/CrossBtn");
-    }
-
     // Takes the scalpel from the tool box scrolled to the wound tools: Tool4 the scalpel, Tool5 the retractor, Tool6
     // the needle. The scalpel in hand keeps the camera from panning with the drag that scrolls.
     public static void TakeScalpel()
     {
         Take("Tool4");
         Play.Do("tap SBConfirm/Frame/YesBtn");    // the first levels advise other tools first: go on without the advice
-        OpenToolBox();
+        Play.OpenToolBox();
         Play.Do("drag Tool4 Tool2");
     }
 
     public static void Take(string tool)
     {
-        OpenToolBox();
+        Play.OpenToolBox();
         Play.Do("tap " + tool);
-    }
-
-    static void OpenToolBox()
-    {
-        if (!UIPlaying.Instance.arrowScript.isShown)
-            Play.Do("tap ToolBox/Arrow");
-    }
-
-    // The screen point where the main camera sees this point of the world.
-    public static string At(Vector3 world)
-    {
-        Vector3 p = Camera.mainCamera.WorldToScreenPoint(world);
-        return Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
     }
 
     public static string Cut(Vector3 from, Vector3 to)
     {
-        return Play.Do("drag " + At(from) + " " + At(to));
+        return Play.Do("drag " + Play.At(from) + " " + Play.At(to));
     }
 
     // A cut along the target area of the level's disease, a little beyond its ends.
@@ -302,7 +278,7 @@ static class Wounds
     public static void Retract(KnifeWoundMgr wound)
     {
         Take("Tool5");
-        Play.Do("drag " + At(Centre(wound)) + " " + At(Centre(wound)));
+        Play.Do("drag " + Play.At(Centre(wound)) + " " + Play.At(Centre(wound)));
         Spread(Centre(wound));
     }
 
@@ -354,6 +330,6 @@ static class Wounds
     // A stitch of the needle from one of the wound's suture areas to another.
     public static void Stitch(KnifeWoundMgr wound, int from, int to)
     {
-        Play.Do("drag " + At(wound.hitAreaList[from].transform.position) + " " + At(wound.hitAreaList[to].transform.position));
+        Play.Do("drag " + Play.At(wound.hitAreaList[from].transform.position) + " " + Play.At(wound.hitAreaList[to].transform.position));
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -107,15 +106,6 @@ public abstract class ExpertBase
     /// </summary>
     protected void StopAllBlood()
     {
-        List<ParticleSystem> bloodList = SelectTool.Instance.bloodParticleList;
-        for (int i = 0; i < bloodList.Count; i++)
-        {
-            bloodList[i].enableEmission = false;
-        }
-        Transform wrongBlood = SelectTool.Instance.wrongOptBloodContainer.transform;
-        for (int i = 0; i < wrongBlood.childCount; i++)
-        {
-            wrongBlood.GetChild(i).particleSystem.enableEmission = false;
-        }
+        BloodParticleMgr.Instance.StopAllBlood();
     }
 }

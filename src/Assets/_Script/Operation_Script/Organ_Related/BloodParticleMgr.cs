@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// The blood that spurts where an organ was cut away, one particle system for each place
@@ -48,6 +49,23 @@ public class BloodParticleMgr : MonoBehaviour
 		if (SelectTool.Instance != null && SelectTool.Instance.bloodParticleList != null)
 		{
 			SelectTool.Instance.bloodParticleList.Add (blood);
+		}
+	}
+
+	/// <summary>
+	/// Stops all the blood of the operation: the organs' and that of wrong operations
+	/// </summary>
+	public void StopAllBlood ()
+	{
+		List<ParticleSystem> bloodList = SelectTool.Instance.bloodParticleList;
+		for (int i = 0; i < bloodList.Count; i++)
+		{
+			bloodList [i].enableEmission = false;
+		}
+		Transform wrongBlood = SelectTool.Instance.wrongOptBloodContainer.transform;
+		for (int i = 0; i < wrongBlood.childCount; i++)
+		{
+			wrongBlood.GetChild (i).particleSystem.enableEmission = false;
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// 超级止血药：立即止住所有出血，用掉商店里买的一个
@@ -32,16 +31,7 @@ public class SuperStypic : ToolInterface
             if (wound != null)
                 wound.loseVal = 0;
         }
-        List<ParticleSystem> bloodList = SelectTool.Instance.bloodParticleList;
-        for (int i = 0; i < bloodList.Count; i++)
-        {
-            bloodList[i].enableEmission = false;
-        }
-        Transform wrongBlood = SelectTool.Instance.wrongOptBloodContainer.transform;
-        for (int i = 0; i < wrongBlood.childCount; i++)
-        {
-            wrongBlood.GetChild(i).particleSystem.enableEmission = false;
-        }
+        BloodParticleMgr.Instance.StopAllBlood();
         UIPlaying.Instance.LoseHealthVal = 0;
     }
 

@@ -30,8 +30,6 @@ public abstract class UITweener : MonoBehaviour
         }
     }
 
-    // As in NGUI, a tween runs on real time, so that it goes on while the game is paused (timeScale 0).
-    public bool ignoreTimeScale = true;
 
     protected virtual void Start()
     {
@@ -40,7 +38,8 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        mFactor += amountPerDelta * (ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime);
+        // As NGUI's tweens do by default, it runs on real time, so that it goes on while the game is paused.
+        mFactor += amountPerDelta * Time.unscaledDeltaTime;
 
         if (style == Style.Loop)
         {

@@ -172,9 +172,9 @@ public class OperationTests
         int cash = DataManager.Instance.CashNum;
         Vector3 place = Play.Object("Organs/Heart").transform.position;
         KnifeWoundMgr wound = Wounds.OpenAndMoveIn();          // scalpel, retractor, camera in
-        OrganTests.TakeTool(9);                                 // the laser cuts the failing heart off
+        Play.TakeTool(9);                                 // the laser cuts the failing heart off
         OrganTests.LaserAll(Play.Object("Organs/Heart"));
-        OrganTests.TakeTool(1);                                 // the new heart goes in its place
+        Play.TakeTool(1);                                 // the new heart goes in its place
         Play.Do("tap " + OrganTests.At(place));
         Play.Do("wait 1");
         Assert.True(DataManager.Instance.isKeyStepFinish);
@@ -183,7 +183,7 @@ public class OperationTests
         Play.Do("wait 2");
         Assert.False(OperationCamMov.Instance.isIn);
         Play.Do("tap Banner/Frame/CrossBtn");                   // the styptic offer for the bleeding
-        OrganTests.TakeTool(6);                                 // the needle closes the wound
+        Play.TakeTool(6);                                 // the needle closes the wound
         Assert.Equal("zhen(Clone)", SelectTool.Instance.curTool.name);
         Wounds.SutureAlong(wound);
         Assert.True(wound.isSutured);

@@ -39,34 +39,6 @@ public class OrganTests
         Play.Do("wait 2");
     }
 
-    static float ToolY(int n)
-    {
-        return UICamera.mainCamera.WorldToScreenPoint(Play.Object("Grid/Tool" + n).transform.position).y;
-    }
-
-    // Takes the tool of button ToolN, scrolling the tool box to it as a player does: a drag that scrolls the box
-    // also takes the tool it starts on (one that does nothing by itself), and the box is opened again where it closed.
-    internal static void TakeTool(int n)
-    {
-        int[] plainTools = { 2, 3, 6, 7, 8, 9, 13 };
-        Play.OpenToolBox();
-        while (ToolY(n) < 100f || ToolY(n) > 700f)
-        {
-            float shift = 400f - ToolY(n);
-            int from = 0;
-            foreach (int i in plainTools)
-            {
-                if (ToolY(i) > 100f && ToolY(i) < 700f && (from == 0 || (shift > 0f) == (ToolY(i) < ToolY(from))))
-                {
-                    from = i;
-                }
-            }
-            Play.Do("drag Tool" + from + " 75," + (int)Mathf.Clamp(ToolY(from) + shift, 10f, 790f));
-            Play.OpenToolBox();
-        }
-        Play.Do("tap Tool" + n);
-    }
-
     // The screen point of the world point; the laser's beam falls 50 pixels left of the finger.
     internal static string At(Vector3 world, float right = 0f)
     {
@@ -108,7 +80,7 @@ public class OrganTests
         ToLevel(HeartLevel);
         Heart heart = Play.Object("Organs/Heart").GetComponent<Heart>();
         Wounds.OpenAndMoveIn();
-        TakeTool(9);
+        Play.TakeTool(9);
         Assert.Equal("jiguang(Clone)", SelectTool.Instance.curTool.name);
 
         LaserAll(heart.gameObject);
@@ -124,11 +96,11 @@ public class OrganTests
         GameObject heart = Play.Object("Organs/Heart");
         Vector3 place = heart.transform.position;
         Wounds.OpenAndMoveIn();
-        TakeTool(9);
+        Play.TakeTool(9);
         LaserAll(heart);
         Assert.False(DataManager.Instance.isKeyStepFinish);
 
-        TakeTool(1);
+        Play.TakeTool(1);
         Assert.Equal("ZZHeart(Clone)", SelectTool.Instance.curTool.name);
         GameObject newHeart = SelectTool.Instance.curTool.transform.Find("Heart").gameObject;
         Play.Do("tap " + At(place));
@@ -148,7 +120,7 @@ public class OrganTests
         GameObject part = Play.Object("Liver/LiverMid");
         Vector3 start = part.transform.position;
         Wounds.OpenAndMoveIn();
-        TakeTool(13);
+        Play.TakeTool(13);
         Assert.Equal("Finger(Clone)", SelectTool.Instance.curTool.name);
 
         Play.Do("drag " + At(start) + " " + At(start + new Vector3(2f, 0f, 0f)));
@@ -187,7 +159,7 @@ public class OrganRuleTests
         Assert.Null(Play.Object("Organs/KidneyLeft/CutPoint"));   // nothing to cut on a healthy organ
 
         Wounds.OpenAndMoveIn();
-        OrganTests.TakeTool(9);
+        Play.TakeTool(9);
         for (int i = 0; i < 3; i++)
         {
             OrganTests.Laser(heart.transform.Find("CutPoint").gameObject);
@@ -216,7 +188,7 @@ public class OrganRuleTests
         Assert.Null(Play.Object("LungRight/LungRightMax").GetComponent<BadOrgan>());
 
         OrganTests.MoveInOver(lobe);    // the scalpel cannot open the lobe's target area: the ribs lie across it
-        OrganTests.TakeTool(9);
+        Play.TakeTool(9);
         OrganTests.Laser(lung.transform.Find("CutPoint").gameObject);
         Assert.Equal("Organs", lung.transform.parent.name);
         for (int i = 0; i < 4; i++)
@@ -238,7 +210,7 @@ public class OrganRuleTests
         GameObject kidney = Play.Object("Organs/KidneyLeft");
         Assert.Null(Play.Object("Organs/KidneyRight/CutPoint"));
         Wounds.OpenAndMoveIn();
-        OrganTests.TakeTool(9);
+        Play.TakeTool(9);
         OrganTests.Laser(kidney.transform.Find("CutPoint").gameObject);
         OrganTests.Laser(kidney.transform.Find("CutPoint").gameObject);
         Assert.Equal("Organs", kidney.transform.parent.name);
@@ -251,7 +223,7 @@ public class OrganRuleTests
         OrganTests.ToLevel(OtherLevel, DiseaseMgr.DiseaseType.KidneyRight_Change);
         kidney = Play.Object("Organs/KidneyRight");
         Wounds.OpenAndMoveIn();
-        OrganTests.TakeTool(9);
+        Play.TakeTool(9);
         OrganTests.LaserAll(kidney);
         Assert.True(OrganTests.ThrownOut(kidney));
         Assert.True(Bleeds("KidneyRight"));
@@ -264,7 +236,7 @@ public class OrganRuleTests
     {
         OrganTests.ToLevel(level);
         Wounds.OpenAndMoveIn();
-        OrganTests.TakeTool(9);
+        Play.TakeTool(9);
         Play.Do("tap CamMovBtn");
         Play.Do("wait 1");
         int bleeding = UIPlaying.Instance.LoseHealthVal;
@@ -281,7 +253,7 @@ public class OrganRuleTests
         OrganTests.ToLevel(HeartLevel);
         GameObject heart = Play.Object("Organs/Heart");
         Wounds.OpenAndMoveIn();
-        OrganTests.TakeTool(9);
+        Play.TakeTool(9);
         CutPoint begun = heart.transform.Find("CutPoint").GetComponent<CutPoint>();
         OrganTests.Laser(begun.gameObject, 1);
         Assert.True(heart.GetComponent<Heart>().CutTime > 0f);
@@ -297,7 +269,7 @@ public class OrganRuleTests
         GameObject heart = Play.Object("Organs/Heart");
         Vector3 place = heart.transform.position;
         Wounds.OpenAndMoveIn();
-        OrganTests.TakeTool(1);
+        Play.TakeTool(1);
         GameObject newHeart = SelectTool.Instance.curTool.transform.Find("Heart").gameObject;
         Play.Do("tap " + OrganTests.At(place));
         Play.Do("wait 1");
@@ -305,11 +277,11 @@ public class OrganRuleTests
         Assert.NotEqual(place, newHeart.transform.position);
         Assert.False(DataManager.Instance.isKeyStepFinish);
 
-        OrganTests.TakeTool(9);
+        Play.TakeTool(9);
         Heart oldHeart = heart.GetComponent<Heart>();
         OrganTests.LaserAll(heart);
         Assert.True(oldHeart.isCutOff);
-        OrganTests.TakeTool(1);
+        Play.TakeTool(1);
         newHeart = SelectTool.Instance.curTool.transform.Find("Heart").gameObject;
         Play.Do("tap " + OrganTests.At(place + new Vector3(0f, 0f, -5.5f)));
         Play.Do("wait 1");

@@ -32,7 +32,7 @@ public class PlainToolTests
     {
         OperationCamMov.Instance.CanMoveIn(Vector3.zero, new Vector3(1f, 15f, -6f), new Vector3(1f, 1f, -6f));
         Play.Do("wait 2");
-        OrganTests.TakeTool(Hammer);
+        Play.TakeTool(Hammer);
         SelectTool.Instance.patientBody.GetComponent<Collider>().enabled = false;
         Play.Do("tap TutorialBone/Bone3");
         Play.Do("tap " + Play.At(Wounds.Heart()));
@@ -78,7 +78,7 @@ public class PlainToolTests
         Play.ToSeenLevel(PlainLevel);
         MarkNum blood = HammerBlowOnTheHeart();
         Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
-        OrganTests.TakeTool(Spray);
+        Play.TakeTool(Spray);
         Assert.Equal("Spray(Clone)", SelectTool.Instance.curTool.name);
         SprayOn(Wounds.Heart());
         Assert.Equal(0f, blood.ceof);
@@ -134,7 +134,7 @@ public class PlainToolRuleTests
         Play.Do("tap " + Play.At(Wounds.Heart()));                     // a stab on the heart: a wrong cut's blood
         int bleeding = UIPlaying.Instance.LoseHealthVal;
         Assert.True(bleeding > 0);
-        OrganTests.TakeTool(PlainToolTests.Spray);
+        Play.TakeTool(PlainToolTests.Spray);
         PlainToolTests.SprayOn(Wounds.Heart());
         Assert.Equal(0f, SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>().ceof);
         Assert.Equal((int)UIPlaying.PlayGuideType.BloodClearFinish, UIPlaying.Instance.adviceIndex);

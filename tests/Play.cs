@@ -99,18 +99,30 @@ static class Play
             Do("tap ToolBox/Arrow");
     }
 
-    // Takes Tool`n` of the box, dragging the box up or down (by two cells) until it shows in the box's view; each drag
-    // also takes the tool it starts on. The first levels advise other tools first: the confirmation that asks so is
-    // answered yes, going on without the advice.
+    static float ToolY(int n)
+    {
+        return UICamera.mainCamera.WorldToScreenPoint(Object("Grid/Tool" + n).transform.position).y;
+    }
+
+    // Takes the tool of button ToolN, scrolling the tool box to it as a player does: a drag that scrolls the box
+    // also takes the tool it starts on (one that does nothing by itself), and the box is opened again where it
+    // closed. The first levels advise other tools first: the confirmation that asks so is answered yes.
     public static void TakeTool(int n)
     {
+        int[] plainTools = { 2, 3, 6, 7, 8, 9, 13 };
         OpenToolBox();
-        for (int k = 0; k < 8; k++)
+        while (ToolY(n) < 100f || ToolY(n) > 700f)
         {
-            float y = UICamera.mainCamera.WorldToScreenPoint(Object("Tool" + n).transform.position).y;
-            if (y > 100 && y < 600)
-                break;
-            Do(y < 100 ? "drag 75,140 75,420" : "drag 75,420 75,140");
+            float shift = 400f - ToolY(n);
+            int from = 0;
+            foreach (int i in plainTools)
+            {
+                if (ToolY(i) > 100f && ToolY(i) < 700f && (from == 0 || (shift > 0f) == (ToolY(i) < ToolY(from))))
+                {
+                    from = i;
+                }
+            }
+            Do("drag Tool" + from + " 75," + (int)Mathf.Clamp(ToolY(from) + shift, 10f, 790f));
             Do("tap SBConfirm/Frame/YesBtn");
             OpenToolBox();
         }

@@ -542,7 +542,7 @@ public class UIFinish : UIPanelFunc
             case 45:
             case 48:
                 {
-                    DiseaseMgr.Instance.curDiseaseType = (UnityEngine.Random.Range(0, 2) == 0) ? DiseaseMgr.DiseaseType.Kidney_CutAway : DiseaseMgr.DiseaseType.Kidney_Stitch;
+                    DiseaseMgr.Instance.curDiseaseType = ((UnityEngine.Random.Range(0, 2) == 0) ? DiseaseMgr.DiseaseType.KidneyLeft_Change : DiseaseMgr.DiseaseType.KidneyLeft_Excise) + UnityEngine.Random.Range(0, 2);
                     DiseaseMgr.Instance.patientIndex = 7;
                     break;
                 }

@@ -210,7 +210,7 @@ public class SingleLevel : MonoBehaviour {
             case 18:
             case 45:
             case 48:
-                DiseaseMgr.Instance.curDiseaseType = (UnityEngine.Random.Range(0, 2) == 0 ? DiseaseMgr.DiseaseType.Kidney_Change : DiseaseMgr.DiseaseType.Kidney_Excise);
+                DiseaseMgr.Instance.curDiseaseType = (UnityEngine.Random.Range(0, 2) == 0 ? DiseaseMgr.DiseaseType.KidneyLeft_Change : DiseaseMgr.DiseaseType.KidneyLeft_Excise) + UnityEngine.Random.Range(0, 2);
                 DiseaseMgr.Instance.patientIndex = 7;
                 break;
             case 14:

@@ -44,7 +44,7 @@ public class CutOrgan : ExpertBase
     }
 
     /// <summary>
-    /// 手术场景和病人身上还没有切开的切割点（切下的器官已在 throwContainer 中）
+    /// 手术场景和病人身上病变器官还没有切开的切割点（切下的器官已在 throwContainer 中）
     /// </summary>
     private CutPoint FindCutPoint()
     {
@@ -63,7 +63,7 @@ public class CutOrgan : ExpertBase
             return null;
         }
         CutPoint cutPoint = root.GetComponent<CutPoint>();
-        if (cutPoint != null)
+        if (cutPoint != null && cutPoint.organBaseScript.GetComponent<BadOrgan>() != null)
         {
             return cutPoint;
         }

@@ -810,6 +810,12 @@ public class SelectTool : MonoBehaviour
 			SetLayerRecursively (liver, LayerMask.NameToLayer ("Throw"));
 		}
 		
+		if (DataManager.Instance.curLevelIndex >= 0 && DiseaseMgr.Instance.curDiseaseType != DiseaseMgr.DiseaseType.Heart_Change
+			&& DiseaseMgr.Instance.curDiseaseType.ToString ().EndsWith ("_Change")) {
+			//the new organ of the level in the heart's place, first in the sorted list
+			toolList [0].GetComponent<GenerateToolByName> ().toolName = DiseaseMgr.Instance.curDiseaseType.ToString ().Replace ("_Change", "");
+		}
+		
 		posIndex=0;
 		anesthesiaPosList=new List<Vector3>();
 		disinfPosIndex=0;

@@ -1,12 +1,5 @@
-using UnityEngine;
-
-/// <summary>
-/// On a bone of the chest that is held fast to the body (its rigidbody kinematic) until the hammer breaks it loose
-/// </summary>
-public class BoneConnect : MonoBehaviour
-{
-    public void OnBoneBreak()
-    {
+public class BoneConnect : UnityEngine.MonoBehaviour {
+    public void OnBoneBreak() {
         rigidbody.isKinematic = false;
     }
 }

@@ -1,69 +1,30 @@
-using UnityEngine;
-
-/// <summary>
-/// Base of the tool scripts: ToolFunMgr calls ToolBegin when the tool comes, ToolSelfFunction every frame and
-/// ToolFunction while the player's touch works on the patient; CheckOperate judges an operation and punishes it
-/// </summary>
-public class ToolInterface : MonoBehaviour
-{
-    /// <summary>
-    /// The layers the tool works on
-    /// </summary>
-    protected LayerMask toolOperateLayer;
-
-    public virtual void ToolBegin()
-    {
+public class ToolInterface : UnityEngine.MonoBehaviour {
+    protected UnityEngine.LayerMask toolOperateLayer;
+    public virtual void ToolBegin() {
     }
-
-    public virtual void ToolFunction()
-    {
+    public virtual void ToolFunction() {
     }
-
-    public virtual void ToolSelfFunction()
-    {
+    public virtual void ToolSelfFunction() {
     }
-
-    protected virtual bool IsRightOperate()
-    {
+    protected virtual bool IsRightOperate() {
         return false;
     }
-
-    protected virtual bool IsBadOperate()
-    {
+    protected virtual bool IsBadOperate() {
         return false;
     }
-
-    /// <summary>
-    /// What even a right operation costs the patient
-    /// </summary>
-    protected virtual void RightOptPunish()
-    {
+    protected virtual void RightOptPunish() {
     }
-
-    /// <summary>
-    /// What a wrong operation costs the patient
-    /// </summary>
-    protected virtual void WrongOptPunish()
-    {
+    protected virtual void WrongOptPunish() {
     }
-
-    protected void CheckOperate()
-    {
-        if (IsRightOperate())
-        {
+    protected void CheckOperate() {
+        if(IsRightOperate()) {
             RightOptPunish();
         }
-        else if (IsBadOperate())
-        {
+        else if(IsBadOperate()) {
             WrongOptPunish();
         }
     }
-
-    /// <summary>
-    /// The ray through the point of cam1's view where pos is seen, in cam2's view
-    /// </summary>
-    protected Ray ChangeRayFromCam1ToCam2(Camera cam1, Camera cam2, Vector3 pos)
-    {
+    protected UnityEngine.Ray ChangeRayFromCam1ToCam2(UnityEngine.Camera cam1, UnityEngine.Camera cam2, UnityEngine.Vector3 pos) {
         return cam2.ScreenPointToRay(cam1.WorldToScreenPoint(pos));
     }
 }

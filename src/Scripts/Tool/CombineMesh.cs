@@ -2,13 +2,11 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Draws the pieces laid under it as one mesh (the burn line the laser leaves)
+/// 把子物体的网格合成一个网格（激光留下的烧痕）
 /// </summary>
-public class CombineMesh : MonoBehaviour
-{
+public class CombineMesh : MonoBehaviour {
     /// <summary>
-    /// Adds the meshes of the active children to this object's mesh, drawn with mat, and hides them; when the line
-    /// is finished the hidden pieces are destroyed
+    /// 把激活的子物体网格并入自身网格（用mat绘制）并隐藏它们；isFinish时删除已隐藏的子物体
     /// </summary>
     public void CombineChildMesh(Material mat, bool isFinish)
     {

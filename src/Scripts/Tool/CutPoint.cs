@@ -1,17 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// A point where the laser cuts its organ loose. Each point takes an equal share of the organ's cutting time;
-/// a point cut through counts on its organ and is gone
+/// 激光切割器官的切割点：每个点平分器官的切割时间，切断后计入器官的切割点数并删除
 /// </summary>
-public class CutPoint : MonoBehaviour
-{
+public class CutPoint : MonoBehaviour {
     public OrganBase organBaseScript;
 
     private float cutTime;
 
     /// <summary>
-    /// How long the laser has cut here; the organ's CutTime shows the cutting done on all its points
+    /// 激光在该点的切割时间；器官的CutTime为所有切割点的切割进度
     /// </summary>
     public float CutTime
     {
@@ -49,7 +47,7 @@ public class CutPoint : MonoBehaviour
     }
 
     /// <summary>
-    /// The laser time this point takes
+    /// 每个切割点所需的激光时间
     /// </summary>
     private float ShareTime
     {

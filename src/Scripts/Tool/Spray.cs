@@ -3,8 +3,7 @@ using UnityEngine;
 /// <summary>
 /// 止血喷雾：按住喷，冲掉错误操作流出的血（WrongBloodMgr，MarkNum）；松开后还没冲掉的血照常流
 /// </summary>
-public class Spray : ToolInterface
-{
+public class Spray : ToolInterface {
     Ray ray;
     RaycastHit hit;
 

@@ -4,8 +4,7 @@ using UnityEngine;
 /// 棉球镊子（消毒）：在病人身上擦过的地方记为已消毒，在消毒过的地方下刀，病人伤得更轻；
 /// 第一次拿起时画出要消毒的目标区域，切口切中目标后由UIPlaying隐藏；
 /// </summary>
-public class TweezersCutton : ToolInterface
-{
+public class TweezersCutton : ToolInterface {
     public static GameObject medicineContainer;
     public static GameObject tarArea;
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The prefabs "Sound" and "Music": one child AudioSource per AudioManager.AudioType, named by the type,
-/// its clip loaded from Resources/<ClipPath><type>
+/// 预制体Sound和Music：每个AudioManager.AudioType一个子物体AudioSource，以类型命名，
+/// 音频从Resources/<ClipPath><type>加载
 /// </summary>
 public abstract class AudioPlay : MonoBehaviour
 {
@@ -30,7 +30,7 @@ public abstract class AudioPlay : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops every source but the one given
+    /// 停止除except以外的所有音源
     /// </summary>
     protected void StopAll(AudioSource except)
     {
@@ -54,7 +54,7 @@ public abstract class AudioPlay : MonoBehaviour
     }
 
     /// <summary>
-    /// Applies a volume of the settings to every source; a volume near 0 mutes
+    /// 把设置中的音量应用到所有音源；音量接近0时静音
     /// </summary>
     protected void SetVolum(float volum)
     {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The background music (prefab "Music"): one music plays at a time
+/// 背景音乐（预制体Music）：同时只播放一首
 /// </summary>
 public class MusicPlay : AudioPlay
 {

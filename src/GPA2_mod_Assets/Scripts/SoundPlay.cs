@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The sound effects (prefab "Sound")
+/// 音效（预制体Sound）
 /// </summary>
 public class SoundPlay : AudioPlay
 {

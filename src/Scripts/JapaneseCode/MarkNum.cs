@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// On the blood of an operation inside the body: num is the bleeding it stands for, ceof how much of the blood is
-/// left (1 down to 0 as the spray washes it), isHammer whether the hammer made it. A scalpel's bleeding stops when its
-/// wound is sutured; a hammer's blood has no wound to suture, so washing it away stops its bleeding
+/// 体内手术的血：num为其代表的失血量，ceof为剩下的血（喷雾冲洗时从1降到0），
+/// isHammer表示是否由锤子造成。手术刀造成的出血在缝合伤口后停止，
+/// 锤子的血没有伤口可缝，冲掉后出血停止
 /// </summary>
 public class MarkNum : MonoBehaviour
 {
@@ -12,7 +12,7 @@ public class MarkNum : MonoBehaviour
     public float ceof;
 
     /// <summary>
-    /// Seconds of spray that wash a blood away
+    /// 冲掉一处血需要喷的秒数
     /// </summary>
     const float WashTime = 1f;
 
@@ -22,7 +22,7 @@ public class MarkNum : MonoBehaviour
     }
 
     /// <summary>
-    /// The spray is on this blood for a frame: less of it is left; washed away, it stops
+    /// 喷雾在这处血上喷了一帧：血减少；冲掉后停止出血
     /// </summary>
     public void SetCeof()
     {

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Receives NGUI's touch messages (OnPress, OnClick, OnDrag, sent by name to the touched object).
-/// ButtonBase hands them to its delegates, which carry the same names.
+/// 接收NGUI发给被触摸物体的消息（OnPress、OnClick、OnDrag），
+/// 由ButtonBase交给同名的委托
 /// </summary>
 public abstract class ButtonMessageReceiver : MonoBehaviour
 {
@@ -27,7 +27,7 @@ public abstract class ButtonMessageReceiver : MonoBehaviour
 }
 
 /// <summary>
-/// The game's button: a widget with a collider; callers set OnClick / OnPress / OnDrag and call Init
+/// 游戏的按钮：带碰撞体的控件；调用者设置OnClick / OnPress / OnDrag并调用Init
 /// </summary>
 public class ButtonBase : ButtonMessageReceiver
 {
@@ -40,16 +40,16 @@ public class ButtonBase : ButtonMessageReceiver
 
     public int index;
     /// <summary>
-    /// An inactive button ignores touches (greyed-out tool and camera buttons)
+    /// 不可用的按钮不响应触摸（变灰的工具和摄像机按钮）
     /// </summary>
     public bool isActive = true;
     /// <summary>
-    /// The finger is down on the button
+    /// 手指按在按钮上
     /// </summary>
     public bool m_ButtonIsPressed;
 
     const float PressedScale = 0.9f;
-    // A single-click button ignores clicks for this many frames after one
+    // 单击按钮点击后在这些帧内不再响应点击
     const int ClickLockFrames = 15;
 
     bool scaleOnPress;
@@ -60,9 +60,9 @@ public class ButtonBase : ButtonMessageReceiver
     bool isScaled;
     int clickLock;
 
-    /// <param name="scaleOnPress">shrinks while pressed (small icon buttons)</param>
-    /// <param name="playSound">plays the button sound on click (buttons that don't open a panel)</param>
-    /// <param name="singleClick">a quick second click is ignored (scene loads, purchases, tutorial steps)</param>
+    /// <param name="scaleOnPress">按下时缩小（小图标按钮）</param>
+    /// <param name="playSound">点击时播放按钮音效（不打开面板的按钮）</param>
+    /// <param name="singleClick">忽略紧接着的第二次点击（加载场景、购买、教程步骤）</param>
     public void Init(bool scaleOnPress = false, bool playSound = false, bool singleClick = false)
     {
         this.scaleOnPress = scaleOnPress;

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The operation camera: looks down on the patient, moves in to an opened wound and out again,
-/// pans with one finger while out and zooms with two while in
+/// 手术摄像机：俯视病人，推进到切开的伤口并退出；
+/// 在外面时单指平移，在里面时双指缩放
 /// </summary>
 public class OperationCamMov : MonoBehaviour
 {
@@ -24,11 +24,11 @@ public class OperationCamMov : MonoBehaviour
     public bool isIn;
     public bool isMoving;
     /// <summary>
-    /// Dark mask around the operation area, shown while the camera is in
+    /// 手术区域周围的暗色遮罩，摄像机推进后显示
     /// </summary>
     public GameObject maskGo;
     /// <summary>
-    /// Turn of the view about its axis when it moves in, so that the wound lies across the screen
+    /// 推进时视角绕自身轴旋转的角度，使伤口横在屏幕上
     /// </summary>
     public float moveInZAngle;
     public float movDuration = 1f;
@@ -70,7 +70,7 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves in over the wound: to tarPos, looking down on midPos
+    /// 推进到伤口上方：移动到tarPos，俯视midPos
     /// </summary>
     public void CanMoveIn(Vector3 startPos, Vector3 tarPos, Vector3 midPos)
     {
@@ -88,7 +88,7 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves back out to where the camera came in from
+    /// 退回到推进前的位置
     /// </summary>
     public void CanMoveOut()
     {
@@ -162,7 +162,7 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// Ex. 1 ends once the camera is in the opened patient: the nurse praises the open cut, and a tap on her ends the level
+    /// 教程Ex. 1：摄像机进入切开的病人后，护士称赞切口，点击护士结束关卡
     /// </summary>
     void TutorialGetInFinish()
     {
@@ -176,7 +176,7 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// One finger on the patient with no tool in hand moves the view over him
+    /// 没有拿工具时，单指在病人身上移动视角
     /// </summary>
     void Pan(Touch touch)
     {
@@ -190,7 +190,7 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// Two fingers apart or together bring the camera nearer to or farther from the wound
+    /// 双指张开或合拢，摄像机靠近或远离伤口
     /// </summary>
     void Zoom(Touch touch0, Touch touch1)
     {
@@ -237,7 +237,7 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// Whether the camera may move in and out; a tool that sets the camera itself turns it off meanwhile
+    /// 摄像机是否可以推进和退出；自己控制摄像机的工具在使用时关闭它
     /// </summary>
     public void SetMovBackState(bool b)
     {
@@ -250,7 +250,7 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// Where the camera goes back to when it moves out
+    /// 摄像机退出时回到的位置
     /// </summary>
     public void SetTarMovOutPos(Vector3 pos, bool b)
     {

@@ -1,11 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// On each tool prefab: drives its tool script while the tool is in hand (SelectTool enables it)
+/// 每个工具预制体上：工具在手上时驱动其工具脚本（由SelectTool启用）
 /// </summary>
 public class ToolFunMgr : MonoBehaviour
 {
-    // Same numbering as UIPlaying.OperateDescriptin: TutorialStep.txt and TutorialDescription.txt are read side by side.
+    // 与UIPlaying.OperateDescriptin编号相同：TutorialStep.txt和TutorialDescription.txt对照读取
     public enum ToolType
     {
         Tweezers = 1,
@@ -33,7 +33,7 @@ public class ToolFunMgr : MonoBehaviour
 
     ToolInterface toolScript;
     /// <summary>
-    /// The current touch began on a button of the UI, not on the patient
+    /// 当前触摸开始于UI按钮上，而不是病人身上
     /// </summary>
     bool isTouchOnUI;
 
@@ -60,12 +60,12 @@ public class ToolFunMgr : MonoBehaviour
         {
             toolScript.ToolFunction();
         }
-        // After ToolFunction: what a tool keeps here is the last frame's for its next ToolFunction (HeartTool's lastCanToolUsed)
+        // 在ToolFunction之后：工具在这里保存上一帧的状态，供下一次ToolFunction使用（HeartTool的lastCanToolUsed）
         toolScript.ToolSelfFunction();
     }
 
     /// <summary>
-    /// Whether a touch there lands on a button of the UI rather than on the operating area behind it
+    /// 该位置的触摸是否落在UI按钮上，而不是后面的手术区域
     /// </summary>
     public static bool IsOnUI(Vector2 screenPos)
     {

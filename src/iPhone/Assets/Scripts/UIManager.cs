@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Opens and closes the UI panels (prefabs UIPanel/<type>), keeps their depths, and loads scenes through the Loading scene
+/// 打开和关闭UI面板（预制体UIPanel/<type>），管理其深度，并通过Loading场景加载场景
 /// </summary>
 public class UIManager : MonoBehaviour
 {
@@ -36,17 +36,17 @@ public class UIManager : MonoBehaviour
 
     public static UIManager Instance;
 
-    // The scenes in build order
+    // 按build顺序排列的场景
     static readonly string[] ScenceNames = { "FirstLoading", "MainUI", "Loading", "OperationScence", "CTRoom", "BattleFieldHospital", "ElevatorScence", "Ambulance" };
     const int LoadingScenceIndex = 2;
 
     const string PanelPath = "UIPanel/";
     const string DisablePanelName = "Disable";
-    // Pop-up panels are 2 apart: a panel's scroll view takes its depth + 1
+    // 弹出面板的深度间隔为2：面板的滚动视图占用其深度+1
     const int PanelDepthStep = 2;
 
     /// <summary>
-    /// The open pop-up panels (not the main panel MainTable/Playing nor the tutorials), the last one on top
+    /// 打开的弹出面板（不含主面板MainTable/Playing和教程），最后一个在最上面
     /// </summary>
     public List<UIPanelFunc> panelList = new List<UIPanelFunc>();
 
@@ -54,20 +54,20 @@ public class UIManager : MonoBehaviour
     public System.Action OnDisablePanel;
 
     /// <summary>
-    /// Build index of the scene the Loading scene loads
+    /// Loading场景要加载的场景的build序号
     /// </summary>
     public int loadLevel;
 
-    UIPanelFunc mainPanel;                                          // MainTable or Playing
-    List<UIPanelFunc> guideList = new List<UIPanelFunc>();          // Tutorial, SBTutorial
-    UIPanel disablePanel;                                           // full-screen panel that blocks touches below its depth
+    UIPanelFunc mainPanel; //MainTable或Playing
+    List<UIPanelFunc> guideList = new List<UIPanelFunc>(); //Tutorial、SBTutorial
+    UIPanel disablePanel; //全屏面板，屏蔽其深度以下的触摸
     UIRoot curRoot;
 
     void Awake()
     {
         if (Instance != null && Instance != this)
         {
-            // MainUI entered again: its managers are already alive
+            // 再次进入MainUI：管理器已经存在
             Destroy(gameObject);
             return;
         }
@@ -77,7 +77,7 @@ public class UIManager : MonoBehaviour
 
     void Update()
     {
-        // A new scene's UI is up: open that scene's main panel
+        // 新场景的UI已加载：打开该场景的主面板
         if (UIRoot.list.Count == 0 || UIRoot.list[0] == curRoot)
         {
             return;
@@ -153,7 +153,7 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Depth of the top pop-up panel, or of the main panel when none is open
+    /// 最上层弹出面板的深度，没有弹出面板时为主面板的深度
     /// </summary>
     int TopDepth
     {
@@ -218,7 +218,7 @@ public class UIManager : MonoBehaviour
         }
         else if (IsGuidePanel(type))
         {
-            // Tutorials lie above the main panel and below the pop-ups; they raise themselves when needed
+            // 教程在主面板之上、弹出面板之下；需要时自己提高深度
             panel.Depth = TopDepth + 1;
             guideList.Add(panel);
         }
@@ -260,7 +260,7 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Blocks touches on the panels below this depth (a negative depth blocks nothing)
+    /// 屏蔽该深度以下面板的触摸（负数不屏蔽）
     /// </summary>
     public void SetDisableDepth(int depth)
     {
@@ -303,7 +303,7 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads a scene through the Loading scene
+    /// 通过Loading场景加载场景
     /// </summary>
     public void LoadScence(string sceneName)
     {

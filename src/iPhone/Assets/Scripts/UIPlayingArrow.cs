@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// The arrow of the tool box: a tap slides the tool box out, with the advice of the level's next step, or back;
-/// it hides by itself when a tool is taken
+/// 工具箱的箭头：点击滑出工具箱并显示关卡下一步的提示，或收回工具箱；
+/// 拿起工具时自动收回
 /// </summary>
 public class UIPlayingArrow : MonoBehaviour
 {
     /// <summary>
-    /// Slides the tool box: from is hidden, to is shown
+    /// 滑动工具箱：from为隐藏，to为显示
     /// </summary>
     public TweenPosition toolBoxTween;
     public bool isShown = true;

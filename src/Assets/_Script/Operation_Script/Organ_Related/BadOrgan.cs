@@ -1,9 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Marks the organ the operation is on: its dark material darkens and clears in turn. The bad organs share that
-/// material, so the first of them takes the control of the darkening (getCurDarkCtl) and drives it alone
-/// </summary>
 public class BadOrgan : MonoBehaviour
 {
 	public static bool getCurDarkCtl;

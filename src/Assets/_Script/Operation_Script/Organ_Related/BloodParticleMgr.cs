@@ -1,16 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/// <summary>
-/// The blood that spurts where an organ was cut away, one particle system for each place
-/// </summary>
 public class BloodParticleMgr : MonoBehaviour
 {
 	public static BloodParticleMgr Instance;
 
-	/// <summary>
-	/// Indexed by BloodType
-	/// </summary>
 	public ParticleSystem[] bloodParticles;
 
 	public enum BloodType
@@ -52,9 +46,6 @@ public class BloodParticleMgr : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Stops all the blood of the operation: the organs' and that of wrong operations
-	/// </summary>
 	public void StopAllBlood ()
 	{
 		List<ParticleSystem> bloodList = SelectTool.Instance.bloodParticleList;

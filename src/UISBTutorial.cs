@@ -100,7 +100,10 @@ public class UISBTutorial : UIPanelFunc {
     
 
     }
-    public enum AdviceType { CancelRotation = 4 }
+    public enum AdviceType
+    {
+        CancelRotation = 4
+    }
 
     protected override void PanelAwake() {
         if (Instance == null) {

@@ -36,9 +36,22 @@ public class DiseaseMgr : MonoBehaviour {
 		LegRight_Amputation,
 		ForeignBody,
 		Dachang_ForeignBody,
-		Kidney_CutAway, Kidney_Stitch, Uterus_Excise, Ovary_Excise, Bladder_Exicse_Urethra, Rection_Exicse_Urethra, BoneMarrow_Sample, BoneFracture_Setup,
-		Kidney_Change, Kidney_Excise, Bone_Change, Bone_Excise, Artery_Change, Vein_Change, lIntestine_Transplant, sIntestine_Transplant,
-		HeartLeft_Cure
+		Kidney_CutAway,
+		Kidney_Stitch,
+		Uterus_Excise,
+		Ovary_Excise,
+		Bladder_Exicse_Urethra,
+		Rection_Exicse_Urethra,
+		BoneMarrow_Sample,
+		BoneFracture_Setup,
+		Kidney_Change,
+		Kidney_Excise,
+		Bone_Change,
+		Bone_Excise,
+		Artery_Change,
+		Vein_Change,
+		lIntestine_Transplant,
+		sIntestine_Transplant
 	}
 
 	public DiseaseType curDiseaseType;

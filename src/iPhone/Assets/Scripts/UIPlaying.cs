@@ -277,7 +277,11 @@ public class UIPlaying : UIPanelFunc
         Expert = 4,
         Null = 5
     }
-    public enum PlayGuideType { Cell = 0, BloodClearFinish = 8 }
+    public enum PlayGuideType
+    {
+        Cell = 0,
+        BloodClearFinish = 8
+    }
     public delegate void OnCamBtnClick(Vector3 startPos, Vector3 tarPos, Vector3 midPos);
     public event OnCamBtnClick OnMovInBtnClick;
     public delegate void OnCamOutBtnClick();

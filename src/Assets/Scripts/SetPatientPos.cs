@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// On each patient prefab: lays the patient where the scene's reference patient lies, and gives the outline of
-/// its operation area in its own space (up, down, left, right, centre), as SelectTool reads it
+/// 每个病人预制体上：把病人放到场景中参照病人的位置，并给出其手术区域在自身空间中的范围（上、下、左、右、中心），供SelectTool读取
 /// </summary>
 public class SetPatientPos : MonoBehaviour
 {
@@ -10,10 +9,6 @@ public class SetPatientPos : MonoBehaviour
 
 	void Start ()
 	{
-		if (SelectTool.Instance == null || SelectTool.Instance.comPatientBody == null)
-		{
-			return;
-		}
 		Transform com = SelectTool.Instance.comPatientBody.transform;
 		transform.position = com.position;
 		transform.rotation = com.rotation;

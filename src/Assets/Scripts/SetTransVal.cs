@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Makes a target area's colour beat in and out, so that the player sees where to work
+/// 目标区域的颜色忽明忽暗地闪动，提示玩家操作的位置
 /// </summary>
 public class SetTransVal : MonoBehaviour
 {
@@ -10,10 +10,6 @@ public class SetTransVal : MonoBehaviour
 
 	void Update ()
 	{
-		if (renderer == null || renderer.material == null)
-		{
-			return;
-		}
 		Color col = renderer.material.color;
 		col.a = Mathf.Lerp (minAlpha, 1f, (Mathf.Sin (Time.time * speed) + 1f) * 0.5f);
 		renderer.material.color = col;

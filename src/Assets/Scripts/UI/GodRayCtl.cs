@@ -1,16 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// The light of the bombs over the battlefield hospital; it stops with the level
+/// 战地医院上空炸弹的光，关卡结束时停止
 /// </summary>
 public class GodRayCtl : MonoBehaviour
 {
     public void GodRayStop()
     {
-        if (animation != null)
-        {
-            animation.Stop();
-        }
+        animation.Stop();
         gameObject.SetActiveRecursively(false);
     }
 }

@@ -169,18 +169,7 @@ public class UIManager : MonoBehaviour
 
     GameObject CreateUnderRoot(string name)
     {
-        if (UIRoot.list.Count == 0)
-        {
-            Debug.LogError("UIManager: no UIRoot for " + name);
-            return null;
-        }
-        Object prb = Resources.Load(PanelPath + name);
-        if (prb == null)
-        {
-            Debug.LogError("UIManager: no panel " + PanelPath + name);
-            return null;
-        }
-        GameObject go = Instantiate(prb) as GameObject;
+        GameObject go = Instantiate(Resources.Load(PanelPath + name)) as GameObject;
         go.name = name;
         Transform t = go.transform;
         Vector3 pos = t.localPosition;
@@ -197,18 +186,7 @@ public class UIManager : MonoBehaviour
         {
             return;
         }
-        GameObject go = CreateUnderRoot(type.ToString());
-        if (go == null)
-        {
-            return;
-        }
-        UIPanelFunc panel = go.GetComponent<UIPanelFunc>();
-        if (panel == null)
-        {
-            Debug.LogError("UIManager: no UIPanelFunc on " + type);
-            Destroy(go);
-            return;
-        }
+        UIPanelFunc panel = CreateUnderRoot(type.ToString()).GetComponent<UIPanelFunc>();
         panel.curPanelType = type;
 
         if (IsMainPanel(type))
@@ -266,12 +244,7 @@ public class UIManager : MonoBehaviour
     {
         if (disablePanel == null)
         {
-            GameObject go = CreateUnderRoot(DisablePanelName);
-            if (go == null)
-            {
-                return;
-            }
-            disablePanel = go.GetComponent<UIPanel>();
+            disablePanel = CreateUnderRoot(DisablePanelName).GetComponent<UIPanel>();
         }
         disablePanel.depth = depth;
     }
@@ -307,13 +280,7 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void LoadScence(string sceneName)
     {
-        int index = System.Array.IndexOf(ScenceNames, sceneName);
-        if (index < 0)
-        {
-            Debug.LogError("UIManager: unknown scence " + sceneName);
-            return;
-        }
-        loadLevel = index;
+        loadLevel = System.Array.IndexOf(ScenceNames, sceneName);
         Application.LoadLevelAsync(ScenceNames[LoadingScenceIndex]);
     }
 }

@@ -32,18 +32,10 @@ public class BloodParticleMgr : MonoBehaviour
 
 	public void EnableOrganBleeding (BloodType type)
 	{
-		int index = (int)type;
-		if (bloodParticles == null || index >= bloodParticles.Length || bloodParticles [index] == null)
-		{
-			return;
-		}
-		ParticleSystem blood = bloodParticles [index];
+		ParticleSystem blood = bloodParticles [(int)type];
 		blood.gameObject.active = true;
 		blood.enableEmission = !DataManager.Instance.IsLowPerformance;
-		if (SelectTool.Instance != null && SelectTool.Instance.bloodParticleList != null)
-		{
-			SelectTool.Instance.bloodParticleList.Add (blood);
-		}
+		SelectTool.Instance.bloodParticleList.Add (blood);
 	}
 
 	public void StopAllBlood ()

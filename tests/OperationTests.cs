@@ -80,6 +80,18 @@ public class OperationTests
         Assert.False(cam.isIn);
         Assert.Equal(outPos, cam.transform.position);
         Assert.False(cam.maskGo.active);
+
+        // The angle the expert sets is where the next move in starts and turns from; the move out comes back as before
+        Vector3 outAngle = cam.transform.eulerAngles;
+        cam.SetStartMovInAngle(new Vector3(60f, 90f, 0f));
+        cam.CanMoveIn(Vector3.zero, new Vector3(1f, 15f, -6f), new Vector3(1f, 1f, -6f));
+        Play.Do("wait 0.04");
+        Assert.InRange(cam.transform.eulerAngles.x, 60f, 62f);
+        Play.Do("wait 2");
+        Assert.InRange(cam.transform.eulerAngles.y, 89.9f, 90.1f);
+        cam.CanMoveOut();
+        Play.Do("wait 2");
+        Assert.InRange(cam.transform.eulerAngles.y, outAngle.y - 0.1f, outAngle.y + 0.1f);
     }
 
     [Fact]

@@ -42,6 +42,8 @@ public class OperationCamMov : MonoBehaviour
 
     Vector3 movOutPos;
     Vector3 movOutAngle;
+    Vector3 startMovInAngle;
+    bool hasStartMovInAngle;
     Vector3 fromPos;
     Vector3 toPos;
     Vector3 fromAngle;
@@ -80,11 +82,17 @@ public class OperationCamMov : MonoBehaviour
         }
         movOutPos = transform.position;
         movOutAngle = transform.eulerAngles;
+        if (!hasStartMovInAngle)
+        {
+            startMovInAngle = movOutAngle;
+        }
+        hasStartMovInAngle = false;
         lookPos = midPos;
         toPos = new Vector3(midPos.x, tarPos.y, midPos.z);
-        toAngle = new Vector3(90f, movOutAngle.y + moveInZAngle, 0f);
+        toAngle = new Vector3(90f, startMovInAngle.y + moveInZAngle, 0f);
         scale = 1f;
         StartMov(true);
+        fromAngle = startMovInAngle;
     }
 
     /// <summary>
@@ -244,9 +252,13 @@ public class OperationCamMov : MonoBehaviour
         canMovBack = b;
     }
 
+    /// <summary>
+    /// 下一次推进开始时的角度
+    /// </summary>
     public void SetStartMovInAngle(Vector3 angle)
     {
-        movOutAngle = angle;
+        startMovInAngle = angle;
+        hasStartMovInAngle = true;
     }
 
     /// <summary>

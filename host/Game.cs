@@ -14,6 +14,8 @@ public static class Game
 
     const int SettleFrames = 10;   // frames run after an action so that its result shows
     const int DragFrames = 10;     // frames a drag takes to move from one point to the other
+    const float FingerGap = 20f;   // pixels from the point to each finger where a spread starts and a pinch ends
+    const float FingerMove = 200f; // pixels each finger moves in a spread or a pinch
 
     // Starts the game afresh at scene 0; dataDir (if any) holds the saved game.
     public static void Start(string dataDir)
@@ -44,6 +46,11 @@ public static class Game
                 if (words.Length != 3) { output.AppendLine("usage: drag PATH PATH"); break; }
                 Drag(words[1], words[2], output);
                 break;
+            case "spread":
+            case "pinch":
+                if (words.Length != 2) { output.AppendLine("usage: " + words[0] + " PATH"); break; }
+                TwoFingers(words[1], words[0] == "spread", output);
+                break;
             case "back":
                 Driver.KeyUp(KeyCode.Escape);
                 Driver.Step(1 + SettleFrames);
@@ -64,7 +71,7 @@ public static class Game
                 Application.Quit();
                 break;
             default:
-                output.AppendLine("unknown action: " + words[0] + " (tap PATH, drag PATH PATH, back, wait SECONDS, show, quit)");
+                output.AppendLine("unknown action: " + words[0] + " (tap PATH, drag PATH PATH, spread PATH, pinch PATH, back, wait SECONDS, show, quit)");
                 break;
         }
         return output.ToString();
@@ -197,6 +204,26 @@ public static class Game
         }
         Driver.Touch(to.Value, TouchPhase.Ended, Vector2.zero);
         Driver.Step(1 + SettleFrames);
+    }
+
+    // Two fingers on either side of the point, side by side, move apart (a spread) or together (a pinch).
+    static void TwoFingers(string path, bool apart, StringBuilder output)
+    {
+        Camera cam;
+        Vector2? point = ScreenPointOf(path, output, out cam);
+        if (point == null) return;
+        float step = FingerMove / DragFrames * (apart ? 1f : -1f);
+        float gap = apart ? FingerGap : FingerGap + FingerMove;
+        for (int i = 0; i <= DragFrames; i++)
+        {
+            TouchPhase phase = i == 0 ? TouchPhase.Began : i == DragFrames ? TouchPhase.Ended : TouchPhase.Moved;
+            Vector2 delta = i == 0 ? Vector2.zero : new Vector2(step, 0f);
+            float d = gap + step * i;
+            Driver.Touch(point.Value - new Vector2(d, 0f), phase, Vector2.zero - delta);
+            Driver.Touch(point.Value + new Vector2(d, 0f), phase, delta);
+            Driver.Step();
+        }
+        Driver.Step(SettleFrames);
     }
 
     // ---- the screen ----

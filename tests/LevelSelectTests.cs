@@ -71,4 +71,17 @@ public class LevelSelectTests
         Assert.Contains("Page1/Level2/Lock", screen);
         Assert.Equal(100, DataManager.Instance.CashNum);
     }
+
+    [Fact]
+    public void ADragThatTurnsThePageClicksNoLevelItStartsOn()
+    {
+        AtLevels();
+        Play.Do("drag Page1/Level3 20,400");
+        Assert.DoesNotContain("panel UIRoot/Notice", Play.Do("show"));
+        Play.Do("drag Page1/Level0 20,400");
+        Play.Do("wait 2");
+        Assert.Equal("MainUI", Application.loadedLevelName);
+        Assert.Equal(DataManager.MaxEnergyNum, DataManager.Instance.EnergyNum);
+        Assert.Contains("Page1/Level0/IndexLabel \"No. 4\"", Play.Do("show"));    // the next page
+    }
 }

@@ -104,18 +104,16 @@ static class Play
         return UICamera.mainCamera.WorldToScreenPoint(Object("Grid/Tool" + n).transform.position).y;
     }
 
-    // Takes the tool of button ToolN, scrolling the tool box to it as a player does: a drag that scrolls the box
-    // also takes the tool it starts on (one that does nothing by itself), and the box is opened again where it
-    // closed. The first levels advise other tools first: the confirmation that asks so is answered yes.
+    // Takes the tool of button ToolN, scrolling the tool box to it as a player does, with a drag that starts on a
+    // tool on screen. The first levels advise other tools first: the confirmation that asks so is answered yes.
     public static void TakeTool(int n)
     {
-        int[] plainTools = { 2, 3, 6, 7, 8, 9, 13 };
         OpenToolBox();
         while (ToolY(n) < 100f || ToolY(n) > 700f)
         {
             float shift = 400f - ToolY(n);
             int from = 0;
-            foreach (int i in plainTools)
+            for (int i = 1; Object("Grid/Tool" + i) != null; i++)
             {
                 if (ToolY(i) > 100f && ToolY(i) < 700f && (from == 0 || (shift > 0f) == (ToolY(i) < ToolY(from))))
                 {
@@ -123,8 +121,6 @@ static class Play
                 }
             }
             Do("drag Tool" + from + " 75," + (int)Mathf.Clamp(ToolY(from) + shift, 10f, 790f));
-            Do("tap SBConfirm/Frame/YesBtn");
-            OpenToolBox();
         }
         Do("tap Tool" + n);
         Do("tap SBConfirm/Frame/YesBtn");

@@ -88,7 +88,7 @@ public class WoundToolTests
         Wounds.Retract(wound);
         Assert.True(wound.isRetracted);
         Assert.Equal(25, UIPlaying.Instance.LoseHealthVal);               // taking hold costs 5 bleeding, 10 health
-        Assert.InRange(UIPlaying.Instance.CurHalth, health - 10f - 25f * 3f, health - 10f - 20f * 1f);
+        Assert.InRange(UIPlaying.Instance.CurHalth, health - 10f - 25f * 4f, health - 10f - 20f * 1f);
 
         OperationCamMov cam = OperationCamMov.Instance;
         Vector3 outPos = cam.transform.position;
@@ -99,6 +99,13 @@ public class WoundToolTests
         Assert.Equal(centre.z, cam.transform.position.z, 3);
         Assert.Equal(UIPlaying.Instance.camTarPos.y, cam.transform.position.y, 3);
         Assert.True(cam.transform.position.y < outPos.y);
+
+        // Two fingers together take the camera back from the wound, apart bring it near again
+        Vector3 inPos = cam.transform.position;
+        Play.Do("pinch " + Play.At(centre));
+        Assert.True(cam.transform.position.y > inPos.y);
+        Play.Do("spread " + Play.At(centre));
+        Assert.True(cam.transform.position.y < inPos.y);
         Play.Do("tap CamMovBtn");
         Play.Do("wait 1");
         Assert.False(cam.isIn);
@@ -282,20 +289,11 @@ static class Wounds
         Spread(Centre(wound));
     }
 
-    // Two fingers on either side of the point spread apart, three times.
+    // Two fingers at the point spread apart, three times.
     public static void Spread(Vector3 world)
     {
-        Vector3 c = Camera.mainCamera.WorldToScreenPoint(world);
         for (int k = 0; k < 3; k++)
-        {
-            for (int f = 0; f <= 10; f++)
-            {
-                TouchPhase phase = f == 0 ? TouchPhase.Began : f == 10 ? TouchPhase.Ended : TouchPhase.Moved;
-                Driver.Touch(new Vector2(c.x - 20 - 20 * f, c.y), phase, new Vector2(-20, 0));
-                Driver.Touch(new Vector2(c.x + 20 + 20 * f, c.y), phase, new Vector2(20, 0));
-                Driver.Step();
-            }
-        }
+            Play.Do("spread " + Play.At(world));
         Play.Do("wait 0.5");
     }
 

@@ -2,7 +2,7 @@
 // The first live UICamera handles the input: each touch is cast through the cameras of the live UICameras in
 // turn (their cullingMask as the layer mask); of the colliders hit, the one under the highest UIPanel depth, then
 // UIWidget depth, gets the event. Began sends OnPress(true), Moved OnDrag(delta) to the pressed object, Ended
-// OnPress(false) and, if the touch ends over the object it began on, OnClick.
+// OnPress(false) and, if the touch ends over the object it began on and never moved past the click threshold, OnClick.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,6 +25,11 @@ public class UICamera : MonoBehaviour
     static readonly List<UICamera> list = new List<UICamera>();
     Camera mCam;
     readonly Dictionary<int, GameObject> pressed = new Dictionary<int, GameObject>();
+    // Where each finger's touch began, and the fingers whose touch has moved farther from there than the click
+    // threshold (in pixels): theirs is a drag, not a click.
+    readonly Dictionary<int, Vector2> pressPosition = new Dictionary<int, Vector2>();
+    readonly HashSet<int> dragged = new HashSet<int>();
+    const float touchClickThreshold = 40f;
 
     Camera cachedCamera
     {
@@ -70,13 +75,17 @@ public class UICamera : MonoBehaviour
             if (touch.phase == TouchPhase.Began)
             {
                 pressed[touch.fingerId] = hit;
+                pressPosition[touch.fingerId] = touch.position;
+                dragged.Remove(touch.fingerId);
                 Notify(hit, "OnPress", true);
             }
             else if (touch.phase == TouchPhase.Moved)
             {
                 GameObject go;
-                if (pressed.TryGetValue(touch.fingerId, out go))
-                    Notify(go, "OnDrag", touch.deltaPosition);
+                if (!pressed.TryGetValue(touch.fingerId, out go)) continue;
+                Notify(go, "OnDrag", touch.deltaPosition);
+                if (Vector2.SqrMagnitude(touch.position - pressPosition[touch.fingerId]) > touchClickThreshold * touchClickThreshold)
+                    dragged.Add(touch.fingerId);
             }
             else if (touch.phase == TouchPhase.Ended)
             {
@@ -84,7 +93,7 @@ public class UICamera : MonoBehaviour
                 if (!pressed.TryGetValue(touch.fingerId, out go)) continue;
                 pressed.Remove(touch.fingerId);
                 Notify(go, "OnPress", false);
-                if (go != null && go == hit)
+                if (go != null && go == hit && !dragged.Contains(touch.fingerId))
                     Notify(go, "OnClick", null);
             }
         }

@@ -36,9 +36,18 @@ public class DiseaseMgr : MonoBehaviour {
 		LegRight_Amputation,
 		ForeignBody,
 		Dachang_ForeignBody,
-		Uterus_Excise, Ovary_Excise, Bladder_Exicse_Urethra, Rection_Exicse_Urethra, BoneMarrow_Sample, BoneFracture_Setup,
-		Bone_Change, Bone_Excise, Artery_Change, Vein_Change, lIntestine_Transplant, sIntestine_Transplant,
-		HeartLeft_Cure
+		Uterus_Excise,
+		Ovary_Excise,
+		Bladder_Exicse_Urethra,
+		Rection_Exicse_Urethra,
+		BoneMarrow_Sample,
+		BoneFracture_Setup,
+		Bone_Change,
+		Bone_Excise,
+		Artery_Change,
+		Vein_Change,
+		lIntestine_Transplant,
+		sIntestine_Transplant
 	}
 
 	public DiseaseType curDiseaseType;

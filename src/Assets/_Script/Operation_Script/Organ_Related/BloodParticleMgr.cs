@@ -1,16 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/// <summary>
-/// The blood that spurts where an organ was cut away, one particle system for each place
-/// </summary>
 public class BloodParticleMgr : MonoBehaviour
 {
 	public static BloodParticleMgr Instance;
 
-	/// <summary>
-	/// Indexed by BloodType
-	/// </summary>
 	public ParticleSystem[] bloodParticles;
 
 	public enum BloodType
@@ -38,23 +32,12 @@ public class BloodParticleMgr : MonoBehaviour
 
 	public void EnableOrganBleeding (BloodType type)
 	{
-		int index = (int)type;
-		if (bloodParticles == null || index >= bloodParticles.Length || bloodParticles [index] == null)
-		{
-			return;
-		}
-		ParticleSystem blood = bloodParticles [index];
+		ParticleSystem blood = bloodParticles [(int)type];
 		blood.gameObject.active = true;
 		blood.enableEmission = !DataManager.Instance.IsLowPerformance;
-		if (SelectTool.Instance != null && SelectTool.Instance.bloodParticleList != null)
-		{
-			SelectTool.Instance.bloodParticleList.Add (blood);
-		}
+		SelectTool.Instance.bloodParticleList.Add (blood);
 	}
 
-	/// <summary>
-	/// Stops all the blood of the operation: the organs' and that of wrong operations
-	/// </summary>
 	public void StopAllBlood ()
 	{
 		List<ParticleSystem> bloodList = SelectTool.Instance.bloodParticleList;

@@ -11,10 +11,15 @@ public class OrganTests
     const int LiverLevel = 18;
 
     // Starts level `index` for a player who has seen the aid tutorials. A disease given is set in place of the one
-    // the level draws as its button is let go, before the operation scene comes up.
-    internal static void ToLevel(int index, DiseaseMgr.DiseaseType? disease = null)
+    // the level draws as its button is let go, before the operation scene comes up. The saved game holds these values
+    // too.
+    internal static void ToLevel(int index, DiseaseMgr.DiseaseType? disease = null, params object[] keysAndValues)
     {
-        Play.ToFreeMenu(Play.ReturningWith(Play.AidTutorialsSeenAnd("LevelStar-2", 1)));
+        object[] values = new object[keysAndValues.Length + 2];
+        values[0] = "LevelStar-2";
+        values[1] = 1;
+        keysAndValues.CopyTo(values, 2);
+        Play.ToFreeMenu(Play.ReturningWith(Play.AidTutorialsSeenAnd(values)));
         Play.Do("tap LevelBtn");
         GameObject button = Play.Object("Page1/Level0");
         button.GetComponent<SingleLevel>().index = index;

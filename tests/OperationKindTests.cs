@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Each kind of operation the level select draws, played to the win with the player's tools and, in the operation room,
+// with the expert tapped to the end; nothing throws meanwhile.
+public class OperationKindTests
+{
+    // Runs the play and asserts that no exception was printed meanwhile.
+    static void NoException(Action play)
+    {
+        TextWriter stderr = Console.Error;
+        StringWriter printed = new StringWriter();
+        Console.SetError(printed);
+        try
+        {
+            play();
+        }
+        finally
+        {
+            Console.SetError(stderr);
+        }
+        Assert.DoesNotContain("Exception", printed.ToString());
+    }
+
+    // Signs the case with the key step done: the level is won.
+    static void Sign()
+    {
+        Assert.True(DataManager.Instance.isKeyStepFinish);
+        Play.Do("tap CaseBtn");
+        Play.Do("tap Profile/SignName");
+        Play.Do("wait 1");
+        Play.Do("tap Profile/SignName");
+        Play.Do("wait 5");
+        Assert.Contains("panel UIRoot/GameWin", Play.Do("show"));
+    }
+
+    // Moves out, closes the styptic offer and sutures the wound with the needle, then signs.
+    static void SutureAndSign(KnifeWoundMgr wound)
+    {
+        Play.Do("tap CamMovBtn");
+        Play.Do("wait 2");
+        Play.Do("tap Banner/Frame/CrossBtn");
+        Play.TakeTool(6);
+        Wounds.SutureAlong(wound);
+        Assert.True(wound.isSutured);
+        Sign();
+    }
+
+    // Level `index` in the operation room (with this disease, if given), the expert tapped until his button is spent,
+    // then signed.
+    static void ByExpert(int index, DiseaseMgr.DiseaseType? disease = null)
+    {
+        NoException(() =>
+        {
+            OrganTests.ToLevel(index, disease, "ShopToolType" + (int)DataManager.ShopToolType.Expert, 9);
+            Assert.Equal("OperationScence", Application.loadedLevelName);
+            for (int i = 0; i < 8 && Play.Object("Playing/ExpertBtn").GetComponent<BoxCollider>().enabled; i++)
+            {
+                Play.Do("tap ExpertBtn");
+                Play.Do("wait 5");
+            }
+            Assert.False(Play.Object("Playing/ExpertBtn").GetComponent<BoxCollider>().enabled);
+            Sign();
+        });
+    }
+
+    // Holds the laser on each cut point of the organ until it is cut through: one touch a point, the beam 50 pixels
+    // left of the finger.
+    static void Laser(GameObject organ)
+    {
+        Play.TakeTool(9);
+        for (Transform point = organ.transform.Find("CutPoint"); point != null; point = organ.transform.Find("CutPoint"))
+        {
+            Vector3 p = Camera.mainCamera.WorldToScreenPoint(point.position + Vector3.up * 0.2f);
+            for (int f = 0; f <= 40; f++)
+            {
+                Driver.Touch(new Vector2(p.x + 50f, p.y), f == 0 ? TouchPhase.Began : f == 40 ? TouchPhase.Ended : TouchPhase.Moved, Vector2.zero);
+                Driver.Step();
+            }
+        }
+    }
+
+    // The new organ (Tool1) dropped where the old one was.
+    static void DropNewOrgan(Vector3 place)
+    {
+        Play.TakeTool(1);
+        Play.Do("tap " + OrganTests.At(place));
+        Play.Do("wait 1");
+    }
+
+    [Fact]
+    public void AKidneyLevelCutsOffTheLeftOrRightKidneyAndAChangePutsANewOneIn()
+    {
+        // No. 45 (index 44), in the operation room
+        NoException(() =>
+        {
+            Play.ToSeenLevel(44);
+            DiseaseMgr.DiseaseType disease = DiseaseMgr.Instance.curDiseaseType;
+            GameObject kidney = Play.Object(disease.ToString().StartsWith("KidneyLeft") ? "Organs/KidneyLeft" : "Organs/KidneyRight");
+            Assert.NotNull(kidney.GetComponent<BadOrgan>());
+            Vector3 place = kidney.transform.position;
+            KnifeWoundMgr wound = Wounds.OpenAndMoveIn();
+            Laser(kidney);
+            if (disease.ToString().EndsWith("_Change"))
+            {
+                Assert.False(DataManager.Instance.isKeyStepFinish);
+                DropNewOrgan(place);
+            }
+            SutureAndSign(wound);
+        });
+        ByExpert(44, DiseaseMgr.DiseaseType.KidneyLeft_Change);
+    }
+}

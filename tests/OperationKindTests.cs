@@ -112,4 +112,25 @@ public class OperationKindTests
         });
         ByExpert(44, DiseaseMgr.DiseaseType.KidneyLeft_Change);
     }
+
+    [Fact]
+    public void ALiverChangeTakesTheMiddlePartOffWithTheFingerAndPutsANewLiverIn()
+    {
+        // No. 41 (index 40), in the operation room
+        NoException(() =>
+        {
+            Play.ToSeenLevel(40);
+            Assert.Equal(DiseaseMgr.DiseaseType.Liver_Change, DiseaseMgr.Instance.curDiseaseType);
+            Vector3 place = SelectTool.Instance.liver.transform.position;
+            Vector3 part = Play.Object("Liver/LiverMid").transform.position;
+            KnifeWoundMgr wound = Wounds.OpenAndMoveIn();
+            Play.TakeTool(13);
+            Play.Do("drag " + OrganTests.At(part) + " " + OrganTests.At(part + new Vector3(2f, 0f, 0f)));
+            Play.Do("wait 1");
+            Assert.True(DataManager.Instance.canDropNewOrgan);
+            DropNewOrgan(place);
+            SutureAndSign(wound);
+        });
+        ByExpert(40);
+    }
 }

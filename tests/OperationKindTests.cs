@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // Each kind of operation the level select draws, played to the win with the player's tools and, in the operation room,
-// with the expert tapped to the end; nothing throws meanwhile.
+// with the expert tapped to the end; nothing throws meanwhile. The foreign bodies are taken out in levels outside it.
 public class OperationKindTests
 {
     // Runs the play and asserts that no exception was printed meanwhile.
@@ -132,5 +132,44 @@ public class OperationKindTests
             SutureAndSign(wound);
         });
         ByExpert(40);
+    }
+
+    // Cuts the organ inside open across this point with the scalpel, takes the foreign bodies out with the forceps
+    // (Tool2) and sutures the organ: the key step. The skin's wound is sutured and the case signed.
+    static void TakeOutForeignBodies(KnifeWoundMgr skin, Vector3 c)
+    {
+        Play.TakeTool(4);
+        Wounds.Cut(c - Vector3.forward * 0.5f, c + Vector3.forward * 0.5f);
+        KnifeWoundMgr inside = Wounds.Wound(1);
+        Assert.True(Wounds.Rings(inside) > 0);
+        Play.TakeTool(2);
+        for (int k = 0; k < 5 && Wounds.Rings(inside) > 0; k++)
+        {
+            Play.Do("tap " + Play.At(inside.transform.Find("ring(Clone)").position));
+        }
+        Assert.Equal(0, inside.forignBodyNum);
+        Assert.True(DataManager.Instance.isKeyStepFinish);
+        Play.Do("wait 1");
+        Play.TakeTool(6);
+        Wounds.SutureAlong(inside);
+        Assert.True(inside.isSutured);
+        SutureAndSign(skin);
+    }
+
+    [Fact]
+    public void TheForcepsTakeTheForeignBodiesOutOfTheStomachAndTheIntestine()
+    {
+        // No. 22 (index 21): the stomach, in the elevator; No. 39 (index 38): the large intestine, in the ambulance
+        NoException(() =>
+        {
+            Play.ToSeenLevel(21);
+            KnifeWoundMgr skin = Wounds.OpenAndMoveIn();
+            TakeOutForeignBodies(skin, skin.transform.position + Vector3.right * 1.5f);
+
+            Play.ToSeenLevel(38);
+            Assert.Equal(DiseaseMgr.DiseaseType.Dachang_ForeignBody, DiseaseMgr.Instance.curDiseaseType);
+            skin = Wounds.OpenAndMoveIn();
+            TakeOutForeignBodies(skin, SelectTool.Instance.foreignBodyPos);
+        });
     }
 }

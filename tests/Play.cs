@@ -105,7 +105,8 @@ static class Play
     }
 
     // Takes the tool of button ToolN, scrolling the tool box to it as a player does, with a drag that starts on a
-    // tool on screen. The first levels advise other tools first: the confirmation that asks so is answered yes.
+    // tool on screen that can be taken. The first levels advise other tools first: the confirmation that asks so is
+    // answered yes.
     public static void TakeTool(int n)
     {
         OpenToolBox();
@@ -115,7 +116,7 @@ static class Play
             int from = 0;
             for (int i = 1; Object("Grid/Tool" + i) != null; i++)
             {
-                if (ToolY(i) > 100f && ToolY(i) < 700f && (from == 0 || (shift > 0f) == (ToolY(i) < ToolY(from))))
+                if (ToolY(i) > 100f && ToolY(i) < 700f && Object("Grid/Tool" + i).GetComponent<ButtonBase>().isActive && (from == 0 || (shift > 0f) == (ToolY(i) < ToolY(from))))
                 {
                     from = i;
                 }

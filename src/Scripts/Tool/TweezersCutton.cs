@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 棉球镊子（消毒）：在病人身上擦过的地方记为已消毒，在消毒过的地方下刀，病人伤得更轻；
+/// 棉球镊子（消毒）：在病人身上擦过的地方记为已消毒，在消毒过的地方下刀，病人伤得更轻；夹住切口中的异物时把它夹出；
 /// 第一次拿起时画出要消毒的目标区域，切口切中目标后由UIPlaying隐藏；
 /// </summary>
 public class TweezersCutton : ToolInterface {
@@ -37,6 +37,10 @@ public class TweezersCutton : ToolInterface {
         }
 
         ray = Camera.mainCamera.ScreenPointToRay(Input.touches[0].position);
+        if (Physics.Raycast(ray, out hit, 100f, 1 << 9) && hit.transform.name == "ring(Clone)")
+        {
+            TakeOutForeignBody(hit.transform);
+        }
         if (Physics.Raycast(ray, out hit, 100f, toolOperateLayer))
         {
             SelectTool.Instance.SetDisinfectionPos(hit.point);
@@ -49,6 +53,21 @@ public class TweezersCutton : ToolInterface {
         if (Input.touches[0].phase == TouchPhase.Ended)
         {
             TweezersTutorialFinish();
+        }
+    }
+
+    /// <summary>
+    /// 夹出切口中的异物；切口中的异物都夹出后，关键步骤完成
+    /// </summary>
+    private void TakeOutForeignBody(Transform foreignBody)
+    {
+        KnifeWoundMgr woundMgr = foreignBody.parent.GetComponent<KnifeWoundMgr>();
+        foreignBody.parent = null;
+        Destroy(foreignBody.gameObject);
+        woundMgr.forignBodyNum--;
+        if (woundMgr.forignBodyNum == 0)
+        {
+            DataManager.Instance.isKeyStepFinish = true;
         }
     }
 

@@ -80,6 +80,9 @@ public class AidAndEventTests
     {
         Play.ToSeenLevel(BattleLevel);
         Assert.Equal("BattleFieldHospital", Application.loadedLevelName);
+        Play.Do("tap ToolBox/Arrow");
+        Play.Do("tap ToolBox/Arrow");
+        Assert.Contains("Playing/Advice/Label \"GAUZE\"", Play.Do("show"));     // the box comes out with the nurse's advice: the bandage
         Wounds.TakeScalpel();
         Wounds.Cut(new Vector3(-1.5f, 1.2f, -2f), new Vector3(1.5f, 1.2f, -2f));
         Wounds.Cut(new Vector3(-1.5f, 1.2f, -5f), new Vector3(1.5f, 1.2f, -5f));

@@ -87,7 +87,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void InNo1TheNurseLeadsThroughTheCaseAndLeavingHerStepAsksWhetherToGoOnAlone()
+    public void InNo1TheNurseLeadsThroughTheCaseAndHerStepsAndLeavingThemAsksWhetherToGoOnAlone()
     {
         Play.ToLevel(0);
         Assert.Equal("As a doctor, you must learn to read patient profile.", AdviceText());
@@ -116,12 +116,26 @@ public class TutorialTests
         Assert.True(UIPlaying.Instance.needAdvice);
         Assert.DoesNotContain("SBConfirm", Play.Do("show"));
 
-        // Yes keeps the scalpel and drops the advice: the nurse waits at her button
+        // The forceps wiping the patient move the advice on to the narcosis, the narcosis to the scalpel: each is
+        // taken with no question
+        Wounds.Take("Tool2");
+        Play.Do("drag 200,400 280,400");
+        Assert.Contains("Playing/Advice/Label \"NARCOSIS\"", Play.Do("show"));
+        Wounds.Take("Tool3");
+        Assert.Equal("Syrine(Clone)", SelectTool.Instance.curTool.name);
+        Play.Do("tap 240,400");
         Wounds.Take("Tool4");
-        Play.Do("tap SBConfirm/Frame/YesBtn");
-        Assert.Equal("Knife(Clone)", SelectTool.Instance.curTool.name);
-        Assert.False(UIPlaying.Instance.needAdvice);
         string screen = Play.Do("show");
+        Assert.Contains("Playing/Advice/Label \"SCALPEL\"", screen);
+        Assert.DoesNotContain("SBConfirm", screen);
+        Assert.Equal("Knife(Clone)", SelectTool.Instance.curTool.name);
+
+        // Yes keeps another tool and drops the advice: the nurse waits at her button
+        Wounds.Take("Tool5");
+        Play.Do("tap SBConfirm/Frame/YesBtn");
+        Assert.Equal("Retractor(Clone)", SelectTool.Instance.curTool.name);
+        Assert.False(UIPlaying.Instance.needAdvice);
+        screen = Play.Do("show");
         Assert.DoesNotContain("SBConfirm", screen);
         Assert.Contains("* UIRoot/Playing/Nurse", screen);
     }

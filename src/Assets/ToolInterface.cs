@@ -47,6 +47,19 @@ public class ToolInterface : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// The tool was used on the patient: if it is the one the nurse advises, she advises the next step
+    /// </summary>
+    protected void AdvisedToolUsed()
+    {
+        UIPlaying playing = UIPlaying.Instance;
+        if (playing.needAdvice && playing.adviceIndex < playing.toolAdviceList.Count
+            && playing.toolAdviceList[playing.adviceIndex] == GetComponent<ToolFunMgr>().curType)
+        {
+            playing.ShowNextAdvice(false);
+        }
+    }
+
     protected void CheckOperate()
     {
         if (IsRightOperate())

@@ -41,6 +41,7 @@ public class TweezersCutton : ToolInterface
         if (Physics.Raycast(ray, out hit, 100f, toolOperateLayer))
         {
             SelectTool.Instance.SetDisinfectionPos(hit.point);
+            AdvisedToolUsed();
             if (DataManager.Instance.curLevelIndex < 0 && Vector3.Distance(hit.point, SelectTool.Instance.tutorialPos) < 1f)
             {
                 hasWipedTutorialPos = true;

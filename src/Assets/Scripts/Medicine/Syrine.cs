@@ -39,6 +39,7 @@ public class Syrine : ToolInterface
         }
 
         SelectTool.Instance.SetAnethesiaPos(hit.point);
+        AdvisedToolUsed();
         SyrineTutorialFinish();
     }
 

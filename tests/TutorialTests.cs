@@ -154,7 +154,9 @@ public class TutorialTests
         Play.Do("wait 1");
         Assert.True(UIPlaying.Instance.isExpertOperate);
         Assert.True(PlayerPrefs.HasKey("HasShowExpertTutorial"));
-        Assert.Contains("* UIRoot/Playing/ExpertBtn", Play.Do("show"));
+        string screen = Play.Do("show");
+        Assert.Contains("* UIRoot/Playing/ExpertBtn", screen);
+        Assert.DoesNotContain("panel UIRoot/Tutorial", screen);
         Play.ToLevel(4, "HasShowExpertTutorial", 0);
         Assert.True(UITutorial.Instance == null);
 
@@ -170,7 +172,10 @@ public class TutorialTests
         Assert.InRange(UIPlaying.Instance.CurHalth, health + 800, health + 1000);    // its 1000, less the bleeding meanwhile
         Assert.True(PlayerPrefs.HasKey("HasShowBloodBagTutorial"));
         Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.BloodBag));
-        Assert.Contains("* UIRoot/Playing/BloodBagBtn", Play.Do("show"));
+        screen = Play.Do("show");
+        Assert.Contains("* UIRoot/Playing/BloodBagBtn", screen);
+        Assert.Contains("* UIRoot/Playing/ShopBtn", screen);
+        Assert.DoesNotContain("panel UIRoot/Tutorial", screen);
     }
 
     static string TutorialText()
@@ -275,7 +280,7 @@ public class TutorialRuleTests
         Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.SuperStyptic));
         string screen = Play.Do("show");
         Assert.Contains("* UIRoot/Playing/SuperStypicBtn", screen);
-        Assert.DoesNotContain("UIRoot/Tutorial/ClickGesture", screen);
+        Assert.DoesNotContain("panel UIRoot/Tutorial", screen);
         Assert.Contains("* UIRoot/Playing/ShopBtn", screen);
     }
 }

@@ -152,6 +152,8 @@ public class UITutorial : UIPanelFunc
         GiveAllBtnBack();
         HideGesture();
         backBtn.active = false;
+        UIPlaying.Instance.shopBtn.GetComponent<BoxCollider>().enabled = true;
+        UIManager.Instance.DisableUIPanel(UIManager.UIPanelType.Tutorial);
     }
 
     public void ShowEquipToolTutorial()

@@ -85,6 +85,7 @@ public class Expert : MonoBehaviour
             UITutorial.Instance.backBtn.active = false;
 
             UITutorial.Instance.curTutorialStep = UITutorial.TutorialStep.ExpertEnd;
+            UIManager.Instance.DisableUIPanel(UIManager.UIPanelType.Tutorial);
         }
         DataManager.Instance.isShowExpertTutorial = false;
 

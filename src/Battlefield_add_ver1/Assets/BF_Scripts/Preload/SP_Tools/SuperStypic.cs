@@ -46,6 +46,8 @@ public class SuperStypic : ToolInterface
             {
                 UITutorial.Instance.curTutorialStep = UITutorial.TutorialStep.SuperStypicEnd;
                 UITutorial.Instance.HideGesture();
+                UITutorial.Instance.backBtn.active = false;
+                UIManager.Instance.DisableUIPanel(UIManager.UIPanelType.Tutorial);
             }
             if (UIPlaying.Instance != null)
             {

@@ -87,6 +87,82 @@ public class TutorialTests
     }
 
     [Fact]
+    public void Ex2IsLedFromTheHammerToTheSignatureAndOpensNo1()
+    {
+        Play.ToFreeMenu(Play.ReturningWith("Unlock-3", 0));
+        Play.Do("tap LevelBtn");
+        Play.Do("tap Page0/Level2");
+        Play.Do("wait 3");
+        Assert.Equal(UITutorial.TutorialStep.OpenBoxHammer, UITutorial.Instance.curTutorialStep);
+        Play.Do("wait 1");
+        Play.Do("tap Tutorial/BackBtn");
+
+        // The hammer breaks the bones, which fly off; the laser cuts the heart off and its vessels bleed
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool1");
+        for (int i = 0; i < 5; i++)
+            Play.Do("tap TutorialBone/Bone" + i);
+        Play.Do("tap Tutorial/CancelBtn");
+        Play.Do("wait 1");
+        Play.Do("tap Tutorial/BackBtn");
+        Play.Do("wait 1");
+        Assert.Equal(UITutorial.TutorialStep.SelectLazer, UITutorial.Instance.curTutorialStep);
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool2");
+        Heart heart = Play.Object("Organs/Heart").GetComponent<Heart>();
+        while (!heart.isCutOff)
+            OrganTests.Laser(heart.transform.Find("CutPoint").gameObject, 40);
+        Assert.StartsWith("The vessel is bleeding terribly!", TutorialText());
+        Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
+
+        // The styptic sprayed there stops it, and the new heart's button comes on
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool3");
+        Vector3 place = SelectTool.Instance.heartOriPos;
+        Play.Do("drag " + Play.At(place) + " " + Play.At(place + Vector3.right));
+        Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);
+        Assert.StartsWith("That's it! Choose a new heart", TutorialText());
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool4");
+        Assert.Equal("ZZHeart(Clone)", SelectTool.Instance.curTool.name);
+
+        // The new heart in its place, the camera out of the chest, the needle sutures the wound, the gauze dresses it
+        Play.Do("tap " + Play.At(place));
+        Play.Do("wait 2");
+        Assert.Equal("Good! You can get out of the patient's chest now.", TutorialText());
+        Play.Do("tap Tutorial/CamMovBtn");
+        Play.Do("wait 2");
+        Assert.Equal("It's time to suture the wound and stop bleeding.", TutorialText());
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool5");
+        Wounds.SutureAlong(Wounds.Wound(0));
+        Assert.Equal("Fine, the last step, dress the wound.", TutorialText());
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool6");
+        Vector3 t = SelectTool.Instance.tutorialPos;
+        Play.Do("drag " + Play.At(t - Vector3.forward * 1.3f) + " " + Play.At(t + Vector3.forward * 1.3f));
+        Play.Do("wait 2");
+
+        // Signed, the level is won, the rating is asked for and No. 1 is open
+        Assert.StartsWith("Looks great! Now you can sign", TutorialText());
+        Play.Do("tap Tutorial/CaseBtn");
+        Play.Do("wait 1");
+        Play.Do("tap Profile/SignName");
+        Play.Do("wait 1");
+        Play.Do("tap Profile/SignName");
+        Play.Do("wait 5");
+        string screen = Play.Do("show");
+        Assert.Contains("panel UIRoot/GameWin", screen);
+        Assert.Contains("panel UIRoot/Rating", screen);
+        Play.Do("tap Rating/Frame/CrossBtn");
+        Play.Do("tap GameWin/Paper/HomeBtn");
+        Play.Do("wait 3");
+        Play.Do("back");
+        Play.Do("tap LevelBtn");
+        Assert.DoesNotContain("Page1/Level0/Lock", Play.Do("show"));
+    }
+
+    [Fact]
     public void InNo1TheNurseLeadsThroughTheCaseAndHerStepsAndLeavingThemAsksWhetherToGoOnAlone()
     {
         Play.ToLevel(0);

@@ -156,6 +156,22 @@ public class UITutorial : UIPanelFunc
         UIManager.Instance.DisableUIPanel(UIManager.UIPanelType.Tutorial);
     }
 
+    //工具箱在教学中不能拖动：滚动到这一步要用的工具，同UISBTutorial
+    public void ScrollToTool(ToolFunMgr.ToolType type)
+    {
+        int index = 0;
+        for (int i = 0; i < SelectTool.Instance.generateList.Count; ++i)
+        {
+            if (SelectTool.Instance.generateList[i].toolType == type)
+            {
+                index = i;
+            }
+        }
+        Vector3 posOrigin = UIPlaying.Instance.scrollView.transform.localPosition;
+        UIPlaying.Instance.scrollView.transform.localPosition = new Vector3(posOrigin.x, 140 * index, posOrigin.z);
+        UIPlaying.Instance.scrollView.panel.clipOffset = new Vector2(0, -140 * index);
+    }
+
     public void ShowEquipToolTutorial()
     {
         ShowHighLightBtn(DisplayBtnType.BagBtn, GestureType.Null);

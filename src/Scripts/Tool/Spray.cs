@@ -9,6 +9,7 @@ public class Spray : ToolInterface
     RaycastHit hit;
 
     WrongBloodMgr wrongBloodMgr;
+    bool hasSprayedHeart;//教学中喷到了心脏的血管
 
     public override void ToolBegin()
     {
@@ -17,6 +18,15 @@ public class Spray : ToolInterface
         //取得现在所有错误操作的血
         wrongBloodMgr = SelectTool.Instance.wrongOptBloodContainer.GetComponent<WrongBloodMgr>();
         wrongBloodMgr.GetAllScripts();
+
+        //教学中提示在切下的心脏处喷
+        hasSprayedHeart = false;
+        if (DataManager.Instance.curLevelIndex < 0 && UITutorial.Instance.curTutorialStep == UITutorial.TutorialStep.SelectSpray)
+        {
+            Vector3 movingPos = Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.heartOriPos);
+            movingPos.z = 0;
+            UITutorial.Instance.SetMovStraightGesture(movingPos, movingPos + Vector3.right * Screen.width / 5, UITweener.Style.PingPong);
+        }
     }
 
     public override void ToolFunction()
@@ -30,11 +40,47 @@ public class Spray : ToolInterface
         if (Physics.Raycast(ray, out hit, 100f, toolOperateLayer))
         {
             wrongBloodMgr.SetSprayPos(hit.point);
+            if (DataManager.Instance.curLevelIndex < 0 && Vector3.Distance(hit.point, SelectTool.Instance.heartOriPos) < 2f)
+            {
+                hasSprayedHeart = true;
+            }
         }
 
         if (Input.touches[0].phase == TouchPhase.Ended)
         {
             wrongBloodMgr.ResetBloodParticle();
+            SprayTutorialFinish();
         }
+    }
+
+    /// <summary>
+    /// 教学中喷过心脏的血管后血止住，护士让选新心脏
+    /// </summary>
+    void SprayTutorialFinish()
+    {
+        if (DataManager.Instance.curLevelIndex >= 0 || !hasSprayedHeart)
+        {
+            return;
+        }
+        if (UITutorial.Instance.curTutorialStep != UITutorial.TutorialStep.SelectSpray)
+        {
+            return;
+        }
+
+        //心脏切下时的出血（Heart.OrganCutOff）
+        BloodParticleMgr.Instance.StopAllBlood();
+        UIPlaying.Instance.LoseHealthVal -= 15;
+        for (int i = 0; i < SelectTool.Instance.generateList.Count; i++)
+        {
+            if (SelectTool.Instance.generateList[i].toolType == ToolFunMgr.ToolType.Heart)
+            {
+                SelectTool.Instance.generateList[i].SetToolState(true);
+            }
+        }
+
+        UITutorial.Instance.ShowNurseLabel(UITutorial.LabelTextType.ChooseHeart);
+        UITutorial.Instance.curTutorialStep = UITutorial.TutorialStep.SelectHeart;
+        UITutorial.Instance.SetRightDragGesture(Vector3.zero, Vector3.right, UIPlaying.Instance.arrowScript.gameObject);
+        UIPlaying.Instance.OnToolCancelBtnClick(null);
     }
 }

@@ -419,13 +419,8 @@ public class KnifeWoundMgr : MonoBehaviour
 		{
 			UITutorial.Instance.ShowNurseLabel(UITutorial.LabelTextType.DressWound);
 			UITutorial.Instance.curTutorialStep = UITutorial.TutorialStep.SelectBandage;
-			// 当缝合完成时 将 最底层的工具栏位置位置恢复
-			UIPanel pan = UIPlaying.Instance.scrollView.panel;
-			if(pan != null)
-			{
-				pan.transform.localPosition = new Vector3(-330, 180, 0);
-				pan.clipOffset = Vector3.right * -180;
-			}
+			// 当缝合完成时 将 工具箱滚动到纱布
+			UITutorial.Instance.ScrollToTool(ToolFunMgr.ToolType.Bandage);
 		}
 	}
 	

@@ -63,6 +63,12 @@ public class OperationCamMov : MonoBehaviour
     {
         movOutPos = transform.position;
         movOutAngle = transform.eulerAngles;
+        // Ex. 2 begins in the chest, over the wound of the tutorial (UIPlaying.PrepareTutorial counts the camera in)
+        if (DataManager.Instance.curLevelIndex == -3 && SelectTool.Instance != null)
+        {
+            transform.position = SelectTool.Instance.tutorialPos + Vector3.up * 14f;
+            isIn = true;
+        }
         if (maskGo != null)
         {
             maskGo.active = isIn;
@@ -155,10 +161,29 @@ public class OperationCamMov : MonoBehaviour
             }
             TutorialGetInFinish();
         }
-        else if (OnMovOutFinishListener != null)
+        else
         {
-            OnMovOutFinishListener();
+            if (OnMovOutFinishListener != null)
+            {
+                OnMovOutFinishListener();
+            }
+            TutorialGetOutFinish();
         }
+    }
+
+    /// <summary>
+    /// In Ex. 2 the camera is out of the chest with the new heart in: the nurse has the wound sutured with the needle of the tool box
+    /// </summary>
+    void TutorialGetOutFinish()
+    {
+        if (DataManager.Instance.curLevelIndex != -3 || UITutorial.Instance == null || UITutorial.Instance.curTutorialStep != UITutorial.TutorialStep.SelectNeedle)
+        {
+            return;
+        }
+        UITutorial.Instance.ShowNurseLabel(UITutorial.LabelTextType.Suture);
+        UIPlaying.Instance.arrowScript.gameObject.SetActiveRecursively(true);
+        UITutorial.Instance.SetRightDragGesture(Vector3.zero, Vector3.right, UIPlaying.Instance.arrowScript.gameObject);
+        UITutorial.Instance.ScrollToTool(ToolFunMgr.ToolType.Needle);
     }
 
     /// <summary>

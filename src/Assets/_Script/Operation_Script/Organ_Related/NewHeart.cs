@@ -152,5 +152,6 @@ public class NewHeart : MonoBehaviour
 		UIPlaying.Instance.EnableCamMovBtn();
         UITutorial.Instance.ShowNurseLabel(UITutorial.LabelTextType.GetOut);
         UITutorial.Instance.ShowHighLightBtn(UITutorial.DisplayBtnType.CamMovBtn, UITutorial.GestureType.Click);
+        UITutorial.Instance.curTutorialStep = UITutorial.TutorialStep.SelectNeedle;
 	}
 }

@@ -120,6 +120,76 @@ public class OperationTests
         Assert.Contains("panel UIRoot/GameFail", Play.Do("show"));
     }
 
+    // No. 1, given up after its nurse's words, and tried again: the CT room, where she speaks first too
+    static void GiveUpNo1AndTryAgain()
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            Play.Do("tap SBTutorial/BackBtn");
+            Play.Do("wait 1");
+        }
+        Play.Do("tap SBTutorial/ProfileCrossBtn");
+        Play.Do("wait 1");
+        Play.Do("tap 240,400");
+        Play.Do("tap 240,400");
+        Play.Do("tap PauseBtn");
+        Play.Do("tap Pause/Frame/GiveUpBtn");
+        Play.Do("tap GiveUpComfirm/Frame/YesBtn");
+        Play.Do("wait 1");
+        Play.Do("tap GameFail/Paper/TryAgainBtn");
+        Play.Do("wait 3");
+        Assert.Equal("CTRoom", Application.loadedLevelName);
+        for (int i = 0; i < 4; i++)
+        {
+            Play.Do("tap SBTutorial/BackBtn");
+            Play.Do("wait 1");
+        }
+    }
+
+    // Pushes the CT bed into the machine in this many even pushes.
+    static void PushBed(int pushes)
+    {
+        Transform bed = Play.Object("CTBed").transform;
+        CTBed script = bed.GetComponent<CTBed>();
+        Vector3 step = (script.endPos - script.startPos) / pushes;
+        for (int i = 0; i < pushes; i++)
+            Play.Do("drag " + Play.At(bed.position) + " " + Play.At(bed.position + step));
+        Assert.True(Vector3.Distance(script.endPos, bed.position) < 0.01f);
+    }
+
+    [Fact]
+    public void No1TriedAgainGoesThroughTheCtBedGameAndItsResultToTheOperation()
+    {
+        Play.ToLevel(0);
+        GiveUpNo1AndTryAgain();
+
+        // Pushed in at one go, too fast for the green bar's zone: the CT fails and is not counted; the case comes up,
+        // and closed, the patient goes on to the operation
+        int cts = DataManager.Instance.CTNumber;
+        PushBed(1);
+        Assert.True(UIPlaying.Instance.b_CTBedGameFail);
+        Assert.Equal(cts, DataManager.Instance.CTNumber);
+        Play.Do("wait 1");
+        Assert.Contains("panel UIRoot/Playing/Profile", Play.Do("show"));
+        Play.Do("tap Profile/CrossBtn");
+        Play.Do("wait 3");
+        Assert.Equal("OperationScence", Application.loadedLevelName);
+
+        // Pushed in evenly: the CT is counted and its result, the operation, is in the case, in the CT room and on
+        GiveUpNo1AndTryAgain();
+        PushBed(4);
+        Assert.False(UIPlaying.Instance.b_CTBedGameFail);
+        Play.Do("wait 1");
+        string result = "Playing/Profile/Operation \"Heart transplant:";
+        Assert.Contains(result, Play.Do("show"));
+        Assert.Equal(cts + 1, DataManager.Instance.CTNumber);
+        Play.Do("tap Profile/CrossBtn");
+        Play.Do("wait 3");
+        Assert.Equal("OperationScence", Application.loadedLevelName);
+        Assert.Equal(0, DataManager.Instance.curLevelIndex);
+        Assert.Contains(result, Play.Do("show"));
+    }
+
     [Fact]
     public void BleedingDrainsHealthAndAtZeroTheLevelIsLost()
     {

@@ -21,6 +21,17 @@ public class CTBed : MonoBehaviour
     private bool isFinish;
     private bool isLoading;
 
+    /// <summary>
+    /// CT教程（Ex. 3）中
+    /// </summary>
+    bool IsTutorial
+    {
+        get
+        {
+            return DataManager.Instance.curLevelIndex < 0 && UITutorial.Instance != null;
+        }
+    }
+
     void Start()
     {
         transform.position = startPos;
@@ -66,7 +77,7 @@ public class CTBed : MonoBehaviour
     /// </summary>
     void OnPushStart()
     {
-        if (DataManager.Instance.curLevelIndex < 0)
+        if (IsTutorial)
         {
             if (UITutorial.Instance.curTutorialStep == UITutorial.TutorialStep.CTBegin)
             {
@@ -83,7 +94,7 @@ public class CTBed : MonoBehaviour
     /// </summary>
     void OnPushEnd()
     {
-        if (DataManager.Instance.curLevelIndex >= 0 || UITutorial.Instance.curTutorialStep != UITutorial.TutorialStep.PushBed)
+        if (!IsTutorial || UITutorial.Instance.curTutorialStep != UITutorial.TutorialStep.PushBed)
         {
             return;
         }
@@ -142,7 +153,7 @@ public class CTBed : MonoBehaviour
     /// </summary>
     void WaitForCase()
     {
-        if (DataManager.Instance.curLevelIndex < 0)
+        if (IsTutorial)
         {
             if (UITutorial.Instance.curTutorialStep == UITutorial.TutorialStep.CTBegin)
             {

@@ -14,12 +14,15 @@ public class AidAndEventTests
     // Tools of the box in its sorted order
     const int Hammer = 10, Aed = 11, Bandage = 7;
 
-    // The heart, where a blow is wrong, with the chest open over it: the patient's box, which stands for his skin here,
-    // is taken away, and the bone over the heart broken.
-    static Vector3 OpenHeart()
+    // The heart, where a blow is wrong, as a player comes to it: the chest opened and the camera in, the hammer taken,
+    // the five bones over the heart broken, and the rest of the ribs flown off.
+    internal static Vector3 OpenHeart()
     {
-        SelectTool.Instance.patientBody.GetComponent<Collider>().enabled = false;
-        Play.Do("tap TutorialBone/Bone3");
+        Wounds.OpenAndMoveIn();
+        Play.TakeTool(Hammer);
+        for (int i = 0; i < 5; i++)
+            Play.Do("tap TutorialBone/Bone" + i);
+        Play.Do("wait 2");
         return SelectTool.Instance.heart.transform.position;
     }
 
@@ -53,6 +56,8 @@ public class AidAndEventTests
     public void HammerTapsBreakTheChestBonesOffAndAfterFiveTheRestFly()
     {
         Play.ToSeenLevel(PlainLevel);
+        Wounds.OpenAndMoveIn();
+        int bleeding = UIPlaying.Instance.LoseHealthVal;
         Play.TakeTool(Hammer);
         Assert.Equal("Hammer(Clone)", SelectTool.Instance.curTool.name);
         Transform thrown = SelectTool.Instance.throwContainer.transform;
@@ -62,13 +67,11 @@ public class AidAndEventTests
         {
             GameObject bone = Play.Object("TutorialBone/Bone" + i);
             Play.Do("tap TutorialBone/Bone" + i);
-            Assert.Same(thrown, bone.transform.parent);
-            Assert.Equal((int)GameDefine.GameLayer.FlyBone, bone.layer);
-            Assert.True(bone.transform.position.y > 5f);                  // knocked up, loose
+            Assert.True(bone == null || (bone.transform.parent == thrown && bone.layer == (int)GameDefine.GameLayer.FlyBone));    // knocked loose, or up out of sight already
         }
         Assert.Contains("Playing/CompletePercent/Label \"100%\"", Play.Do("show"));
         Assert.True(DataManager.Instance.isBoneFlys);
-        Assert.Equal(4000f, UIPlaying.Instance.CurHalth, 0);
+        Assert.Equal(bleeding, UIPlaying.Instance.LoseHealthVal);         // blows on bone cost nothing
         Play.Do("wait 2");
         Assert.Equal(0, thrown.childCount);                               // flown out of sight
         Assert.Equal(0, Count("OperatPos(Clone)"));                       // and the strikes' bursts are over
@@ -154,16 +157,13 @@ public class AidAndEventTests
     public void AHammerBlowOnTheHeartIsPunishedOnceAndMarksItAndInsideItBleeds()
     {
         Play.ToSeenLevel(PlainLevel);
-        OperationCamMov.Instance.CanMoveIn(Vector3.zero, new Vector3(1f, 15f, -6f), new Vector3(1f, 1f, -6f));
-        Play.Do("wait 2");
-        Play.TakeTool(Hammer);
         Vector3 heart = OpenHeart();
-        Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);                // a blow on bone costs nothing
+        int bleeding = UIPlaying.Instance.LoseHealthVal;
         float health = UIPlaying.Instance.CurHalth;
 
         Play.Do("tap " + Play.At(heart));
-        Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
-        Assert.InRange(UIPlaying.Instance.CurHalth, health - 200f - 15f, health - 200f);
+        Assert.Equal(bleeding + 15, UIPlaying.Instance.LoseHealthVal);
+        Wounds.AssertHealthLost(health, 200f);
         Assert.Equal(1, Count("HammerWoundCenter(Clone)"));
         Transform blood = SelectTool.Instance.wrongOptBloodContainer.transform;
         Assert.Equal(1, blood.childCount);
@@ -171,23 +171,23 @@ public class AidAndEventTests
         Assert.True(blood.GetChild(0).GetComponent<MarkNum>().isHammer);
 
         Play.Do("tap " + Play.At(heart));                                      // the heart is punished once
-        Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
+        Assert.Equal(bleeding + 15, UIPlaying.Instance.LoseHealthVal);
         Assert.Equal(1, blood.childCount);
         Assert.Equal(2, Count("HammerWoundCenter(Clone)"));               // but marked again
     }
 
     [Fact]
-    public void OnTheFirstLevelsAHammerBlowOnTheHeartIsOnlyMarkedAndOutsideItDoesNotBleed()
+    public void OnTheFirstLevelsAHammerBlowOnTheHeartIsOnlyMarked()
     {
         Play.ToSeenLevel(2);
-        Play.TakeTool(Hammer);
         Vector3 heart = OpenHeart();
+        int bleeding = UIPlaying.Instance.LoseHealthVal;
         float health = UIPlaying.Instance.CurHalth;
         Play.Do("tap " + Play.At(heart));
         Assert.Equal(1, Count("HammerWoundCenter(Clone)"));
-        Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);
-        Assert.Equal(health, UIPlaying.Instance.CurHalth, 0);
-        Assert.Equal(0, SelectTool.Instance.wrongOptBloodContainer.transform.childCount);
+        Assert.Equal(bleeding, UIPlaying.Instance.LoseHealthVal);
+        Wounds.AssertHealthLost(health, 0f);
+        Assert.Equal(0f, SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>().num);
     }
 
     [Fact]

@@ -100,16 +100,18 @@ public class ExpertRuleTests
     }
 
     [Fact]
-    public void InAForeignBodyLevelHeOpensTheIntestineAndTakesTheForeignBodyOutOfIt()
+    public void InAForeignBodyLevelHeOpensTheIntestineTakesTheForeignBodyOutSuturesItThenTheSkinAndSigningWins()
     {
         // No. 61 (index 60): a foreign body in the large intestine, in the operation room
-        Experts.ToLevel(60, 3);
+        Experts.ToLevel(60, 4);
         Play.Do("tap ExpertBtn");
         Play.Do("wait 3");
+        KnifeWoundMgr skin = Wounds.Wound(0);
         Play.Do("tap ExpertBtn");
         Play.Do("wait 2");
         Assert.Equal(2, SelectTool.Instance.knifeWoundContainer.transform.childCount);
-        KnifeWoundMgr inside = SelectTool.Instance.knifeWoundContainer.transform.GetChild(1).GetComponent<KnifeWoundMgr>();
+        KnifeWoundMgr inside = Wounds.Wound(1);
+        Assert.True(Vector3.Distance(inside.transform.position, Intestine.Instance.transform.TransformPoint(new Vector3(3.7f, 2.1f, 1f))) < 1f);
         Assert.Equal(1, inside.forignBodyNum);
         Assert.Equal(1, Wounds.Rings(inside));
 
@@ -118,6 +120,21 @@ public class ExpertRuleTests
         Assert.True(DataManager.Instance.isKeyStepFinish);
         Assert.True(inside.isSutured);
         Assert.Equal(0, Wounds.Rings(inside));
+        Assert.False(skin.isSutured);                                     // the skin is not an inside wound
+
+        // the last: he moves out and sutures the skin as the skin; the button is spent
+        Play.Do("tap ExpertBtn");
+        Play.Do("wait 3");
+        Assert.False(OperationCamMov.Instance.isIn);
+        Assert.True(skin.isSutured);
+        Assert.False(Play.Object("Playing/ExpertBtn").GetComponent<BoxCollider>().enabled);
+
+        Play.Do("tap CaseBtn");
+        Play.Do("tap Profile/SignName");
+        Play.Do("wait 1");
+        Play.Do("tap Profile/SignName");
+        Play.Do("wait 5");
+        Assert.Contains("panel UIRoot/GameWin", Play.Do("show"));
     }
 
     [Fact]

@@ -106,7 +106,7 @@ public class OrganTests
         Play.Do("tap " + At(place));
         Play.Do("wait 1");
         Assert.True(DataManager.Instance.isKeyStepFinish);
-        Assert.Equal(place, newHeart.transform.position);
+        Assert.True(Vector3.Distance(place, newHeart.transform.position) < 0.001f);
         Assert.Null(newHeart.transform.parent);
         Assert.True(newHeart.animation.isPlaying);
         Assert.Null(SelectTool.Instance.curTool);

@@ -30,12 +30,7 @@ public class PlainToolTests
     // With the camera in, a hammer blow on the heart, the chest open over it: a wrong operation that bleeds 15.
     internal static MarkNum HammerBlowOnTheHeart()
     {
-        OperationCamMov.Instance.CanMoveIn(Vector3.zero, new Vector3(1f, 15f, -6f), new Vector3(1f, 1f, -6f));
-        Play.Do("wait 2");
-        Play.TakeTool(Hammer);
-        SelectTool.Instance.patientBody.GetComponent<Collider>().enabled = false;
-        Play.Do("tap TutorialBone/Bone3");
-        Play.Do("tap " + Play.At(Wounds.Heart()));
+        Play.Do("tap " + Play.At(AidAndEventTests.OpenHeart()));
         return SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>();
     }
 
@@ -77,13 +72,13 @@ public class PlainToolTests
     {
         Play.ToSeenLevel(PlainLevel);
         MarkNum blood = HammerBlowOnTheHeart();
-        Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
+        int bleeding = UIPlaying.Instance.LoseHealthVal;
         Play.TakeTool(Spray);
         Assert.Equal("Spray(Clone)", SelectTool.Instance.curTool.name);
         SprayOn(Wounds.Heart());
         Assert.Equal(0f, blood.ceof);
         Assert.False(blood.particleSystem.enableEmission);
-        Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);
+        Assert.Equal(bleeding - 15, UIPlaying.Instance.LoseHealthVal);    // the skin's wound bleeds on
         Assert.Contains("Playing/CompletePercent/Label \"100%\"", Play.Do("show"));
     }
 
@@ -127,16 +122,18 @@ public class PlainToolRuleTests
     public void OnNo2TheBloodWashedAwayInsideIsTheNursesNextAdviceAndAScalpelsBloodBleedsOnTillSutured()
     {
         Play.ToSeenLevel(1);
-        OperationCamMov.Instance.CanMoveIn(Vector3.zero, new Vector3(1f, 15f, -6f), new Vector3(1f, 1f, -6f));
-        Play.Do("wait 2");
+        Wounds.OpenAndMoveIn();
+        Vector3 liver = SelectTool.Instance.liver.transform.position;
         Wounds.Take("Tool4");
         Play.Do("tap SBConfirm/Frame/YesBtn");
-        Play.Do("tap " + Play.At(Wounds.Heart()));                     // a stab on the heart: a wrong cut's blood
+        int before = UIPlaying.Instance.LoseHealthVal;
+        Play.Do("tap " + Play.At(liver));                             // a stab on the liver: a wrong cut's blood
         int bleeding = UIPlaying.Instance.LoseHealthVal;
-        Assert.True(bleeding > 0);
+        Assert.True(bleeding > before);
+        MarkNum blood = SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>();
         Play.TakeTool(PlainToolTests.Spray);
-        PlainToolTests.SprayOn(Wounds.Heart());
-        Assert.Equal(0f, SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>().ceof);
+        PlainToolTests.SprayOn(blood.transform.position);
+        Assert.Equal(0f, blood.ceof);
         Assert.Equal((int)UIPlaying.PlayGuideType.BloodClearFinish, UIPlaying.Instance.adviceIndex);
         Assert.Equal(bleeding, UIPlaying.Instance.LoseHealthVal);
     }

@@ -44,7 +44,7 @@ public class WoundToolTests
         KnifeWoundMgr skin = Wounds.OpenAndMoveIn();
         Assert.Equal(0, skin.forignBodyNum);                              // none in the skin
         Wounds.Take("Tool4");
-        Vector3 c = skin.transform.position + Vector3.right * 1.5f;
+        Vector3 c = Camera.mainCamera.transform.position - Vector3.up * 14f;    // the stomach, where the camera looks in
         Wounds.Cut(c - Vector3.forward, c + Vector3.forward);
         KnifeWoundMgr stomach = Wounds.Wound(1);
         Assert.Equal(3, stomach.forignBodyNum);
@@ -83,7 +83,6 @@ public class WoundToolTests
         Wounds.TakeScalpel();
         Wounds.CutTargetArea();
         KnifeWoundMgr wound = Wounds.Wound(0);
-        Vector3 centre = Wounds.Centre(wound);
         float health = UIPlaying.Instance.CurHalth;
         Wounds.Retract(wound);
         Assert.True(wound.isRetracted);
@@ -95,9 +94,8 @@ public class WoundToolTests
         Play.Do("tap CamMovBtn");
         Play.Do("wait 1");
         Assert.True(cam.isIn);
-        Assert.Equal(centre.x, cam.transform.position.x, 3);
-        Assert.Equal(centre.z, cam.transform.position.z, 3);
-        Assert.Equal(UIPlaying.Instance.camTarPos.y, cam.transform.position.y, 3);
+        Assert.Equal(UIPlaying.Instance.camTarPos, cam.transform.position);    // over the inside of the reference body
+        Assert.True(Vector3.Distance(cam.transform.position - Vector3.up * 14f, Wounds.Heart()) < 3f);    // the heart
         Assert.True(cam.transform.position.y < outPos.y);
         Play.Do("tap CamMovBtn");
         Play.Do("wait 1");
@@ -115,7 +113,9 @@ public class WoundToolRuleTests
     {
         Play.ToSeenLevel(12, "EquippedTool", 1 << (int)DataManager.ShopToolType.Knife, "ShopToolType" + (int)DataManager.ShopToolType.Knife, 1);
         Wounds.TakeScalpel();
-        Play.Do("tap " + Play.At(Wounds.Heart()));
+        Vector3 s, e;
+        SelectTool.Instance.GetTarAreaStartEndPos(out s, out e);
+        Play.Do("tap " + Play.At((s + e) / 2));                            // on the skin over the heart
         Play.Do("wait 4");
         Assert.Equal(0, SelectTool.Instance.knifeWoundContainer.transform.childCount);    // a stab makes no wound
         Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);               // and outside the heart is out of reach
@@ -131,21 +131,15 @@ public class WoundToolRuleTests
         Wounds.Take("Tool4");
         int bleeding = UIPlaying.Instance.LoseHealthVal;
         float health = UIPlaying.Instance.CurHalth;
-        Play.Do("tap " + Play.At(skin.transform.position + Vector3.right * 1.5f));
+        Vector3 beside = Wounds.Heart() + Vector3.right * 1.5f;
+        Play.Do("tap " + Play.At(beside));
         Assert.Equal(bleeding, UIPlaying.Instance.LoseHealthVal);         // a stab beside the heart: neither cut nor harm
 
-        Vector3 c = skin.transform.position + Vector3.right * 1.5f;
-        Wounds.Cut(c - Vector3.forward, c + Vector3.forward);
-        Assert.Equal(bleeding + 15, UIPlaying.Instance.LoseHealthVal);    // inside, a cut bleeds into a blood marked with it
-        Wounds.AssertHealthLost(health, 100f);
+        Wounds.Cut(beside, Wounds.Heart());
+        Assert.Equal(bleeding + 20, UIPlaying.Instance.LoseHealthVal);    // inside, a cut onto the heart bleeds into a blood
         MarkNum blood = SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>();
-        Assert.Equal(15f, blood.num);
+        Assert.Equal(20f, blood.num);                                     // marked with it: the shop's scalpel, 20 and 300
         Assert.Equal(0, Wounds.Wound(1).forignBodyNum);                   // no foreign body in a heart transplant
-
-        bleeding = UIPlaying.Instance.LoseHealthVal;
-        health = UIPlaying.Instance.CurHalth;
-        Play.Do("tap " + Play.At(Wounds.Heart()));
-        Assert.Equal(bleeding + 20, UIPlaying.Instance.LoseHealthVal);    // the shop's scalpel on the heart: 20 and 300
         Wounds.AssertHealthLost(health, 300f);
     }
 

@@ -70,7 +70,8 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves in over the wound: to tarPos, looking down on midPos
+    /// Moves in to tarPos: over the inside of the reference body, 14 above the point that the opened wound (midPos, on
+    /// the patient) maps to there (RetractorFunc, Expert), looking down on that point
     /// </summary>
     public void CanMoveIn(Vector3 startPos, Vector3 tarPos, Vector3 midPos)
     {
@@ -80,8 +81,8 @@ public class OperationCamMov : MonoBehaviour
         }
         movOutPos = transform.position;
         movOutAngle = transform.eulerAngles;
-        lookPos = midPos;
-        toPos = new Vector3(midPos.x, tarPos.y, midPos.z);
+        lookPos = tarPos - Vector3.up * 14f;
+        toPos = tarPos;
         toAngle = new Vector3(90f, movOutAngle.y + moveInZAngle, 0f);
         scale = 1f;
         StartMov(true);

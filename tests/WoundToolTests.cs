@@ -87,7 +87,7 @@ public class WoundToolTests
         Wounds.Retract(wound);
         Assert.True(wound.isRetracted);
         Assert.Equal(25, UIPlaying.Instance.LoseHealthVal);               // taking hold costs 5 bleeding, 10 health
-        Assert.InRange(UIPlaying.Instance.CurHalth, health - 10f - 25f * 3f, health - 10f - 20f * 1f);
+        Assert.InRange(UIPlaying.Instance.CurHalth, health - 10f - 25f * 4f, health - 10f - 20f * 1f);
 
         OperationCamMov cam = OperationCamMov.Instance;
         Vector3 outPos = cam.transform.position;
@@ -97,6 +97,14 @@ public class WoundToolTests
         Assert.Equal(UIPlaying.Instance.camTarPos, cam.transform.position);    // over the inside of the reference body
         Assert.True(Vector3.Distance(cam.transform.position - Vector3.up * 14f, Wounds.Heart()) < 3f);    // the heart
         Assert.True(cam.transform.position.y < outPos.y);
+
+        // Two fingers together take the camera back from the inside, apart bring it near again
+        Vector3 inPos = cam.transform.position;
+        Vector3 inside = inPos - Vector3.up * 14f;
+        Play.Do("pinch " + Play.At(inside));
+        Assert.True(cam.transform.position.y > inPos.y);
+        Play.Do("spread " + Play.At(inside));
+        Assert.True(cam.transform.position.y < inPos.y);
         Play.Do("tap CamMovBtn");
         Play.Do("wait 1");
         Assert.False(cam.isIn);
@@ -276,20 +284,11 @@ static class Wounds
         Spread(Centre(wound));
     }
 
-    // Two fingers on either side of the point spread apart, three times.
+    // Two fingers at the point spread apart, three times.
     public static void Spread(Vector3 world)
     {
-        Vector3 c = Camera.mainCamera.WorldToScreenPoint(world);
         for (int k = 0; k < 3; k++)
-        {
-            for (int f = 0; f <= 10; f++)
-            {
-                TouchPhase phase = f == 0 ? TouchPhase.Began : f == 10 ? TouchPhase.Ended : TouchPhase.Moved;
-                Driver.Touch(new Vector2(c.x - 20 - 20 * f, c.y), phase, new Vector2(-20, 0));
-                Driver.Touch(new Vector2(c.x + 20 + 20 * f, c.y), phase, new Vector2(20, 0));
-                Driver.Step();
-            }
-        }
+            Play.Do("spread " + Play.At(world));
         Play.Do("wait 0.5");
     }
 

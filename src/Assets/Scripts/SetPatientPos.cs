@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// On each patient prefab, which lies where the prefab puts it: gives the outline of its operation area in its own
-/// space (up, down, left, right, centre), as SelectTool reads it
+/// 每个病人预制体上（病人就在预制体所放的位置）：给出其手术区域在自身空间中的范围（上、下、左、右、中心），供SelectTool读取
 /// </summary>
 public class SetPatientPos : MonoBehaviour
 {

@@ -31,11 +31,11 @@ public class OrganTests
         Play.Do("tap Profile/CrossBtn");
     }
 
-    // The camera moves in over the organ, as it does over an opened wound.
+    // The camera moves in over the organ, 14 above it, as it does over the point of the inside an opened wound maps to.
     internal static void MoveInOver(GameObject organ)
     {
         Vector3 pos = organ.transform.position;
-        OperationCamMov.Instance.CanMoveIn(Vector3.zero, new Vector3(pos.x, 15f, pos.z), new Vector3(pos.x, 1f, pos.z));
+        OperationCamMov.Instance.CanMoveIn(Vector3.zero, pos + Vector3.up * 14f, pos);
         Play.Do("wait 2");
     }
 

@@ -129,11 +129,7 @@ public class ExpertRuleTests
         Assert.True(skin.isSutured);
         Assert.False(Play.Object("Playing/ExpertBtn").GetComponent<BoxCollider>().enabled);
 
-        Play.Do("tap CaseBtn");
-        Play.Do("tap Profile/SignName");
-        Play.Do("wait 1");
-        Play.Do("tap Profile/SignName");
-        Play.Do("wait 5");
+        Play.Sign();
         Assert.Contains("panel UIRoot/GameWin", Play.Do("show"));
     }
 

@@ -200,11 +200,7 @@ public class OperationTests
         Wounds.SutureAlong(wound);
         Assert.True(wound.isSutured);
 
-        Play.Do("tap CaseBtn");
-        Play.Do("tap Profile/SignName");
-        Play.Do("wait 1");
-        Play.Do("tap Profile/SignName");
-        Play.Do("wait 5");
+        Play.Sign();
         Assert.Contains("panel UIRoot/GameWin", Play.Do("show"));
         Assert.True(DataManager.Instance.GetLevelStar(PlainLevel) > 0);
         Assert.True(DataManager.Instance.CashNum > cash);

@@ -126,6 +126,16 @@ static class Play
         Do("tap SBConfirm/Frame/YesBtn");
     }
 
+    // Signs the patient's case, opened from its button, and waits out the observation that ends the level.
+    public static void Sign()
+    {
+        Do("tap CaseBtn");
+        Do("tap Profile/SignName");
+        Do("wait 1");
+        Do("tap Profile/SignName");
+        Do("wait 5");
+    }
+
     // The screen point where the main camera sees this point of the world.
     public static string At(Vector3 world)
     {

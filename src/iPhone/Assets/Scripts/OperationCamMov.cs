@@ -78,7 +78,7 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// 推进到伤口上方：移动到tarPos，俯视midPos
+    /// 推进到体内：移动到tarPos，即参照病人体内伤口对应点上方14处（见RetractorFunc、Expert的GetCamMovInTarPos），俯视该点
     /// </summary>
     public void CanMoveIn(Vector3 startPos, Vector3 tarPos, Vector3 midPos)
     {
@@ -93,8 +93,8 @@ public class OperationCamMov : MonoBehaviour
             startMovInAngle = movOutAngle;
         }
         hasStartMovInAngle = false;
-        lookPos = midPos;
-        toPos = new Vector3(midPos.x, tarPos.y, midPos.z);
+        lookPos = tarPos - Vector3.up * 14f;
+        toPos = tarPos;
         toAngle = new Vector3(90f, startMovInAngle.y + moveInZAngle, 0f);
         scale = 1f;
         StartMov(true);

@@ -39,10 +39,14 @@ public class Spray : ToolInterface {
         if (Physics.Raycast(ray, out hit, 100f, toolOperateLayer))
         {
             wrongBloodMgr.SetSprayPos(hit.point);
-            if (DataManager.Instance.curLevelIndex < 0 && Vector3.Distance(hit.point, SelectTool.Instance.heartOriPos) < 2f)
-            {
-                hasSprayedHeart = true;
-            }
+        }
+
+        //切下心脏的地方没有东西挡住喷雾：看手指离那里多远
+        Vector3 heartPos = Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.heartOriPos);
+        heartPos.z = 0;
+        if (DataManager.Instance.curLevelIndex < 0 && Vector3.Distance(Input.touches[0].position, heartPos) < Screen.width / 5)
+        {
+            hasSprayedHeart = true;
         }
 
         if (Input.touches[0].phase == TouchPhase.Ended)

@@ -65,10 +65,10 @@ public class OperationCamMov : MonoBehaviour
     {
         movOutPos = transform.position;
         movOutAngle = transform.eulerAngles;
-        // 教程Ex. 2：摄像机从胸腔里、教程伤口上方开始（UIPlaying.PrepareTutorial 认为摄像机在里面）
+        // 教程Ex. 2：摄像机从胸腔里、要换的心脏上方开始（UIPlaying.PrepareTutorial 认为摄像机在里面）
         if (DataManager.Instance.curLevelIndex == -3 && SelectTool.Instance != null)
         {
-            transform.position = SelectTool.Instance.tutorialPos + Vector3.up * 14f;
+            transform.position = SelectTool.Instance.heartTutorialGo.transform.position + Vector3.up * 14f;
             isIn = true;
         }
         if (maskGo != null)

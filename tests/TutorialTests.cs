@@ -145,12 +145,7 @@ public class TutorialTests
 
         // Signed, the level is won, the rating is asked for and No. 1 is open
         Assert.StartsWith("Looks great! Now you can sign", TutorialText());
-        Play.Do("tap Tutorial/CaseBtn");
-        Play.Do("wait 1");
-        Play.Do("tap Profile/SignName");
-        Play.Do("wait 1");
-        Play.Do("tap Profile/SignName");
-        Play.Do("wait 5");
+        Play.Sign();
         string screen = Play.Do("show");
         Assert.Contains("panel UIRoot/GameWin", screen);
         Assert.Contains("panel UIRoot/Rating", screen);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The tutorials: the first play through Ex. 1, the nurse's step advice in the first levels and the aid tutorials
+// The tutorials: the first play through Ex. 1 and Ex. 2, the nurse's step advice in the first levels and the aid tutorials
 // that show once, when the level first calls for them.
 public class TutorialTests
 {

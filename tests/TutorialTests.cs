@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The tutorials: the first play through Ex. 1, the nurse's step advice in the first levels and the aid tutorials
+// The tutorials: the first play through Ex. 1 and Ex. 2, the nurse's step advice in the first levels and the aid tutorials
 // that show once, when the level first calls for them.
 public class TutorialTests
 {
@@ -87,7 +87,78 @@ public class TutorialTests
     }
 
     [Fact]
-    public void InNo1TheNurseLeadsThroughTheCaseAndLeavingHerStepAsksWhetherToGoOnAlone()
+    public void Ex2IsLedFromTheHammerToTheSignatureAndOpensNo1()
+    {
+        Play.ToFreeMenu(Play.ReturningWith("Unlock-3", 0));
+        Play.Do("tap LevelBtn");
+        Play.Do("tap Page0/Level2");
+        Play.Do("wait 3");
+        Assert.Equal(UITutorial.TutorialStep.OpenBoxHammer, UITutorial.Instance.curTutorialStep);
+        Play.Do("wait 1");
+        Play.Do("tap Tutorial/BackBtn");
+
+        // The hammer breaks the bones, which fly off; the laser cuts the heart off and its vessels bleed
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool1");
+        for (int i = 0; i < 5; i++)
+            Play.Do("tap TutorialBone/Bone" + i);
+        Play.Do("tap Tutorial/CancelBtn");
+        Play.Do("wait 1");
+        Play.Do("tap Tutorial/BackBtn");
+        Play.Do("wait 1");
+        Assert.Equal(UITutorial.TutorialStep.SelectLazer, UITutorial.Instance.curTutorialStep);
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool2");
+        Heart heart = Play.Object("Organs/Heart").GetComponent<Heart>();
+        while (!heart.isCutOff)
+            OrganTests.Laser(heart.transform.Find("CutPoint").gameObject, 40);
+        Assert.StartsWith("The vessel is bleeding terribly!", TutorialText());
+        Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
+
+        // The styptic sprayed there stops it, and the new heart's button comes on
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool3");
+        Vector3 place = SelectTool.Instance.heartOriPos;
+        Play.Do("drag " + Play.At(place) + " " + Play.At(place + Vector3.right));
+        Assert.Equal(0, UIPlaying.Instance.LoseHealthVal);
+        Assert.StartsWith("That's it! Choose a new heart", TutorialText());
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool4");
+        Assert.Equal("ZZHeart(Clone)", SelectTool.Instance.curTool.name);
+
+        // The new heart in its place, the camera out of the chest, the needle sutures the wound, the gauze dresses it
+        Play.Do("tap " + Play.At(place));
+        Play.Do("wait 2");
+        Assert.Equal("Good! You can get out of the patient's chest now.", TutorialText());
+        Play.Do("tap Tutorial/CamMovBtn");
+        Play.Do("wait 2");
+        Assert.Equal("It's time to suture the wound and stop bleeding.", TutorialText());
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool5");
+        Wounds.SutureAlong(Wounds.Wound(0));
+        Assert.Equal("Fine, the last step, dress the wound.", TutorialText());
+        Play.Do("tap Tutorial/Arrow");
+        Play.Do("tap Tool6");
+        Vector3 t = SelectTool.Instance.tutorialPos;
+        Play.Do("drag " + Play.At(t - Vector3.forward * 1.3f) + " " + Play.At(t + Vector3.forward * 1.3f));
+        Play.Do("wait 2");
+
+        // Signed, the level is won, the rating is asked for and No. 1 is open
+        Assert.StartsWith("Looks great! Now you can sign", TutorialText());
+        Play.Sign();
+        string screen = Play.Do("show");
+        Assert.Contains("panel UIRoot/GameWin", screen);
+        Assert.Contains("panel UIRoot/Rating", screen);
+        Play.Do("tap Rating/Frame/CrossBtn");
+        Play.Do("tap GameWin/Paper/HomeBtn");
+        Play.Do("wait 3");
+        Play.Do("back");
+        Play.Do("tap LevelBtn");
+        Assert.DoesNotContain("Page1/Level0/Lock", Play.Do("show"));
+    }
+
+    [Fact]
+    public void InNo1TheNurseLeadsThroughTheCaseAndHerStepsAndLeavingThemAsksWhetherToGoOnAlone()
     {
         Play.ToLevel(0);
         Assert.Equal("As a doctor, you must learn to read patient profile.", AdviceText());
@@ -116,12 +187,26 @@ public class TutorialTests
         Assert.True(UIPlaying.Instance.needAdvice);
         Assert.DoesNotContain("SBConfirm", Play.Do("show"));
 
-        // Yes keeps the scalpel and drops the advice: the nurse waits at her button
+        // The forceps wiping the patient move the advice on to the narcosis, the narcosis to the scalpel: each is
+        // taken with no question
+        Wounds.Take("Tool2");
+        Play.Do("drag 200,400 280,400");
+        Assert.Contains("Playing/Advice/Label \"NARCOSIS\"", Play.Do("show"));
+        Wounds.Take("Tool3");
+        Assert.Equal("Syrine(Clone)", SelectTool.Instance.curTool.name);
+        Play.Do("tap 240,400");
         Wounds.Take("Tool4");
-        Play.Do("tap SBConfirm/Frame/YesBtn");
-        Assert.Equal("Knife(Clone)", SelectTool.Instance.curTool.name);
-        Assert.False(UIPlaying.Instance.needAdvice);
         string screen = Play.Do("show");
+        Assert.Contains("Playing/Advice/Label \"SCALPEL\"", screen);
+        Assert.DoesNotContain("SBConfirm", screen);
+        Assert.Equal("Knife(Clone)", SelectTool.Instance.curTool.name);
+
+        // Yes keeps another tool and drops the advice: the nurse waits at her button
+        Wounds.Take("Tool5");
+        Play.Do("tap SBConfirm/Frame/YesBtn");
+        Assert.Equal("Retractor(Clone)", SelectTool.Instance.curTool.name);
+        Assert.False(UIPlaying.Instance.needAdvice);
+        screen = Play.Do("show");
         Assert.DoesNotContain("SBConfirm", screen);
         Assert.Contains("* UIRoot/Playing/Nurse", screen);
     }
@@ -140,7 +225,9 @@ public class TutorialTests
         Play.Do("wait 1");
         Assert.True(UIPlaying.Instance.isExpertOperate);
         Assert.True(PlayerPrefs.HasKey("HasShowExpertTutorial"));
-        Assert.Contains("* UIRoot/Playing/ExpertBtn", Play.Do("show"));
+        string screen = Play.Do("show");
+        Assert.Contains("* UIRoot/Playing/ExpertBtn", screen);
+        Assert.DoesNotContain("panel UIRoot/Tutorial", screen);
         Play.ToLevel(4, "HasShowExpertTutorial", 0);
         Assert.True(UITutorial.Instance == null);
 
@@ -156,7 +243,10 @@ public class TutorialTests
         Assert.InRange(UIPlaying.Instance.CurHalth, health + 800, health + 1000);    // its 1000, less the bleeding meanwhile
         Assert.True(PlayerPrefs.HasKey("HasShowBloodBagTutorial"));
         Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.BloodBag));
-        Assert.Contains("* UIRoot/Playing/BloodBagBtn", Play.Do("show"));
+        screen = Play.Do("show");
+        Assert.Contains("* UIRoot/Playing/BloodBagBtn", screen);
+        Assert.Contains("* UIRoot/Playing/ShopBtn", screen);
+        Assert.DoesNotContain("panel UIRoot/Tutorial", screen);
     }
 
     static string TutorialText()
@@ -261,7 +351,7 @@ public class TutorialRuleTests
         Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.SuperStyptic));
         string screen = Play.Do("show");
         Assert.Contains("* UIRoot/Playing/SuperStypicBtn", screen);
-        Assert.DoesNotContain("UIRoot/Tutorial/ClickGesture", screen);
+        Assert.DoesNotContain("panel UIRoot/Tutorial", screen);
         Assert.Contains("* UIRoot/Playing/ShopBtn", screen);
     }
 }

@@ -16,6 +16,12 @@ public class ToolInterface : UnityEngine.MonoBehaviour {
     }
     protected virtual void WrongOptPunish() {
     }
+    protected void AdvisedToolUsed() {
+        UIPlaying playing = UIPlaying.Instance;
+        if(playing.needAdvice && playing.adviceIndex < playing.toolAdviceList.Count && playing.toolAdviceList[playing.adviceIndex] == GetComponent<ToolFunMgr>().curType) {
+            playing.ShowNextAdvice(false);
+        }
+    }
     protected void CheckOperate() {
         if(IsRightOperate()) {
             RightOptPunish();

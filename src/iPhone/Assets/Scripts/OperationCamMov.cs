@@ -65,6 +65,12 @@ public class OperationCamMov : MonoBehaviour
     {
         movOutPos = transform.position;
         movOutAngle = transform.eulerAngles;
+        // 教程Ex. 2：摄像机从胸腔里、要换的心脏上方开始（UIPlaying.PrepareTutorial 认为摄像机在里面）
+        if (DataManager.Instance.curLevelIndex == -3 && SelectTool.Instance != null)
+        {
+            transform.position = SelectTool.Instance.heartTutorialGo.transform.position + Vector3.up * 14f;
+            isIn = true;
+        }
         if (maskGo != null)
         {
             maskGo.active = isIn;
@@ -72,7 +78,7 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// 推进到伤口上方：移动到tarPos，俯视midPos
+    /// 推进到体内：移动到tarPos，即参照病人体内伤口对应点上方14处（见RetractorFunc、Expert的GetCamMovInTarPos），俯视该点
     /// </summary>
     public void CanMoveIn(Vector3 startPos, Vector3 tarPos, Vector3 midPos)
     {
@@ -87,8 +93,8 @@ public class OperationCamMov : MonoBehaviour
             startMovInAngle = movOutAngle;
         }
         hasStartMovInAngle = false;
-        lookPos = midPos;
-        toPos = new Vector3(midPos.x, tarPos.y, midPos.z);
+        lookPos = tarPos - Vector3.up * 14f;
+        toPos = tarPos;
         toAngle = new Vector3(90f, startMovInAngle.y + moveInZAngle, 0f);
         scale = 1f;
         StartMov(true);
@@ -163,10 +169,29 @@ public class OperationCamMov : MonoBehaviour
             }
             TutorialGetInFinish();
         }
-        else if (OnMovOutFinishListener != null)
+        else
         {
-            OnMovOutFinishListener();
+            if (OnMovOutFinishListener != null)
+            {
+                OnMovOutFinishListener();
+            }
+            TutorialGetOutFinish();
         }
+    }
+
+    /// <summary>
+    /// 教程Ex. 2：放好新心脏、摄像机退出胸腔后，护士让从工具箱选针缝合伤口
+    /// </summary>
+    void TutorialGetOutFinish()
+    {
+        if (DataManager.Instance.curLevelIndex != -3 || UITutorial.Instance == null || UITutorial.Instance.curTutorialStep != UITutorial.TutorialStep.SelectNeedle)
+        {
+            return;
+        }
+        UITutorial.Instance.ShowNurseLabel(UITutorial.LabelTextType.Suture);
+        UIPlaying.Instance.arrowScript.gameObject.SetActiveRecursively(true);
+        UITutorial.Instance.SetRightDragGesture(Vector3.zero, Vector3.right, UIPlaying.Instance.arrowScript.gameObject);
+        UITutorial.Instance.ScrollToTool(ToolFunMgr.ToolType.Needle);
     }
 
     /// <summary>

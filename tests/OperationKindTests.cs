@@ -71,8 +71,9 @@ public class OperationKindTests
     static void Laser(GameObject organ)
     {
         Play.TakeTool(9);
-        for (Transform point = organ.transform.Find("CutPoint"); point != null; point = organ.transform.Find("CutPoint"))
+        for (int k = 0; k < 5 && organ.transform.Find("CutPoint") != null; k++)
         {
+            Transform point = organ.transform.Find("CutPoint");
             Vector3 p = Camera.mainCamera.WorldToScreenPoint(point.position + Vector3.up * 0.2f);
             for (int f = 0; f <= 40; f++)
             {

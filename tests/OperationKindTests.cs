@@ -135,6 +135,33 @@ public class OperationKindTests
         ByExpert(40);
     }
 
+    // Level `index` with the organ of this name pushed away by the finger, the key step, then sutured and signed.
+    static void PushAway(int index, DiseaseMgr.DiseaseType disease, string name)
+    {
+        Play.ToSeenLevel(index);
+        Assert.Equal(disease, DiseaseMgr.Instance.curDiseaseType);
+        Vector3 organ = SelectTool.Instance.throwContainer.transform.Find(name).position;
+        KnifeWoundMgr wound = Wounds.OpenAndMoveIn();
+        Play.TakeTool(13);
+        Play.Do("drag " + OrganTests.At(organ) + " " + OrganTests.At(organ + new Vector3(2f, 0f, 0f)));
+        Play.Do("wait 1");
+        SutureAndSign(wound);
+    }
+
+    [Fact]
+    public void ThePancreasAndTheSpleenArePushedAwayByTheFingerOrThrownByTheExpert()
+    {
+        // No. 17 (index 16): the pancreas, in the operation room; No. 11 (index 10): the spleen, in the ambulance, and No. 25
+        // (index 24) in the operation room
+        NoException(() =>
+        {
+            PushAway(16, DiseaseMgr.DiseaseType.Pancreas_Excise, "yixian");
+            PushAway(10, DiseaseMgr.DiseaseType.Spleen_Excise, "pi");
+        });
+        ByExpert(16);
+        ByExpert(24);
+    }
+
     // Cuts the organ inside open across this point with the scalpel, takes the foreign bodies out with the forceps
     // (Tool2) and sutures the organ: the key step. The skin's wound is sutured and the case signed.
     static void TakeOutForeignBodies(KnifeWoundMgr skin, Vector3 c)

@@ -9,6 +9,8 @@ public class LungR3 : OrganBase
 		LiverLeft, LiverRight,
 		LiverMid,
 		AdrinalGlandLeft, AdrinalGlandRight,
+		Pancreas,
+		Spleen,
 	}
 	
 	public OrganPartType type;
@@ -110,6 +112,18 @@ public class LungR3 : OrganBase
 			}
 			checkDis = true;
 			break;
+
+		case OrganPartType.Pancreas:
+		case OrganPartType.Spleen:
+			bool isExcise = DiseaseMgr.Instance.curDiseaseType == (type == OrganPartType.Pancreas ? DiseaseMgr.DiseaseType.Pancreas_Excise : DiseaseMgr.DiseaseType.Spleen_Excise);
+			SetIfBadOrgan(isExcise);
+			if(isExcise)
+			{
+				gameObject.layer = 14;
+				transform.parent = SelectTool.Instance.throwContainer.transform;
+			}
+			checkDis = true;
+			break;
 		}
 		
 		SetMaterial();
@@ -130,7 +144,7 @@ public class LungR3 : OrganBase
 		if(Vector3.Distance(oriPos, transform.position) > 3.0f)
 		{
 			checkDis = false;
-			if(type == OrganPartType.AdrinalGlandLeft || type == OrganPartType.AdrinalGlandRight)
+			if(type == OrganPartType.AdrinalGlandLeft || type == OrganPartType.AdrinalGlandRight || type == OrganPartType.Pancreas || type == OrganPartType.Spleen)
 			{
 				UIPlaying.Instance.CurHalth -= 100.0f;
 				UIPlaying.Instance.LoseHealthVal += 5;

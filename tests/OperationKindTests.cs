@@ -151,7 +151,7 @@ public class OperationKindTests
     [Fact]
     public void ThePancreasAndTheSpleenArePushedAwayByTheFingerOrThrownByTheExpert()
     {
-        // No. 17 (index 16): the pancreas, in the operation room; No. 11 (index 10): the spleen, in the ambulance, and No. 25
+        // No. 13 (index 16): the pancreas, in the operation room; No. 9 (index 10): the spleen, in the ambulance, and No. 19
         // (index 24) in the operation room
         NoException(() =>
         {

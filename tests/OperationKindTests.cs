@@ -135,8 +135,9 @@ public class OperationKindTests
         ByExpert(40);
     }
 
-    // Level `index` with the organ of this name pushed away by the finger, the key step, then sutured and signed.
-    static void PushAway(int index, DiseaseMgr.DiseaseType disease, string name)
+    // Level `index` with the organ of this name pushed away by the finger, the key step (for a change, a new organ
+    // dropped in its place), then sutured and signed.
+    static void PushAway(int index, DiseaseMgr.DiseaseType disease, string name, bool change = false)
     {
         Play.ToSeenLevel(index);
         Assert.Equal(disease, DiseaseMgr.Instance.curDiseaseType);
@@ -145,6 +146,11 @@ public class OperationKindTests
         Play.TakeTool(13);
         Play.Do("drag " + OrganTests.At(organ) + " " + OrganTests.At(organ + new Vector3(2f, 0f, 0f)));
         Play.Do("wait 1");
+        if (change)
+        {
+            Assert.True(DataManager.Instance.canDropNewOrgan);
+            DropNewOrgan(organ);
+        }
         SutureAndSign(wound);
     }
 
@@ -160,6 +166,14 @@ public class OperationKindTests
         });
         ByExpert(16);
         ByExpert(24);
+    }
+
+    [Fact]
+    public void ABrainChangePushesTheBrainAwayWithTheFingerAndPutsANewOneIn()
+    {
+        // No. 38 (index 37), in the elevator; no brain level is in the operation room: No. 13 (index 12) made one
+        NoException(() => PushAway(37, DiseaseMgr.DiseaseType.Brain_Change, "Brain", true));
+        ByExpert(12, DiseaseMgr.DiseaseType.Brain_Change);
     }
 
     // Cuts the organ inside open across this point with the scalpel, takes the foreign bodies out with the forceps

@@ -11,6 +11,7 @@ public class LungR3 : OrganBase
 		AdrinalGlandLeft, AdrinalGlandRight,
 		Pancreas,
 		Spleen,
+		Brain,
 	}
 	
 	public OrganPartType type;
@@ -124,6 +125,16 @@ public class LungR3 : OrganBase
 			}
 			checkDis = true;
 			break;
+
+		case OrganPartType.Brain:
+			checkDis = DiseaseMgr.Instance.curDiseaseType == DiseaseMgr.DiseaseType.Brain_Change;
+			SetIfBadOrgan(checkDis);
+			if(checkDis)
+			{
+				gameObject.layer = 14;
+				transform.parent = SelectTool.Instance.throwContainer.transform;
+			}
+			break;
 		}
 		
 		SetMaterial();
@@ -153,9 +164,9 @@ public class LungR3 : OrganBase
 				OrganCutOff();
 			}
 			
-			if(type == OrganPartType.LiverMid)
+			if(type == OrganPartType.LiverMid || type == OrganPartType.Brain)
 			{
-				if(DiseaseMgr.Instance.curDiseaseType == DiseaseMgr.DiseaseType.Liver_Change)
+				if(DiseaseMgr.Instance.curDiseaseType == DiseaseMgr.DiseaseType.Liver_Change || type == OrganPartType.Brain)
 				{
 					DataManager.Instance.canDropNewOrgan = true;
 				}

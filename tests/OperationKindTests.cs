@@ -176,6 +176,13 @@ public class OperationKindTests
         ByExpert(12, DiseaseMgr.DiseaseType.Brain_Change);
     }
 
+    [Fact]
+    public void AStomachChangePushesTheStomachAwayWithTheFingerAndPutsANewOneIn()
+    {
+        // No. 37 (index 36), in the operation room; the expert finds no stomach to throw and waits
+        NoException(() => PushAway(36, DiseaseMgr.DiseaseType.Stomach_Change, "Stomach", true));
+    }
+
     // Cuts the organ inside open across this point with the scalpel, takes the foreign bodies out with the forceps
     // (Tool2) and sutures the organ: the key step. The skin's wound is sutured and the case signed.
     static void TakeOutForeignBodies(KnifeWoundMgr skin, Vector3 c)

@@ -12,6 +12,7 @@ public class LungR3 : OrganBase
 		Pancreas,
 		Spleen,
 		Brain,
+		Stomach,
 	}
 	
 	public OrganPartType type;
@@ -127,7 +128,8 @@ public class LungR3 : OrganBase
 			break;
 
 		case OrganPartType.Brain:
-			checkDis = DiseaseMgr.Instance.curDiseaseType == DiseaseMgr.DiseaseType.Brain_Change;
+		case OrganPartType.Stomach:
+			checkDis = DiseaseMgr.Instance.curDiseaseType == (type == OrganPartType.Brain ? DiseaseMgr.DiseaseType.Brain_Change : DiseaseMgr.DiseaseType.Stomach_Change);
 			SetIfBadOrgan(checkDis);
 			if(checkDis)
 			{
@@ -164,9 +166,9 @@ public class LungR3 : OrganBase
 				OrganCutOff();
 			}
 			
-			if(type == OrganPartType.LiverMid || type == OrganPartType.Brain)
+			if(type == OrganPartType.LiverMid || type == OrganPartType.Brain || type == OrganPartType.Stomach)
 			{
-				if(DiseaseMgr.Instance.curDiseaseType == DiseaseMgr.DiseaseType.Liver_Change || type == OrganPartType.Brain)
+				if(DiseaseMgr.Instance.curDiseaseType == DiseaseMgr.DiseaseType.Liver_Change || type != OrganPartType.LiverMid)
 				{
 					DataManager.Instance.canDropNewOrgan = true;
 				}

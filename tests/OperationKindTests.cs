@@ -221,4 +221,24 @@ public class OperationKindTests
             TakeOutForeignBodies(skin, SelectTool.Instance.foreignBodyPos);
         });
     }
+
+    [Fact]
+    public void TheAppendixAndTheGallBladderAreCutOffByTheLaser()
+    {
+        // No. 3 (index 2): the appendix, in the ambulance, and No. 9 (index 8) in the operation room; No. 34 (index 33):
+        // the gall bladder, in the elevator; no gall bladder level is in the operation room: No. 13 (index 12) made one
+        NoException(() =>
+        {
+            foreach (string organ in new[] { "Appendix", "GallBladder" })
+            {
+                Play.ToSeenLevel(organ == "Appendix" ? 2 : 33);
+                Assert.Equal(organ + "_Excise", DiseaseMgr.Instance.curDiseaseType.ToString());
+                KnifeWoundMgr wound = Wounds.OpenAndMoveIn();
+                Laser(Play.Object("Organs/" + organ));
+                SutureAndSign(wound);
+            }
+        });
+        ByExpert(8);
+        ByExpert(12, DiseaseMgr.DiseaseType.GallBladder_Excise);
+    }
 }

@@ -13,6 +13,8 @@ public class LungR3 : OrganBase
 		Spleen,
 		Brain,
 		Stomach,
+		Appendix,
+		GallBladder,
 	}
 	
 	public OrganPartType type;
@@ -136,6 +138,12 @@ public class LungR3 : OrganBase
 				gameObject.layer = 14;
 				transform.parent = SelectTool.Instance.throwContainer.transform;
 			}
+			break;
+
+		case OrganPartType.Appendix:
+		case OrganPartType.GallBladder:
+			canCutOff = DiseaseMgr.Instance.curDiseaseType == (type == OrganPartType.Appendix ? DiseaseMgr.DiseaseType.Appendix_Excise : DiseaseMgr.DiseaseType.GallBladder_Excise);
+			SetIfBadOrgan(canCutOff);
 			break;
 		}
 		
@@ -291,6 +299,10 @@ public class LungR3 : OrganBase
 		{
 			DataManager.Instance.isKeyStepFinish = true;
 			SetBleedingParticle(BloodParticleMgr.BloodType.LiverRight);
+		}
+		else if(type == OrganPartType.Appendix || type == OrganPartType.GallBladder)
+		{
+			DataManager.Instance.isKeyStepFinish = true;
 		}
 		else if(type == OrganPartType.AdrinalGlandLeft  || type == OrganPartType.AdrinalGlandRight)
 		{

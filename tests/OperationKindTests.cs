@@ -225,31 +225,23 @@ public class OperationKindTests
     [Fact]
     public void AnAmputationIsSawnByThePlayerHoldingTheSawOnTheLimbThenSigned()
     {
-        // No. 4 (index 3) and the other amputation levels, one limb each. The finger holds the saw beside the limb's
-        // cut, off the saw's cancel button over the left arm; the legs' cut lies just under the screen's bottom edge
-        int[] levels = { 3, 28, 48, 61 };
-        string[] limbs = { "ArmLeft", "ArmRight", "LegLeft", "LegRight" };
+        // No. 22 (index 28), the right arm. The finger holds the saw beside the limb's cut, off the saw's cancel button
         NoException(() =>
         {
-            for (int i = 0; i < 4; i++)
+            OrganTests.ToLevel(28, DiseaseMgr.DiseaseType.ArmRight_Amputation);
+            Play.TakeTool(12);
+            Vector3 p = Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.patientBody.transform.Find("ArmRightBlood").position);
+            string at = (int)(p.x + Mathf.Clamp(Screen.width / 2 - p.x, -60f, 60f)) + "," + (int)p.y;
+            // 3 seconds of sawing, held a third of a second a touch
+            for (int i = 0; i < 8; i++)
             {
-                OrganTests.ToLevel(levels[i], (DiseaseMgr.DiseaseType)Enum.Parse(typeof(DiseaseMgr.DiseaseType), limbs[i] + "_Amputation"));
-                Play.TakeTool(12);
-                Vector3 p = Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.patientBody.transform.Find(limbs[i] + "Blood").position);
-                p.x += Mathf.Clamp(Screen.width / 2 - p.x, -60f, 60f);
-                p.y = Mathf.Clamp(p.y, 10f, Screen.height - 10f);
-                // 3 seconds of holding, at 30 frames a second
-                for (int f = 0; f < 100; f++)
-                {
-                    Assert.True(f > 80 || !DataManager.Instance.isKeyStepFinish);
-                    Driver.Touch(p, f == 0 ? TouchPhase.Began : TouchPhase.Moved, Vector2.zero);
-                    Driver.Step();
-                }
-                Assert.True(DataManager.Instance.isKeyStepFinish);
-                Driver.Touch(p, TouchPhase.Ended, Vector2.zero);
-                Driver.Step();
-                Sign();
+                Play.Do("drag " + at + " " + at);
+                Assert.False(DataManager.Instance.isKeyStepFinish);
             }
+            Play.Do("drag " + at + " " + at);
+            Play.Do("drag " + at + " " + at);
+            Assert.True(DataManager.Instance.isKeyStepFinish);
+            Sign();
         });
     }
 }

@@ -223,10 +223,33 @@ public class OperationKindTests
     }
 
     [Fact]
+    public void AnAmputationIsSawnByThePlayerHoldingTheSawOnTheLimbThenSigned()
+    {
+        // No. 22 (index 28), the right arm. The finger holds the saw beside the limb's cut, off the saw's cancel button
+        NoException(() =>
+        {
+            OrganTests.ToLevel(28, DiseaseMgr.DiseaseType.ArmRight_Amputation);
+            Play.TakeTool(12);
+            Vector3 p = Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.patientBody.transform.Find("ArmRightBlood").position);
+            string at = (int)(p.x + Mathf.Clamp(Screen.width / 2 - p.x, -60f, 60f)) + "," + (int)p.y;
+            // 3 seconds of sawing, held a third of a second a touch
+            for (int i = 0; i < 8; i++)
+            {
+                Play.Do("drag " + at + " " + at);
+                Assert.False(DataManager.Instance.isKeyStepFinish);
+            }
+            Play.Do("drag " + at + " " + at);
+            Play.Do("drag " + at + " " + at);
+            Assert.True(DataManager.Instance.isKeyStepFinish);
+            Sign();
+        });
+    }
+
+    [Fact]
     public void TheAppendixAndTheGallBladderAreCutOffByTheLaser()
     {
-        // No. 3 (index 2): the appendix, in the ambulance, and No. 9 (index 8) in the operation room; No. 34 (index 33):
-        // the gall bladder, in the elevator; no gall bladder level is in the operation room: No. 13 (index 12) made one
+        // No. 3 (index 2): the appendix, in the ambulance, and No. 7 (index 8) in the operation room; No. 26 (index 33):
+        // the gall bladder, in the elevator; no gall bladder level is in the operation room: No. 10 (index 12) made one
         NoException(() =>
         {
             foreach (string organ in new[] { "Appendix", "GallBladder" })

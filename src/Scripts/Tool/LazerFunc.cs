@@ -299,15 +299,15 @@ public class LazerFunc : ToolInterface {
         if (Physics.Raycast(ray, out organHit, 100f, operateMask))
         {
 
-            if (hit.transform.gameObject.layer == 21)
+            if (organHit.transform.gameObject.layer == 21)
             {
                 if (oldOrgan == null)
                 {
-                    oldOrgan = hit.transform.gameObject;
+                    oldOrgan = organHit.transform.gameObject;
                 }
-                else if (oldOrgan != hit.transform.gameObject)
+                else if (oldOrgan != organHit.transform.gameObject)
                 {
-                    oldOrgan = hit.transform.gameObject;
+                    oldOrgan = organHit.transform.gameObject;
                     return true;
                 }
             }

@@ -25,6 +25,7 @@ public class LungR3 : OrganBase
 	{
 		checkDis = false;
 		oriPos = transform.position;
+		bool isOperated = DiseaseMgr.Instance.curDiseaseType.ToString().StartsWith(type.ToString() + "_");
 		switch(type)
 		{
 		case OrganPartType.LungLeftMin:
@@ -119,30 +120,20 @@ public class LungR3 : OrganBase
 
 		case OrganPartType.Pancreas:
 		case OrganPartType.Spleen:
-			bool isExcise = DiseaseMgr.Instance.curDiseaseType == (type == OrganPartType.Pancreas ? DiseaseMgr.DiseaseType.Pancreas_Excise : DiseaseMgr.DiseaseType.Spleen_Excise);
-			SetIfBadOrgan(isExcise);
-			if(isExcise)
-			{
-				gameObject.layer = 14;
-				transform.parent = SelectTool.Instance.throwContainer.transform;
-			}
-			checkDis = true;
-			break;
-
 		case OrganPartType.Brain:
 		case OrganPartType.Stomach:
-			checkDis = DiseaseMgr.Instance.curDiseaseType == (type == OrganPartType.Brain ? DiseaseMgr.DiseaseType.Brain_Change : DiseaseMgr.DiseaseType.Stomach_Change);
-			SetIfBadOrgan(checkDis);
-			if(checkDis)
+			SetIfBadOrgan(isOperated);
+			if(isOperated)
 			{
 				gameObject.layer = 14;
 				transform.parent = SelectTool.Instance.throwContainer.transform;
 			}
+			checkDis = isOperated || type == OrganPartType.Pancreas || type == OrganPartType.Spleen;
 			break;
 
 		case OrganPartType.Appendix:
 		case OrganPartType.GallBladder:
-			canCutOff = DiseaseMgr.Instance.curDiseaseType == (type == OrganPartType.Appendix ? DiseaseMgr.DiseaseType.Appendix_Excise : DiseaseMgr.DiseaseType.GallBladder_Excise);
+			canCutOff = isOperated;
 			SetIfBadOrgan(canCutOff);
 			break;
 		}

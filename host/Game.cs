@@ -43,8 +43,13 @@ public static class Game
                 Tap(words[1], output);
                 break;
             case "drag":
-                if (words.Length != 3) { output.AppendLine("usage: drag PATH PATH"); break; }
-                Drag(words[1], words[2], output);
+                float time = DragFrames / 30f;
+                if ((words.Length != 3 && words.Length != 4) || (words.Length == 4 && (!float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out time) || time <= 0)))
+                {
+                    output.AppendLine("usage: drag PATH PATH [SECONDS]");
+                    break;
+                }
+                Drag(words[1], words[2], Math.Max(1, (int)Math.Round(time * 30f)), output);
                 break;
             case "spread":
             case "pinch":
@@ -71,7 +76,7 @@ public static class Game
                 Application.Quit();
                 break;
             default:
-                output.AppendLine("unknown action: " + words[0] + " (tap PATH, drag PATH PATH, spread PATH, pinch PATH, back, wait SECONDS, show, quit)");
+                output.AppendLine("unknown action: " + words[0] + " (tap PATH, drag PATH PATH [SECONDS], spread PATH, pinch PATH, back, wait SECONDS, show, quit)");
                 break;
         }
         return output.ToString();
@@ -187,17 +192,17 @@ public static class Game
         Driver.Step(1 + SettleFrames);
     }
 
-    static void Drag(string fromPath, string toPath, StringBuilder output)
+    static void Drag(string fromPath, string toPath, int frames, StringBuilder output)
     {
         Camera cam;
         Vector2? from = ScreenPointOf(fromPath, output, out cam);
         if (from == null) return;
         Vector2? to = ScreenPointOf(toPath, output, out cam);
         if (to == null) return;
-        Vector2 step = (to.Value - from.Value) * (1f / DragFrames);
+        Vector2 step = (to.Value - from.Value) * (1f / frames);
         Driver.Touch(from.Value, TouchPhase.Began, Vector2.zero);
         Driver.Step();
-        for (int i = 1; i <= DragFrames; i++)
+        for (int i = 1; i <= frames; i++)
         {
             Driver.Touch(from.Value + step * i, TouchPhase.Moved, step);
             Driver.Step();

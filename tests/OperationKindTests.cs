@@ -48,13 +48,12 @@ public class OperationKindTests
         Sign();
     }
 
-    // Level `index` in the operation room (with this disease, if given), the expert tapped until his button is spent,
-    // then signed.
-    static void ByExpert(int index, DiseaseMgr.DiseaseType? disease = null)
+    // Level `index` in the operation room, the expert tapped until his button is spent, then signed.
+    static void ByExpert(int index)
     {
         NoException(() =>
         {
-            OrganTests.ToLevel(index, disease, "ShopToolType" + (int)DataManager.ShopToolType.Expert, 9);
+            OrganTests.ToLevel(index, null, "ShopToolType" + (int)DataManager.ShopToolType.Expert, 9);
             Assert.Equal("OperationScence", Application.loadedLevelName);
             for (int i = 0; i < 8 && Play.Object("Playing/ExpertBtn").GetComponent<BoxCollider>().enabled; i++)
             {
@@ -66,21 +65,17 @@ public class OperationKindTests
         });
     }
 
-    // Holds the laser on each cut point of the organ until it is cut through: one touch a point, the beam 50 pixels
-    // left of the finger.
+    // Holds the laser on each cut point of the organ, a second and a half, until it is cut through; the beam falls 50
+    // pixels left of the finger.
     static void Laser(GameObject organ)
     {
         Play.TakeTool(9);
         for (int k = 0; k < 5 && organ.transform.Find("CutPoint") != null; k++)
         {
-            Transform point = organ.transform.Find("CutPoint");
-            Vector3 p = Camera.mainCamera.WorldToScreenPoint(point.position + Vector3.up * 0.2f);
-            for (int f = 0; f <= 40; f++)
-            {
-                Driver.Touch(new Vector2(p.x + 50f, p.y), f == 0 ? TouchPhase.Began : f == 40 ? TouchPhase.Ended : TouchPhase.Moved, Vector2.zero);
-                Driver.Step();
-            }
+            string at = OrganTests.At(organ.transform.Find("CutPoint").position + Vector3.up * 0.2f, 50f);
+            Play.Do("drag " + at + " " + at + " 1.5");
         }
+        Assert.Null(organ.transform.Find("CutPoint"));
     }
 
     // The new organ (Tool1) dropped where the old one was.
@@ -111,7 +106,7 @@ public class OperationKindTests
             }
             SutureAndSign(wound);
         });
-        ByExpert(44, DiseaseMgr.DiseaseType.KidneyLeft_Change);
+        ByExpert(44);
     }
 
     [Fact]
@@ -171,16 +166,16 @@ public class OperationKindTests
     [Fact]
     public void ABrainChangePushesTheBrainAwayWithTheFingerAndPutsANewOneIn()
     {
-        // No. 38 (index 37), in the elevator; no brain level is in the operation room: No. 13 (index 12) made one
+        // No. 38 (index 37), in the elevator; no brain level is in the operation room
         NoException(() => PushAway(37, DiseaseMgr.DiseaseType.Brain_Change, "Brain", true));
-        ByExpert(12, DiseaseMgr.DiseaseType.Brain_Change);
     }
 
     [Fact]
     public void AStomachChangePushesTheStomachAwayWithTheFingerAndPutsANewOneIn()
     {
-        // No. 37 (index 36), in the operation room; the expert finds no stomach to throw and waits
+        // No. 37 (index 36), in the operation room
         NoException(() => PushAway(36, DiseaseMgr.DiseaseType.Stomach_Change, "Stomach", true));
+        ByExpert(36);
     }
 
     // Cuts the organ inside open across this point with the scalpel, takes the foreign bodies out with the forceps
@@ -225,21 +220,19 @@ public class OperationKindTests
     [Fact]
     public void AnAmputationIsSawnByThePlayerHoldingTheSawOnTheLimbThenSigned()
     {
-        // No. 22 (index 28), the right arm. The finger holds the saw beside the limb's cut, off the saw's cancel button
+        // No. 22 (index 28), the limb it draws. The finger holds the saw beside the limb's cut, off the saw's cancel
+        // button
         NoException(() =>
         {
-            OrganTests.ToLevel(28, DiseaseMgr.DiseaseType.ArmRight_Amputation);
+            OrganTests.ToLevel(28);
+            string limb = DiseaseMgr.Instance.curDiseaseType.ToString().Replace("_Amputation", "Blood");
             Play.TakeTool(12);
-            Vector3 p = Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.patientBody.transform.Find("ArmRightBlood").position);
+            Vector3 p = Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.patientBody.transform.Find(limb).position);
             string at = (int)(p.x + Mathf.Clamp(Screen.width / 2 - p.x, -60f, 60f)) + "," + (int)p.y;
-            // 3 seconds of sawing, held a third of a second a touch
-            for (int i = 0; i < 8; i++)
-            {
-                Play.Do("drag " + at + " " + at);
-                Assert.False(DataManager.Instance.isKeyStepFinish);
-            }
-            Play.Do("drag " + at + " " + at);
-            Play.Do("drag " + at + " " + at);
+            // 3 seconds of sawing in all, in two holds
+            Play.Do("drag " + at + " " + at + " 2.5");
+            Assert.False(DataManager.Instance.isKeyStepFinish);
+            Play.Do("drag " + at + " " + at + " 1");
             Assert.True(DataManager.Instance.isKeyStepFinish);
             Sign();
         });
@@ -249,7 +242,7 @@ public class OperationKindTests
     public void TheAppendixAndTheGallBladderAreCutOffByTheLaser()
     {
         // No. 3 (index 2): the appendix, in the ambulance, and No. 7 (index 8) in the operation room; No. 26 (index 33):
-        // the gall bladder, in the elevator; no gall bladder level is in the operation room: No. 10 (index 12) made one
+        // the gall bladder, in the elevator; no gall bladder level is in the operation room
         NoException(() =>
         {
             foreach (string organ in new[] { "Appendix", "GallBladder" })
@@ -262,6 +255,5 @@ public class OperationKindTests
             }
         });
         ByExpert(8);
-        ByExpert(12, DiseaseMgr.DiseaseType.GallBladder_Excise);
     }
 }

@@ -10,30 +10,16 @@ public class OrganTests
     const int HeartLevel = 12;
     const int LiverLevel = 18;
 
-    // Starts level `index` for a player who has seen the aid tutorials. A disease given is set in place of the one
-    // the level draws as its button is let go, before the operation scene comes up. The saved game holds these values
-    // too.
+    // Starts level `index` for a player who has seen the aid tutorials, with these saved values too. A level that
+    // draws its disease at random is started again, as a player who gives it up does, until it draws the one given.
     internal static void ToLevel(int index, DiseaseMgr.DiseaseType? disease = null, params object[] keysAndValues)
     {
-        object[] values = new object[keysAndValues.Length + 2];
-        values[0] = "LevelStar-2";
-        values[1] = 1;
-        keysAndValues.CopyTo(values, 2);
-        Play.ToFreeMenu(Play.ReturningWith(Play.AidTutorialsSeenAnd(values)));
-        Play.Do("tap LevelBtn");
-        GameObject button = Play.Object("Page1/Level0");
-        button.GetComponent<SingleLevel>().index = index;
-        Vector2 point = UICamera.mainCamera.WorldToScreenPoint(button.transform.position);
-        Driver.Touch(point, TouchPhase.Began, Vector2.zero);
-        Driver.Step();
-        Driver.Touch(point, TouchPhase.Ended, Vector2.zero);
-        Driver.Step();
-        if (disease != null)
+        for (int i = 0; i < 40; i++)
         {
-            DiseaseMgr.Instance.curDiseaseType = disease.Value;
+            Play.ToSeenLevel(index, keysAndValues);
+            if (disease == null || DiseaseMgr.Instance.curDiseaseType == disease) return;
         }
-        Play.Do("wait 3");
-        Play.Do("tap Profile/CrossBtn");
+        Assert.Equal(disease, DiseaseMgr.Instance.curDiseaseType);
     }
 
     // The camera moves in over the organ, 14 above it, as it does over the point of the inside an opened wound maps to.
@@ -142,8 +128,9 @@ public class OrganRuleTests
 {
     const int HeartLevel = 12;
     const int EarlyLevel = 1;
-    // No. 17 (index 16), in the operation room, given the disease of the organ tried
-    const int OtherLevel = 16;
+    // No. 5 (index 4): a lung lobe cut, and No. 45 (index 44): a kidney operation, in the operation room
+    const int LungLevel = 4;
+    const int KidneyLevel = 44;
 
     static bool Bleeds(string blood)
     {
@@ -185,7 +172,7 @@ public class OrganRuleTests
     [Fact]
     public void ALungLobeComesOffAtItsFifthCutPointFinishingTheKeyStepWhileTheHealthyLungStays()
     {
-        OrganTests.ToLevel(OtherLevel, DiseaseMgr.DiseaseType.LungLeftMax_Cut);
+        OrganTests.ToLevel(LungLevel, DiseaseMgr.DiseaseType.LungLeftMax_Cut);
         GameObject lung = Play.Object("Organs/LungLeft");
         GameObject lobe = Play.Object("LungLeft/LungLeftMax");
         Assert.NotNull(lobe.GetComponent<BadOrgan>());
@@ -211,7 +198,7 @@ public class OrganRuleTests
     [Fact]
     public void AKidneyComesOffAtItsThirdCutPointItsExcisionFinishesTheKeyStepItsChangeWaitsForTheNewOne()
     {
-        OrganTests.ToLevel(OtherLevel, DiseaseMgr.DiseaseType.KidneyLeft_Excise);
+        OrganTests.ToLevel(KidneyLevel, DiseaseMgr.DiseaseType.KidneyLeft_Excise);
         GameObject kidney = Play.Object("Organs/KidneyLeft");
         Assert.Null(Play.Object("Organs/KidneyRight/CutPoint"));
         Wounds.OpenAndMoveIn();
@@ -225,7 +212,7 @@ public class OrganRuleTests
         Assert.True(Bleeds("KidneyLeftDown"));
         Assert.True(DataManager.Instance.isKeyStepFinish);
 
-        OrganTests.ToLevel(OtherLevel, DiseaseMgr.DiseaseType.KidneyRight_Change);
+        OrganTests.ToLevel(KidneyLevel, DiseaseMgr.DiseaseType.KidneyRight_Change);
         kidney = Play.Object("Organs/KidneyRight");
         Wounds.OpenAndMoveIn();
         Play.TakeTool(9);

@@ -65,6 +65,8 @@ public class ThrowOrgan : ExpertBase
                 return SelectTool.Instance.throwContainer.transform.Find("pi").gameObject;
             case DiseaseMgr.DiseaseType.Brain_Change:
                 return SelectTool.Instance.throwContainer.transform.Find("Brain").gameObject;
+            case DiseaseMgr.DiseaseType.Stomach_Change:
+                return SelectTool.Instance.throwContainer.transform.Find("Stomach").gameObject;
         }
 
         return null;

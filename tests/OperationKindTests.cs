@@ -53,7 +53,7 @@ public class OperationKindTests
     {
         NoException(() =>
         {
-            OrganTests.ToLevel(index, null, "ShopToolType" + (int)DataManager.ShopToolType.Expert, 9);
+            Play.ToSeenLevel(index, "ShopToolType" + (int)DataManager.ShopToolType.Expert, 9);
             Assert.Equal("OperationScence", Application.loadedLevelName);
             for (int i = 0; i < 8 && Play.Object("Playing/ExpertBtn").GetComponent<BoxCollider>().enabled; i++)
             {

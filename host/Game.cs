@@ -43,13 +43,13 @@ public static class Game
                 Tap(words[1], output);
                 break;
             case "drag":
-                float time = DragFrames / 30f;
+                float time = 0f;
                 if ((words.Length != 3 && words.Length != 4) || (words.Length == 4 && (!float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out time) || time <= 0)))
                 {
                     output.AppendLine("usage: drag PATH PATH [SECONDS]");
                     break;
                 }
-                Drag(words[1], words[2], Math.Max(1, (int)Math.Round(time * 30f)), output);
+                Drag(words[1], words[2], words.Length == 4 ? Math.Max(1, (int)Math.Round(time * 30f)) : DragFrames, output);
                 break;
             case "spread":
             case "pinch":

@@ -28,11 +28,7 @@ public class OperationKindTests
     static void Sign()
     {
         Assert.True(DataManager.Instance.isKeyStepFinish);
-        Play.Do("tap CaseBtn");
-        Play.Do("tap Profile/SignName");
-        Play.Do("wait 1");
-        Play.Do("tap Profile/SignName");
-        Play.Do("wait 5");
+        Play.Sign();
         Assert.Contains("panel UIRoot/GameWin", Play.Do("show"));
     }
 

@@ -229,11 +229,7 @@ public class OperationTests
         Play.Do("tap Profile/CrossBtn");
 
         DataManager.Instance.isKeyStepFinish = true;
-        Play.Do("tap CaseBtn");
-        Play.Do("tap Profile/SignName");
-        Play.Do("wait 1");
-        Play.Do("tap Profile/SignName");
-        Play.Do("wait 5");
+        Play.Sign();
         string screen = Play.Do("show");
         Assert.Contains("panel UIRoot/GameWin", screen);
         Assert.Equal(3, DataManager.Instance.GetLevelStar(PlainLevel));

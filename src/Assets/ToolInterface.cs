@@ -22,6 +22,11 @@ public class ToolInterface : UnityEngine.MonoBehaviour {
             playing.ShowNextAdvice(false);
         }
     }
+    protected bool IsTouchNear(UnityEngine.Vector3 worldPos) {
+        UnityEngine.Vector3 screenPos = UnityEngine.Camera.mainCamera.WorldToScreenPoint(worldPos);
+        screenPos.z = 0;
+        return UnityEngine.Vector3.Distance(UnityEngine.Input.touches[0].position, screenPos) < UnityEngine.Screen.width / 5;
+    }
     protected void CheckOperate() {
         if(IsRightOperate()) {
             RightOptPunish();

@@ -25,9 +25,7 @@ public class Saw : ToolInterface {
         }
 
         //手指按在伤肢附近才锯
-        Vector3 limbPos = Camera.mainCamera.WorldToScreenPoint(limb.position);
-        limbPos.z = 0;
-        if (Input.touches[0].phase == TouchPhase.Ended || Vector3.Distance(Input.touches[0].position, limbPos) > Screen.width / 5)
+        if (Input.touches[0].phase == TouchPhase.Ended || !IsTouchNear(limb.position))
         {
             AudioManager.Instance.StopSound(AudioManager.AudioType.S_Saw);
             return;

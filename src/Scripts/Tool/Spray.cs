@@ -42,9 +42,7 @@ public class Spray : ToolInterface {
         }
 
         //切下心脏的地方没有东西挡住喷雾：看手指离那里多远
-        Vector3 heartPos = Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.heartOriPos);
-        heartPos.z = 0;
-        if (DataManager.Instance.curLevelIndex < 0 && Vector3.Distance(Input.touches[0].position, heartPos) < Screen.width / 5)
+        if (DataManager.Instance.curLevelIndex < 0 && IsTouchNear(SelectTool.Instance.heartOriPos))
         {
             hasSprayedHeart = true;
         }

@@ -109,6 +109,13 @@ static class Play
     // answered yes.
     public static void TakeTool(int n)
     {
+        ScrollTo(n);
+        Do("tap Tool" + n);
+        Do("tap SBConfirm/Frame/YesBtn");
+    }
+
+    public static void ScrollTo(int n)
+    {
         OpenToolBox();
         while (ToolY(n) < 100f || ToolY(n) > 700f)
         {
@@ -123,8 +130,6 @@ static class Play
             }
             Do("drag Tool" + from + " 75," + (int)Mathf.Clamp(ToolY(from) + shift, 10f, 790f));
         }
-        Do("tap Tool" + n);
-        Do("tap SBConfirm/Frame/YesBtn");
     }
 
     // Signs the patient's case, opened from its button, and waits out the observation that ends the level.

@@ -158,7 +158,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void InNo1TheNurseLeadsThroughTheCaseAndHerStepsAndLeavingThemAsksWhetherToGoOnAlone()
+    public void InNo1TheNurseLeadsThroughTheCaseAndEachStepOfTheHeartTransplantToTheWin()
     {
         Play.ToLevel(0);
         Assert.Equal("As a doctor, you must learn to read patient profile.", AdviceText());
@@ -179,36 +179,106 @@ public class TutorialTests
         Play.Do("tap 240,400");
         Assert.False(UISBTutorial.Instance.isShown);
 
-        // The scalpel is not the first step: No puts it back and the nurse goes on advising
-        Wounds.Take("Tool4");
-        Assert.Contains("panel UIRoot/SBConfirm", Play.Do("show"));
-        Play.Do("tap SBConfirm/Frame/NoBtn");
-        Assert.Null(SelectTool.Instance.curTool);
-        Assert.True(UIPlaying.Instance.needAdvice);
-        Assert.DoesNotContain("SBConfirm", Play.Do("show"));
+        KnifeWoundMgr wound = OpenAsAdvised();
+        Play.Do("tap SBTutorial/CamBtn");
+        Play.Do("wait 2");
+        Assert.StartsWith("Good, you can see the problematic heart now.", AdviceText());
+        Play.Do("tap SBTutorial/BackBtn");
 
-        // The forceps wiping the patient move the advice on to the narcosis, the narcosis to the scalpel: each is
-        // taken with no question
-        Wounds.Take("Tool2");
+        // Inside: the hammer breaks the ribs, the laser cuts the heart off, the styptic is sprayed where it was, and
+        // the new heart put there
+        TakeAdvised(10, "HAMMER", "Good, you can see the problematic heart now.");
+        for (int i = 0; i < 5; i++)
+            Play.Do("tap TutorialBone/Bone" + i);
+        Vector3 place = Play.Object("Organs/Heart").transform.position;
+        TakeAdvised(9, "LASER", "The most important step");
+        OrganTests.LaserAll(Play.Object("Organs/Heart"));
+        TakeAdvised(8, "STYPTIC", "The vessels are bleeding terribly!");
+        PlainToolTests.SprayOn(place);
+        TakeAdvised(1, "DRAG AWAY", "Choose a new heart");
+        Play.Do("tap " + OrganTests.At(place));
+        Play.Do("wait 1");
+        Assert.StartsWith("Good! You can get out", AdviceText());
+        CloseAsAdvised(wound);
+    }
+
+    [Fact]
+    public void InNo2TheNurseLeadsThroughEachStepOfTakingTheForeignBodiesOutToTheWin()
+    {
+        Play.ToLevel(1);
+        Play.Do("tap ToolBox/Arrow");       // the box is out at the start; it comes out again with the advice
+        KnifeWoundMgr wound = OpenAsAdvised();
+        Play.Do("tap SBTutorial/CamBtn");
+        Play.Do("wait 2");
+        Assert.Equal("Pick up your scalpel.", AdviceText());
+
+        // Inside: the scalpel cuts the stomach along its target area, the forceps take the foreign bodies out, the
+        // needle sutures the cut, the styptic is sprayed
+        TakeAdvised(4, "SCALPEL", "Pick up your scalpel.");
+        GameObject area = UIPlaying.Instance.stomachTarArea;
+        Vector3[] v = area.GetComponent<MeshFilter>().mesh.vertices;
+        Wounds.Cut(area.transform.position + v[0], area.transform.position + v[v.Length - 1]);
+        KnifeWoundMgr inside = Wounds.Wound(1);
+        TakeAdvised(2, "FORCEPS", "Use forceps with plate");
+        while (Wounds.Rings(inside) > 0)
+            Play.Do("tap " + Play.At(inside.transform.Find("ring(Clone)").position));
+        TakeAdvised(6, "NEEDLE", "Suture the wound now.");
+        Wounds.SutureAlong(inside);
+        TakeAdvised(8, "STYPTIC", "Use styptic to stop bleeding.");
+        Play.Do("drag 240,400 250,400");
+        Assert.StartsWith("Good! You can get out", AdviceText());
+        CloseAsAdvised(wound);
+    }
+
+    // Outside, each tool as the advice and the nurse name it: the forceps wipe, the narcosis, the scalpel cuts along
+    // the target area, the retractor opens the cut; she then asks for the camera. The cut.
+    static KnifeWoundMgr OpenAsAdvised()
+    {
+        TakeAdvised(2, "FORCEPS", "Never forget the first step");
         Play.Do("drag 200,400 280,400");
-        Assert.Contains("Playing/Advice/Label \"NARCOSIS\"", Play.Do("show"));
-        Wounds.Take("Tool3");
-        Assert.Equal("Syrine(Clone)", SelectTool.Instance.curTool.name);
+        TakeAdvised(3, "NARCOSIS", "Select narcotic");
         Play.Do("tap 240,400");
-        Wounds.Take("Tool4");
-        string screen = Play.Do("show");
-        Assert.Contains("Playing/Advice/Label \"SCALPEL\"", screen);
-        Assert.DoesNotContain("SBConfirm", screen);
-        Assert.Equal("Knife(Clone)", SelectTool.Instance.curTool.name);
+        TakeAdvised(4, "SCALPEL", "Important step is coming");
+        Wounds.CutTargetArea();
+        KnifeWoundMgr wound = Wounds.Wound(0);
+        TakeAdvised(5, "RETRACTOR", "Open cut now");
+        Play.Do("drag " + Play.At(Wounds.Centre(wound)) + " " + Play.At(Wounds.Centre(wound)));
+        Wounds.Spread(Wounds.Centre(wound));
+        Assert.Equal("Tap thoracoscope to get into the patient's body.", AdviceText());
+        return wound;
+    }
 
-        // Yes keeps another tool and drops the advice: the nurse waits at her button
-        Wounds.Take("Tool5");
-        Play.Do("tap SBConfirm/Frame/YesBtn");
-        Assert.Equal("Retractor(Clone)", SelectTool.Instance.curTool.name);
-        Assert.False(UIPlaying.Instance.needAdvice);
-        screen = Play.Do("show");
-        Assert.DoesNotContain("SBConfirm", screen);
-        Assert.Contains("* UIRoot/Playing/Nurse", screen);
+    // Her camera button takes the camera out; the needle sutures the wound, the gauze dresses it, she asks for the
+    // signature, and signed, the level is won with her advice kept all along.
+    static void CloseAsAdvised(KnifeWoundMgr wound)
+    {
+        Play.Do("tap SBTutorial/CamBtn");
+        Play.Do("wait 2");
+        TakeAdvised(6, "NEEDLE", "It's time to suture");
+        Wounds.SutureAlong(wound);
+        TakeAdvised(7, "GAUZE", "Fine, the last step");
+        Vector3 s, e;
+        SelectTool.Instance.GetTarAreaStartEndPos(out s, out e);
+        Vector3 dir = (e - s).normalized;
+        Play.Do("drag " + Play.At(s - dir * 0.6f) + " " + Play.At(e + dir * 0.6f));
+        Play.Do("wait 2");
+        Assert.StartsWith("If you think you have done all right", AdviceText());
+        Play.Sign();
+        Assert.Contains("panel UIRoot/GameWin", Play.Do("show"));
+        Assert.True(UIPlaying.Instance.needAdvice);
+    }
+
+    // Opens the tool box, where the advice names the tool and the nurse says her line, and takes tool button ToolN:
+    // no confirmation asks, as it is the advised one.
+    static void TakeAdvised(int n, string advice, string line)
+    {
+        Play.OpenToolBox();
+        Play.Do("wait 1");
+        Assert.Contains("Playing/Advice/Label \"" + advice + "\"", Play.Do("show"));
+        Assert.StartsWith(line, AdviceText());
+        Play.ScrollTo(n);
+        Play.Do("tap Tool" + n);
+        Assert.DoesNotContain("SBConfirm", Play.Do("show"));
     }
 
     [Fact]
@@ -260,11 +330,11 @@ public class TutorialTests
     }
 }
 
-// The rules the tutorials rest on: which tool a step advises, and what No to the advice confirmation undoes.
+// The rules the tutorials rest on: which tool a step advises, and what Yes and No to the advice confirmation do.
 public class TutorialRuleTests
 {
     [Fact]
-    public void TheConfirmationComesForAnotherToolThanTheAdvisedOneAndNoStepsBackBeforeTheCamera()
+    public void TheConfirmationComesForAnotherToolThanTheAdvisedOneYesDropsTheAdviceAndNoPutsItBack()
     {
         // No. 3 advises the forceps first (TutorialStep.txt): it is taken as it is; the narcosis asks first
         Play.ToLevel(2);
@@ -273,6 +343,23 @@ public class TutorialRuleTests
         Assert.DoesNotContain("SBConfirm", Play.Do("show"));
         Wounds.Take("Tool3");
         Assert.Contains("panel UIRoot/SBConfirm", Play.Do("show"));
+
+        // Yes keeps the other tool and drops the advice: the nurse waits at her button
+        Play.Do("tap SBConfirm/Frame/YesBtn");
+        Assert.Equal("Syrine(Clone)", SelectTool.Instance.curTool.name);
+        Assert.False(UIPlaying.Instance.needAdvice);
+        string screen = Play.Do("show");
+        Assert.DoesNotContain("SBConfirm", screen);
+        Assert.Contains("* UIRoot/Playing/Nurse", screen);
+
+        // No. 2 advises the forceps first: No to the scalpel puts it back, and the nurse goes on advising
+        Play.ToLevel(1);
+        Wounds.Take("Tool4");
+        Assert.Contains("panel UIRoot/SBConfirm", Play.Do("show"));
+        Play.Do("tap SBConfirm/Frame/NoBtn");
+        Assert.Null(SelectTool.Instance.curTool);
+        Assert.True(UIPlaying.Instance.needAdvice);
+        Assert.DoesNotContain("SBConfirm", Play.Do("show"));
 
         // No. 5, the chest opened by the expert, advises the hammer: No to the scalpel puts it back, and the advice
         // steps back before the camera

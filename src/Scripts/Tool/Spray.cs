@@ -50,6 +50,12 @@ public class Spray : ToolInterface {
         if (Input.touches[0].phase == TouchPhase.Ended)
         {
             wrongBloodMgr.ResetBloodParticle();
+            AdvisedToolUsed();
+            //第2关：体内止血后，护士让退出体内
+            if (DataManager.Instance.curLevelIndex == 1 && UIPlaying.Instance.needAdvice && UIPlaying.Instance.adviceIndex == 8 && OperationCamMov.Instance.isIn)
+            {
+                UISBTutorial.Instance.ShowAdvice(0, true, 11, true);
+            }
             SprayTutorialFinish();
         }
     }

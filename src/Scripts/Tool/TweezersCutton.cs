@@ -2,6 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 棉球镊子（消毒）：在病人身上擦过的地方记为已消毒，在消毒过的地方下刀，病人伤得更轻；夹住切口中的异物时把它夹出；
+/// 教学关卡中，在体外擦过、或在体内夹出所有异物后，提示下一步；
 /// 第一次拿起时画出要消毒的目标区域，切口切中目标后由UIPlaying隐藏；
 /// </summary>
 public class TweezersCutton : ToolInterface {
@@ -44,7 +45,10 @@ public class TweezersCutton : ToolInterface {
         if (Physics.Raycast(ray, out hit, 100f, toolOperateLayer))
         {
             SelectTool.Instance.SetDisinfectionPos(hit.point);
-            AdvisedToolUsed();
+            if (!OperationCamMov.Instance.isIn)
+            {
+                AdvisedToolUsed();
+            }
             if (DataManager.Instance.curLevelIndex < 0 && Vector3.Distance(hit.point, SelectTool.Instance.tutorialPos) < 1f)
             {
                 hasWipedTutorialPos = true;
@@ -69,6 +73,7 @@ public class TweezersCutton : ToolInterface {
         if (woundMgr.forignBodyNum == 0)
         {
             DataManager.Instance.isKeyStepFinish = true;
+            AdvisedToolUsed();
         }
     }
 

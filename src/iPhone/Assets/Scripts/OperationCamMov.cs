@@ -195,10 +195,16 @@ public class OperationCamMov : MonoBehaviour
     }
 
     /// <summary>
-    /// 教程Ex. 1：摄像机进入切开的病人后，护士称赞切口，点击护士结束关卡
+    /// 教程Ex. 1：摄像机进入切开的病人后，护士称赞切口，点击护士结束关卡；
+    /// 第1、2关：进入后提示体内的第一步，护士说下一句
     /// </summary>
     void TutorialGetInFinish()
     {
+        if (DataManager.Instance.curLevelIndex >= 0 && DataManager.Instance.curLevelIndex < 2 && UIPlaying.Instance.needAdvice && UIPlaying.Instance.adviceIndex < UIPlaying.Instance.needIn)
+        {
+            UIPlaying.Instance.adviceIndex = UIPlaying.Instance.needIn;
+            UISBTutorial.Instance.ShowAdvice();
+        }
         if (DataManager.Instance.curLevelIndex != -4 || UITutorial.Instance == null)
         {
             return;

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // The hammer, the bandage, the aids (blood bag, adrenaline, AED) and the level's events, played as a player plays
-// them. No. 13 (index 12) is a heart transplant in the operation room; No. 4 (index 3) is the first level in the
+// them. No. 10 (index 12) is a heart transplant in the operation room; No. 4 (index 3) is the first level in the
 // battlefield hospital.
 public class AidAndEventTests
 {
@@ -34,7 +34,7 @@ public class AidAndEventTests
         return n;
     }
 
-    // Strikes the AED in hand when its bar is in the target window (at No. 13 from 0.58 of the bar to its end), or at once.
+    // Strikes the AED in hand when its bar is in the target window (at No. 10 from 0.58 of the bar to its end), or at once.
     static void StrikeAed(bool inWindow)
     {
         UISprite bar = Play.Object("CTGame/Fill").GetComponent<UISprite>();

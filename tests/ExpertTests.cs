@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // The expert, bought in the shop: each tap on the expert button has him do the level's next step from
-// ExpertStep.txt, until its check holds. No. 13 (index 12) is a heart transplant in the operation room; No. 29
+// ExpertStep.txt, until its check holds. No. 10 (index 12) is a heart transplant in the operation room; No. 22
 // (index 28) an amputation there.
 public class ExpertTests
 {
@@ -102,7 +102,7 @@ public class ExpertRuleTests
     [Fact]
     public void InAForeignBodyLevelHeOpensTheIntestineTakesTheForeignBodyOutSuturesItThenTheSkinAndSigningWins()
     {
-        // No. 61 (index 60): a foreign body in the large intestine, in the operation room
+        // No. 46 (index 60): a foreign body in the large intestine, in the operation room
         Experts.ToLevel(60, 4);
         Play.Do("tap ExpertBtn");
         Play.Do("wait 3");

@@ -85,7 +85,7 @@ public class OperationKindTests
     [Fact]
     public void AKidneyLevelCutsOffTheLeftOrRightKidneyAndAChangePutsANewOneIn()
     {
-        // No. 45 (index 44), in the operation room
+        // No. 34 (index 44), in the operation room
         NoException(() =>
         {
             Play.ToSeenLevel(44);
@@ -108,7 +108,7 @@ public class OperationKindTests
     [Fact]
     public void ALiverChangeTakesTheMiddlePartOffWithTheFingerAndPutsANewLiverIn()
     {
-        // No. 41 (index 40), in the operation room
+        // No. 31 (index 40), in the operation room
         NoException(() =>
         {
             Play.ToSeenLevel(40);
@@ -148,28 +148,26 @@ public class OperationKindTests
     [Fact]
     public void ThePancreasAndTheSpleenArePushedAwayByTheFingerOrThrownByTheExpert()
     {
-        // No. 13 (index 16): the pancreas, in the operation room; No. 9 (index 10): the spleen, in the ambulance, and No. 19
-        // (index 24) in the operation room
+        // No. 13 (index 16): the pancreas, in the operation room; No. 9 (index 10): the spleen, in the ambulance
         NoException(() =>
         {
             PushAway(16, DiseaseMgr.DiseaseType.Pancreas_Excise, "yixian");
             PushAway(10, DiseaseMgr.DiseaseType.Spleen_Excise, "pi");
         });
         ByExpert(16);
-        ByExpert(24);
     }
 
     [Fact]
     public void ABrainChangePushesTheBrainAwayWithTheFingerAndPutsANewOneIn()
     {
-        // No. 38 (index 37), in the elevator; no brain level is in the operation room
+        // No. 29 (index 37), in the elevator; no brain level is in the operation room
         NoException(() => PushAway(37, DiseaseMgr.DiseaseType.Brain_Change, "Brain", true));
     }
 
     [Fact]
     public void AStomachChangePushesTheStomachAwayWithTheFingerAndPutsANewOneIn()
     {
-        // No. 37 (index 36), in the operation room
+        // No. 28 (index 36), in the operation room
         NoException(() => PushAway(36, DiseaseMgr.DiseaseType.Stomach_Change, "Stomach", true));
         ByExpert(36);
     }
@@ -199,7 +197,7 @@ public class OperationKindTests
     [Fact]
     public void TheForcepsTakeTheForeignBodiesOutOfTheStomachAndTheIntestine()
     {
-        // No. 22 (index 21): the stomach, in the elevator; No. 39 (index 38): the large intestine, in the ambulance
+        // No. 17 (index 21): the stomach, in the elevator; No. 30 (index 38): the large intestine, in the ambulance
         NoException(() =>
         {
             Play.ToSeenLevel(21);

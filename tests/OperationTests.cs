@@ -4,7 +4,7 @@ using Xunit;
 // Playing a level: its scene, the HUD, tools, pause, health and the finish.
 public class OperationTests
 {
-    // No. 13 (index 12) is a heart transplant in the operation room and not one of the tutorial levels.
+    // No. 10 (index 12) is a heart transplant in the operation room and not one of the tutorial levels.
     const int PlainLevel = 12;
 
     static void ToPlainLevel(params object[] keysAndValues)
@@ -222,7 +222,7 @@ public class OperationTests
     [Fact]
     public void SigningWithTheKeyStepDoneWinsPaysStarsAndOpensTheNextLevel()
     {
-        // 16 stars won before; No. 14 asks 19
+        // 16 stars won before; No. 11 asks 19
         ToPlainLevel("CashNum", 100, "LevelStar0", 3, "LevelStar1", 3, "LevelStar2", 3, "LevelStar4", 3, "LevelStar5", 3);
         Play.Do("tap CaseBtn");
         Assert.Contains("SignName/Lock", Play.Do("show"));    // no signing before the key step
@@ -286,7 +286,7 @@ public class OperationRuleTests
         Play.ToLevel(3);
         Assert.Equal("BattleFieldHospital", Application.loadedLevelName);
 
-        // Retrying from the operation room goes through the CT room first; the next level, No. 14, is in the elevator
+        // Retrying from the operation room goes through the CT room first; the next level, No. 11, is in the elevator
         Play.ToLevel(12);
         Assert.Equal("OperationScence", Application.loadedLevelName);
         UIManager.Instance.EnableUIPanel(UIManager.UIPanelType.GameWin);

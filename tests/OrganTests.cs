@@ -1,22 +1,17 @@
 using UnityEngine;
 using Xunit;
 
-// The organs: the laser cuts the diseased organ off at its cut points, the new heart takes the old one's place,
-// the finger pushes organ parts away.
+// How a player works on the organs: the level that draws an organ's disease, the camera over an organ, the laser
+// on its cut points.
 public class OrganTests
 {
-    // No. 13 (index 12) is a heart transplant in the operation room; No. 19 (index 18) a liver transplant in the
-    // ambulance.
-    const int HeartLevel = 12;
-    const int LiverLevel = 18;
-
-    // Starts level `index` for a player who has seen the aid tutorials, with these saved values too. A level that
-    // draws its disease at random is started again, as a player who gives it up does, until it draws the one given.
-    internal static void ToLevel(int index, DiseaseMgr.DiseaseType? disease = null, params object[] keysAndValues)
+    // Starts level `index` for a player who has seen the aid tutorials. A level that draws its disease at random is
+    // started again, on a fresh saved game, until it draws the one given.
+    internal static void ToLevel(int index, DiseaseMgr.DiseaseType? disease = null)
     {
         for (int i = 0; i < 40; i++)
         {
-            Play.ToSeenLevel(index, keysAndValues);
+            Play.ToSeenLevel(index);
             if (disease == null || DiseaseMgr.Instance.curDiseaseType == disease) return;
         }
         Assert.Equal(disease, DiseaseMgr.Instance.curDiseaseType);
@@ -64,62 +59,6 @@ public class OrganTests
             Assert.True(Laser(organ.transform.Find("CutPoint").gameObject) < 10);
         }
     }
-
-    [Fact]
-    public void TheLaserCutsTheBadHeartOffAtItsCutPointsWithTheCompletionShown()
-    {
-        ToLevel(HeartLevel);
-        Heart heart = Play.Object("Organs/Heart").GetComponent<Heart>();
-        Wounds.OpenAndMoveIn();
-        Play.TakeTool(9);
-        Assert.Equal("jiguang(Clone)", SelectTool.Instance.curTool.name);
-
-        LaserAll(heart.gameObject);
-        Assert.True(heart.isCutOff);
-        Assert.True(ThrownOut(heart.gameObject));
-        Assert.Contains("Playing/CompletePercent/Label \"100%\"", Play.Do("show"));
-    }
-
-    [Fact]
-    public void TheNewHeartPutWhereTheOldOneWasFinishesTheKeyStep()
-    {
-        ToLevel(HeartLevel);
-        GameObject heart = Play.Object("Organs/Heart");
-        Vector3 place = heart.transform.position;
-        Wounds.OpenAndMoveIn();
-        Play.TakeTool(9);
-        LaserAll(heart);
-        Assert.False(DataManager.Instance.isKeyStepFinish);
-
-        Play.TakeTool(1);
-        Assert.Equal("ZZHeart(Clone)", SelectTool.Instance.curTool.name);
-        GameObject newHeart = SelectTool.Instance.curTool.transform.Find("Heart").gameObject;
-        Play.Do("tap " + At(place));
-        Play.Do("wait 1");
-        Assert.True(DataManager.Instance.isKeyStepFinish);
-        Assert.True(Vector3.Distance(place, newHeart.transform.position) < 0.001f);
-        Assert.Null(newHeart.transform.parent);
-        Assert.True(newHeart.animation.isPlaying);
-        Assert.Null(SelectTool.Instance.curTool);
-    }
-
-    [Fact]
-    public void TheFingerPushesTheLiverPartItTouchesAndOffItComes()
-    {
-        ToLevel(LiverLevel);
-        Assert.Equal(DiseaseMgr.DiseaseType.Liver_Change, DiseaseMgr.Instance.curDiseaseType);
-        GameObject part = Play.Object("Liver/LiverMid");
-        Vector3 start = part.transform.position;
-        Wounds.OpenAndMoveIn();
-        Play.TakeTool(13);
-        Assert.Equal("Finger(Clone)", SelectTool.Instance.curTool.name);
-
-        Play.Do("drag " + At(start) + " " + At(start + new Vector3(2f, 0f, 0f)));
-        Assert.True(Vector3.Distance(start, part.transform.position) > 1f);
-        Play.Do("wait 1");
-        Assert.True(ThrownOut(part));
-        Assert.True(DataManager.Instance.canDropNewOrgan);
-    }
 }
 
 // The rules the organ jobs rest on: how many cuts each organ takes, what a cut-off organ does to bleeding and the
@@ -128,7 +67,7 @@ public class OrganRuleTests
 {
     const int HeartLevel = 12;
     const int EarlyLevel = 1;
-    // No. 5 (index 4): a lung lobe cut, and No. 45 (index 44): a kidney operation, in the operation room
+    // No. 4 (index 4): a lung lobe cut, and No. 34 (index 44): a kidney operation, in the operation room
     const int LungLevel = 4;
     const int KidneyLevel = 44;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The forceps, the narcosis, the styptic spray and the super styptic as a player uses them. No. 13 (index 12) is a
+// The forceps, the narcosis, the styptic spray and the super styptic as a player uses them. No. 10 (index 12) is a
 // heart transplant in the operation room; its tool box (in its sorted order) holds the forceps at Tool2, the narcosis
 // at Tool3, the scalpel at Tool4, the needle at Tool6, the spray at Tool8 and the hammer at Tool10.
 public class PlainToolTests

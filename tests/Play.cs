@@ -21,15 +21,6 @@ static class Play
         Assert.Equal("MainUI", Application.loadedLevelName);
     }
 
-    // A saved game of a returning player: the tutorial is behind him.
-    public static string Returning()
-    {
-        string dir = NewData();
-        ToMenu(dir);
-        DataManager.Instance.IsFirstPlay = false;
-        return dir;
-    }
-
     public static string Do(string action)
     {
         return Game.Do(action);
@@ -104,8 +95,7 @@ static class Play
         return UICamera.mainCamera.WorldToScreenPoint(Object("Grid/Tool" + n).transform.position).y;
     }
 
-    // Takes the tool of button ToolN, scrolling the tool box to it as a player does, with a drag that starts on a
-    // tool on screen that can be taken. The first levels advise other tools first: the confirmation that asks so is
+    // Takes the tool of button ToolN. The first levels advise other tools first: the confirmation that asks so is
     // answered yes.
     public static void TakeTool(int n)
     {
@@ -114,6 +104,8 @@ static class Play
         Do("tap SBConfirm/Frame/YesBtn");
     }
 
+    // Opens the tool box and scrolls it to button ToolN as a player does, with a drag that starts on a tool on screen
+    // that can be taken.
     public static void ScrollTo(int n)
     {
         OpenToolBox();

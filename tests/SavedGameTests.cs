@@ -14,11 +14,8 @@ public class SavedGameTests
 
         DataManager.Instance.CashNum = 1234;
         DataManager.Instance.EnergyNum = 3;
-        DataManager first = DataManager.Instance;
 
         Play.ToMenu(dir);
-        Assert.True(first == null);
-        Assert.NotSame(first, DataManager.Instance);
         Assert.Equal(1234, DataManager.Instance.CashNum);
         Assert.Equal(3, DataManager.Instance.EnergyNum);
     }

@@ -284,7 +284,7 @@ public class TutorialTests
     [Fact]
     public void TheAidTutorialsShowOnceWhenALevelFirstCallsForThem()
     {
-        // No. 5 first shows the expert: the nurse points at his button, which starts him for free
+        // No. 4 (index 4) first shows the expert: the nurse points at his button, which starts him for free
         Play.ToLevel(4);
         Assert.Equal(UITutorial.TutorialStep.ExpertStart, UITutorial.Instance.curTutorialStep);
         Assert.Equal("If you don't know what to do next, just call the expert doctor to help you.", TutorialText());
@@ -361,7 +361,7 @@ public class TutorialRuleTests
         Assert.True(UIPlaying.Instance.needAdvice);
         Assert.DoesNotContain("SBConfirm", Play.Do("show"));
 
-        // No. 5, the chest opened by the expert, advises the hammer: No to the scalpel puts it back, and the advice
+        // No. 4 (index 4), the chest opened by the expert, advises the hammer: No to the scalpel puts it back, and the advice
         // steps back before the camera
         Experts.ToLevel(4, 1);
         Play.Do("tap ExpertBtn");

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // The wound tools as a player uses them: the scalpel cuts, the needle sutures, the retractor opens a wound for the
-// camera to move in. No. 13 (index 12) is a heart transplant; No. 22 (index 21) takes a foreign body out of the stomach.
+// camera to move in. No. 10 (index 12) is a heart transplant; No. 17 (index 21) takes a foreign body out of the stomach.
 public class WoundToolTests
 {
     [Fact]
@@ -233,9 +233,9 @@ static class Wounds
         Play.Do("tap " + tool);
     }
 
-    public static string Cut(Vector3 from, Vector3 to)
+    public static void Cut(Vector3 from, Vector3 to)
     {
-        return Play.Do("drag " + Play.At(from) + " " + Play.At(to));
+        Play.Do("drag " + Play.At(from) + " " + Play.At(to));
     }
 
     // A cut along the target area of the level's disease, a little beyond its ends.
@@ -259,14 +259,10 @@ static class Wounds
         Assert.InRange(UIPlaying.Instance.CurHalth, before - cost - UIPlaying.Instance.LoseHealthVal, before - cost);
     }
 
-    // The heart, where a cut inside is wrong: a cut there hits its collider (layer 21). The scene's heart has none
-    // yet, so it is given the plainest one.
+    // The heart, where a cut inside is wrong: a cut there hits its collider (layer 21).
     public static Vector3 Heart()
     {
-        GameObject heart = SelectTool.Instance.heart;
-        if (heart.GetComponent<Collider>() == null)
-            heart.AddComponent<BoxCollider>();
-        return heart.transform.position;
+        return SelectTool.Instance.heart.transform.position;
     }
 
     // The middle of a wound, where the retractor takes hold of it.

@@ -66,15 +66,12 @@ public class OperationCamMov : MonoBehaviour
         movOutPos = transform.position;
         movOutAngle = transform.eulerAngles;
         // 教程Ex. 2：摄像机从胸腔里、要换的心脏上方开始（UIPlaying.PrepareTutorial 认为摄像机在里面）
-        if (DataManager.Instance.curLevelIndex == -3 && SelectTool.Instance != null)
+        if (DataManager.Instance.curLevelIndex == -3)
         {
             transform.position = SelectTool.Instance.heartTutorialGo.transform.position + Vector3.up * 14f;
             isIn = true;
         }
-        if (maskGo != null)
-        {
-            maskGo.active = isIn;
-        }
+        maskGo.active = isIn;
     }
 
     /// <summary>
@@ -122,10 +119,7 @@ public class OperationCamMov : MonoBehaviour
         movTime = 0f;
         isMoving = true;
         isIn = movIn;
-        if (maskGo != null)
-        {
-            maskGo.active = false;
-        }
+        maskGo.active = false;
     }
 
     void Update()
@@ -219,7 +213,7 @@ public class OperationCamMov : MonoBehaviour
     /// </summary>
     void Pan(Touch touch)
     {
-        if (touch.phase != TouchPhase.Moved || SelectTool.Instance == null || SelectTool.Instance.curTool != null || ToolFunMgr.IsOnUI(touch.position))
+        if (touch.phase != TouchPhase.Moved || SelectTool.Instance.curTool != null || ToolFunMgr.IsOnUI(touch.position))
         {
             return;
         }
@@ -269,10 +263,7 @@ public class OperationCamMov : MonoBehaviour
 
     public void SetMaskAvalaible()
     {
-        if (maskGo != null)
-        {
-            maskGo.active = true;
-        }
+        maskGo.active = true;
     }
 
     /// <summary>

@@ -231,7 +231,7 @@ public class TutorialTests
     }
 
     // Outside, each tool as the advice and the nurse name it: the forceps wipe, the narcosis, the scalpel cuts along
-    // the target area, the retractor opens the cut; she then asks for the camera. The cut.
+    // the target area, the retractor opens the cut; she then asks for the camera. Returns the cut.
     static KnifeWoundMgr OpenAsAdvised()
     {
         TakeAdvised(2, "FORCEPS", "Never forget the first step");

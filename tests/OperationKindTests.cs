@@ -8,7 +8,7 @@ using Xunit;
 public class OperationKindTests
 {
     // Runs the play and asserts that no exception was printed meanwhile.
-    static void NoException(Action play)
+    internal static void NoException(Action play)
     {
         TextWriter stderr = Console.Error;
         StringWriter printed = new StringWriter();
@@ -135,8 +135,10 @@ public class OperationKindTests
         Vector3 organ = SelectTool.Instance.throwContainer.transform.Find(name).position;
         KnifeWoundMgr wound = Wounds.OpenAndMoveIn();
         Play.TakeTool(13);
+        int bleeding = UIPlaying.Instance.LoseHealthVal;
         Play.Do("drag " + OrganTests.At(organ) + " " + OrganTests.At(organ + new Vector3(2f, 0f, 0f)));
         Play.Do("wait 1");
+        Assert.Equal(bleeding + 5, UIPlaying.Instance.LoseHealthVal);    // the organ pushed off bleeds once
         if (change)
         {
             Assert.True(DataManager.Instance.canDropNewOrgan);

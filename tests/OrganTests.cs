@@ -122,10 +122,12 @@ public class OrganRuleTests
         Play.TakeTool(9);
         OrganTests.Laser(lung.transform.Find("CutPoint").gameObject);
         Assert.Equal("Organs", lung.transform.parent.name);
+        Mesh burns = TweezersCutton.medicineContainer.GetComponent<MeshFilter>().mesh;
         for (int i = 0; i < 4; i++)
         {
             OrganTests.Laser(lobe.transform.Find("CutPoint").gameObject);
         }
+        Assert.True(burns == null);    // the burns are combined into a new mesh: the one before it is destroyed
         Assert.Equal(lung.transform, lobe.transform.parent);
         Assert.False(DataManager.Instance.isKeyStepFinish);
         OrganTests.Laser(lobe.transform.Find("CutPoint").gameObject);

@@ -124,6 +124,26 @@ static class Play
         }
     }
 
+    // Two fingers set down at `from` and beside it: the one beside is lifted, and the other moves on to `to` and is
+    // lifted, a touch whose start a one-finger tool did not see.
+    public static void FingerLeftOfTwo(Vector2 from, Vector2 to)
+    {
+        Vector2 beside = from + new Vector2(40f, 0f);
+        Driver.Touch(from, TouchPhase.Began, Vector2.zero);
+        Driver.Touch(beside, TouchPhase.Began, Vector2.zero);
+        Driver.Step();
+        Driver.Touch(from, TouchPhase.Moved, Vector2.zero);
+        Driver.Touch(beside, TouchPhase.Ended, Vector2.zero);
+        Driver.Step();
+        for (int i = 1; i <= 5; i++)
+        {
+            Driver.Touch(from + (to - from) * (i / 5f), TouchPhase.Moved, (to - from) * 0.2f);
+            Driver.Step();
+        }
+        Driver.Touch(to, TouchPhase.Ended, Vector2.zero);
+        Driver.Step(11);
+    }
+
     // Signs the patient's case, opened from its button, and waits out the observation that ends the level.
     public static void Sign()
     {

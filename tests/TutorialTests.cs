@@ -334,6 +334,22 @@ public class TutorialTests
 public class TutorialRuleTests
 {
     [Fact]
+    public void InEx2TheCameraStartsInTheChestAndTwoFingersSpreadZoomItDownTowardTheHeart()
+    {
+        Play.ToFreeMenu(Play.ReturningWith("Unlock-3", 0));
+        Play.Do("tap LevelBtn");
+        Play.Do("tap Page0/Level2");
+        Play.Do("wait 4");
+        Play.Do("tap Tutorial/BackBtn");
+        Vector3 below = SelectTool.Instance.heartTutorialGo.transform.position;
+        Play.Do("spread " + Play.At(below));
+        Vector3 cam = OperationCamMov.Instance.transform.position;
+        Assert.InRange(cam.y, below.y + 1f, below.y + 13f);
+        Assert.Equal(below.x, cam.x, 3);
+        Assert.Equal(below.z, cam.z, 3);
+    }
+
+    [Fact]
     public void TheConfirmationComesForAnotherToolThanTheAdvisedOneYesDropsTheAdviceAndNoPutsItBack()
     {
         // No. 3 advises the forceps first (TutorialStep.txt): it is taken as it is; the narcosis asks first

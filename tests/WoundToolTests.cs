@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -211,6 +213,53 @@ public class WoundToolRuleTests
         Play.Do("tap CamMovBtn");
         Play.Do("wait 1");
         Assert.False(OperationCamMov.Instance.isIn);
+    }
+
+    [Fact]
+    public void OnAPhoneThatWritesDecimalCommasTheCameraMovesInOverTheHeartToo()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Play.ToSeenLevel(12);
+            Wounds.OpenAndMoveIn();
+            Vector3 heart = Camera.mainCamera.WorldToScreenPoint(Wounds.Heart());
+            Assert.InRange(heart.x, 0f, Screen.width);       // the camera looks in over the heart
+            Assert.InRange(heart.y, 0f, Screen.height);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void TheScalpelKeepsOnlyTheMeshItDrewLastAndAFingerLeftOfTwoCutsNothing()
+    {
+        Play.ToSeenLevel(12);
+        Wounds.TakeScalpel();
+        Vector3 s, e;
+        SelectTool.Instance.GetTarAreaStartEndPos(out s, out e);
+        Vector2 from = Camera.mainCamera.WorldToScreenPoint(s - (e - s).normalized * 0.4f);
+        Vector2 to = Camera.mainCamera.WorldToScreenPoint(e + (e - s).normalized * 0.2f);
+        Driver.Touch(from, TouchPhase.Began, Vector2.zero);
+        Driver.Step();
+        MeshFilter filter = Wounds.Wound(0).GetComponent<MeshFilter>();
+        List<Mesh> drawn = new List<Mesh>();
+        for (int i = 1; i <= 10; i++)
+        {
+            Driver.Touch(from + (to - from) * (i / 10f), TouchPhase.Moved, (to - from) * 0.1f);
+            Driver.Step();
+            drawn.Add(filter.mesh);
+        }
+        Driver.Touch(to, TouchPhase.Ended, Vector2.zero);
+        Driver.Step(11);
+        Assert.True(filter.mesh.vertices.Length > 12);
+        Assert.All(drawn, m => Assert.True(m == filter.mesh || m == null));   // each mesh the cut replaced is destroyed
+
+        OperationKindTests.NoException(() => Play.FingerLeftOfTwo(from, to));
+        Assert.Equal(1, SelectTool.Instance.knifeWoundContainer.transform.childCount);
     }
 }
 

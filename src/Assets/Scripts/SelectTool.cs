@@ -275,7 +275,7 @@ public class SelectTool : MonoBehaviour
 		set {
 			if(value >= 0 && value < gameObject.transform.childCount)//normal entre count,not jiaocha
 			{
-				if(curTool!=null&&curTool.name==toolList[toolIndex].GetComponent<GenerateToolByName>().toolName)
+				if(curTool!=null&&curTool.name==toolList[value].GetComponent<GenerateToolByName>().toolName)
 				{
 					return;
 				}
@@ -852,7 +852,7 @@ public class SelectTool : MonoBehaviour
 		string[] comSinglePosArr = posArr [0].Split (' ');
 		for (int i=0; i<comSinglePosArr.Length; i++) {
 			string[] trans = comSinglePosArr [i].Split (',');
-			Vector3 pos = new Vector3 (float.Parse (trans [0]), float.Parse (trans [1]), float.Parse (trans [2]));
+			Vector3 pos = new Vector3 (float.Parse (trans [0], System.Globalization.CultureInfo.InvariantCulture), float.Parse (trans [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (trans [2], System.Globalization.CultureInfo.InvariantCulture));
 			if (i<comSinglePosArr.Length-8){
 				this.comPatientPosList.Add (comPatientBody.transform.TransformPoint (pos));
 				
@@ -867,7 +867,7 @@ public class SelectTool : MonoBehaviour
 		
 		for (int i=0; i<singlePosArr.Length; i++) {
 			string[] trans = singlePosArr [i].Split (',');			
-			Vector3 pos = new Vector3 (float.Parse (trans [0]), float.Parse (trans [1]), float.Parse (trans [2]));
+			Vector3 pos = new Vector3 (float.Parse (trans [0], System.Globalization.CultureInfo.InvariantCulture), float.Parse (trans [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (trans [2], System.Globalization.CultureInfo.InvariantCulture));
 			if (i<singlePosArr.Length-8){
 				this.operatePosList.Add (patientBody.transform.TransformPoint (pos));
 				

@@ -116,7 +116,7 @@ public class KnifeFunc : ToolInterface
     }
     public override void ToolFunction()//手术刀的功能；
     {
-        if (Input.touchCount == 1)
+        if (Input.touchCount == 1 && (Input.touches[0].phase == TouchPhase.Began || woundMgrScript != null))
         {           
             isTouching = true;
             if (Input.touches[0].phase == TouchPhase.Began)
@@ -242,7 +242,12 @@ public class KnifeFunc : ToolInterface
         }
 
         //让手术刀拉出的模型伤口 在触摸期间不断地随手指移动而改变图形；
+        Mesh oldMesh = woundMeshFilter.mesh;
         woundMeshFilter.mesh = DrawWoundMesh(woundScreenStartPos, woundScreenEndPos);
+        if (oldMesh != woundMeshFilter.mesh)
+        {
+            Destroy(oldMesh);
+        }
     }
 
     public override void ToolSelfFunction()
@@ -579,6 +584,7 @@ public class KnifeFunc : ToolInterface
         if ((woundMeshFilter.mesh != null)
             && (woundMesh.vertices.Length < (int)((float)woundMeshFilter.mesh.vertices.Length * 0.8f)))
         {
+            Destroy(woundMesh);
             woundMesh = null;
             return woundMeshFilter.mesh;
         }
@@ -932,7 +938,7 @@ public class KnifeFunc : ToolInterface
             for (int i = 0; i < cnt; ++i)
             {
                 ray = Camera.mainCamera.ScreenPointToRay(screenStart + curDir * (rayLen * i));
-                if (Physics.Raycast(ray, out hit, 100f, (1 << 17) | (1 << 20)))
+                if (Physics.Raycast(ray, out hit, 100f, (1 << 17) | (1 << 20) | (1 << 21)))
                 {
                     if (hit.transform.gameObject.layer == 21 || hit.transform.gameObject.layer == 17)
                     {

@@ -38,11 +38,13 @@ public class CombineMesh : MonoBehaviour {
                 triangles.Add(firstVertex + index);
             }
             child.gameObject.active = false;
+            Destroy(childMesh);
         }
 
         Mesh mesh = new Mesh();
         mesh.vertices = vertices.ToArray();
         mesh.triangles = triangles.ToArray();
+        Destroy(meshFilter.mesh);
         meshFilter.mesh = mesh;
         renderer.material = mat;
 

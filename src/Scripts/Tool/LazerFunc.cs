@@ -224,7 +224,7 @@ public class LazerFunc : ToolInterface {
         }
         else
         {
-            smoke.transform.position = hit.point - hit.normal * 0.4f;
+            smoke.transform.position = _endPos - hit.normal * 0.4f;
             smoke.transform.forward = Camera.mainCamera.transform.up;
 
             lazerLine.transform.position = _endPos;
@@ -363,6 +363,14 @@ public class LazerFunc : ToolInterface {
             OperationCamMov.Instance.OnScaleChange -= OnCamScaleChange;
 
         lazerBlack = null;
+    }
+
+    void OnDestroy()
+    {
+        if (lowEffectLineRenderer != null)
+        {
+            Destroy(lowEffectLineRenderer.gameObject);
+        }
     }
 
     //当缩放摄像机的时候调用

@@ -134,7 +134,7 @@ public class NeedleFunc : ToolInterface {
         {
             for (int j = 0; j < hitsEnd.Length; j++)
             {
-                if (hitsStart[i].transform != hitsEnd[j].transform && hitsStart[i].transform.parent == hitsEnd[j].transform.parent)
+                if (hitsStart[i].transform != hitsEnd[j].transform && hitsStart[i].transform.parent == hitsEnd[j].transform.parent && !alreadyCal.Contains(hitsStart[i].transform.parent.gameObject))
                 {
 					
 					if(Vector3.Distance(hitsStart[i].point, hitsEnd[j].point) < 0.1f )

@@ -56,6 +56,7 @@ public class Adrenaline : ToolInterface
                 transform.GetComponent<ToolMove>().enabled = true;
 
                 medicineCeof = 1;
+                value = 1;
 
                 injectFinish = true;
 
@@ -110,7 +111,7 @@ public class Adrenaline : ToolInterface
         OperationCamMov.Instance.SetMovBackState(true);
 
 
-        if (UIPlaying.Instance != null)
+        if (UIPlaying.Instance != null && OperationCamMov.Instance != null)
         {
             //提示准备结束，并且能将针筒丢进垃圾堆里面
             UIPlaying.Instance.OnToolCancelBtnClick(null);

@@ -44,7 +44,7 @@ public class ThrowOrgan : ExpertBase
         organToThrow.rigidbody.isKinematic = false;
         organToThrow.rigidbody.drag = 0;
 
-        Vector3 d = Camera.mainCamera.transform.position + Camera.mainCamera.transform.right * 5f;
+        Vector3 d = Camera.mainCamera.transform.position + Camera.mainCamera.transform.right * 5f - organToThrow.transform.position;
         d = d.normalized;
         organToThrow.rigidbody.AddForce(50 * d);
     }

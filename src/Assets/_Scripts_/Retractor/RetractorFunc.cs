@@ -112,7 +112,7 @@ public class RetractorFunc : ToolInterface
             OperationCamMov.Instance.OnMovInFinishListener -= OnMoveInFinish;
         }
 
-        if (!OperationCamMov.Instance.isIn)
+        if (OperationCamMov.Instance != null && !OperationCamMov.Instance.isIn)
         {
             if (UIPlaying.Instance != null)
             {
@@ -120,7 +120,10 @@ public class RetractorFunc : ToolInterface
             }
             
         }
-        OperationCamMov.Instance.UnlockTwoFinger();
+        if (OperationCamMov.Instance != null)
+        {
+            OperationCamMov.Instance.UnlockTwoFinger();
+        }
 
         if (woundMesh != null)
         {
@@ -472,7 +475,7 @@ public class RetractorFunc : ToolInterface
                 {
                     
                     
-                    startDis = Mathf.Abs(Input.touches[0].position.x - Input.touches[1].position.x);
+                    startDis = Vector3.Distance(Input.touches[0].position, Input.touches[1].position);
                     
                 }
                 if (Input.touches[0].phase == TouchPhase.Moved || Input.touches[1].phase == TouchPhase.Moved)

@@ -69,6 +69,7 @@ public class OperationCamMov : MonoBehaviour
         if (DataManager.Instance.curLevelIndex == -3)
         {
             transform.position = SelectTool.Instance.heartTutorialGo.transform.position + Vector3.up * 14f;
+            lookPos = SelectTool.Instance.heartTutorialGo.transform.position;
             isIn = true;
         }
         maskGo.active = isIn;
@@ -148,7 +149,7 @@ public class OperationCamMov : MonoBehaviour
         movTime += Time.deltaTime / movDuration;
         float t = Mathf.Clamp01(movTime);
         transform.position = Vector3.Lerp(fromPos, toPos, t);
-        transform.eulerAngles = new Vector3(Mathf.Lerp(fromAngle.x, toAngle.x, t), Mathf.Lerp(fromAngle.y, toAngle.y, t), Mathf.Lerp(fromAngle.z, toAngle.z, t));
+        transform.eulerAngles = new Vector3(Mathf.LerpAngle(fromAngle.x, toAngle.x, t), Mathf.LerpAngle(fromAngle.y, toAngle.y, t), Mathf.LerpAngle(fromAngle.z, toAngle.z, t));
         if (t < 1f)
         {
             return;

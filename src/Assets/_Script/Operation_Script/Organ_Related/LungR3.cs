@@ -158,8 +158,6 @@ public class LungR3 : OrganBase
 			checkDis = false;
 			if(type == OrganPartType.AdrinalGlandLeft || type == OrganPartType.AdrinalGlandRight || type == OrganPartType.Pancreas || type == OrganPartType.Spleen)
 			{
-				UIPlaying.Instance.CurHalth -= 100.0f;
-				UIPlaying.Instance.LoseHealthVal += 5;
 				DataManager.Instance.isKeyStepFinish = true;
 				UIPlaying.Instance.PlayHookAnimation(new Vector3(Screen.width / 2, Screen.height / 2, 0.0f));
 				OrganCutOff();
@@ -171,8 +169,6 @@ public class LungR3 : OrganBase
 				{
 					DataManager.Instance.canDropNewOrgan = true;
 				}
-				UIPlaying.Instance.CurHalth -= 100.0f;
-				UIPlaying.Instance.LoseHealthVal += 5;
 				UIPlaying.Instance.PlayHookAnimation(new Vector3(Screen.width / 2, Screen.height / 2, 0.0f));
 				OrganCutOff();
 			}

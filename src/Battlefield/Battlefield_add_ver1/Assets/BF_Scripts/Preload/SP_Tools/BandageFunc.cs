@@ -116,7 +116,7 @@ public class BandageFunc : ToolInterface
 	/// </summary>
 	public override void ToolFunction()
 	{ 
-        if(Input.touchCount == 1)
+        if(Input.touchCount == 1 && (Input.touches[0].phase == TouchPhase.Began || woundMeshFilter != null))
         {
             if (Input.touches[0].phase == TouchPhase.Began)
             {
@@ -127,6 +127,7 @@ public class BandageFunc : ToolInterface
             {
                 CheckBandageMeshAvailable();
                 CheckCureWound();
+                woundMeshFilter = null;
                 return;
             }
             touchEndPos = Input.touches[0].position;
@@ -134,6 +135,7 @@ public class BandageFunc : ToolInterface
             rotation.y = -rotation.z;
             rotation.z = 0;
             transform.rotation = startRotation * rotation;
+            Destroy(woundMeshFilter.mesh);
             woundMeshFilter.mesh = DrawWoundMesh(touchStartPos, touchEndPos);
         }		
 		
@@ -383,6 +385,7 @@ public class BandageFunc : ToolInterface
                 break;
 
             ray.origin = Camera.mainCamera.transform.position;
+            isDetected = false;
             for (int jj = 0; jj < 8; jj++)
             {
                 right = woundPos[ii] + (1 - 0.1f * jj) * u * woundWidth;

@@ -183,7 +183,9 @@ public class TutorialTests
         Play.Do("tap SBTutorial/CamBtn");
         Play.Do("wait 2");
         Assert.StartsWith("Good, you can see the problematic heart now.", AdviceText());
-        Play.Do("tap SBTutorial/BackBtn");
+        Assert.DoesNotContain("SBTutorial/BackBtn", Play.Do("show"));    // she lights the hammer alone, as each tool she names
+        Assert.True(Play.Object("Grid/Tool10").GetComponent<ButtonBase>().isActive);
+        Assert.False(Play.Object("Grid/Tool4").GetComponent<ButtonBase>().isActive);
 
         // Inside: the hammer breaks the ribs, the laser cuts the heart off, the styptic is sprayed where it was, and
         // the new heart put there

@@ -518,8 +518,8 @@ public class UITutorial : UIPanelFunc
             nurseTweenPos.duration = ShowNurseDuration;
             nurseTweenPos.ResetToBeginning();
             nurseTweenPos.PlayForward();
-            StartCoroutine(ShowTextLabel());
         }
+        StartCoroutine(ShowTextLabel());
     }
 	
 	private IEnumerator ShowTextLabel()
@@ -1168,8 +1168,8 @@ public class UITutorial : UIPanelFunc
         rightDragGesture.PlayForward();
 
         leftDragGesture.style = UITweener.Style.Loop;
-        leftDragGesture.from = rightDragGesture.transform.localPosition - 26 * dir;
-        leftDragGesture.to = rightDragGesture.transform.localPosition - dis * dir;
+        leftDragGesture.from = leftDragGesture.transform.localPosition - 26 * dir;
+        leftDragGesture.to = leftDragGesture.transform.localPosition - dis * dir;
         leftDragGesture.duration = 1;
         leftDragGesture.ResetToBeginning();
         leftDragGesture.PlayForward();  

@@ -1855,6 +1855,9 @@ public class UIPlaying : UIPanelFunc
         {
             UIManager.Instance.OnGeneratePanel -= PauseTimer;
             UIManager.Instance.OnDisablePanel -= StartTimer;
+        }
+        if (DataManager.Instance != null)
+        {
             DataManager.Instance.OnCashChange -= OnCashChange;
             DataManager.Instance.OnEnergyChange -= OnEnergyChange;
             UIManager.Instance.OnGeneratePanel -= OnGeneratePanel;
@@ -2491,7 +2494,7 @@ public class UIPlaying : UIPanelFunc
         if (energyNum > 0)
         {
             DataManager.Instance.EnergyNum = Mathf.Min(DataManager.Instance.EnergyNum + energyNum, 8);
-            DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime;
+            DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime - (int)(timeSec % 600);
             energyNumLabel.text = DataManager.Instance.EnergyNum.ToString() + "/" + 8.ToString();
         }
         int min = timeSecLeft / 60;
@@ -3119,6 +3122,8 @@ public class UIPlaying : UIPanelFunc
         {
             toolNameLabelList.Clear();
         }
+        btnSpriteList.Clear();
+        btnFuncList.Clear();
         UILabel tempLabel = toolGrid.transform.GetChild(0).GetChild(0).GetComponent<UILabel>();
         tempLabel.gameObject.active = false;
         for (int i = 1;i < toolGrid.transform.childCount;i++)

@@ -9,6 +9,10 @@ public class UIPanelFunc : MonoBehaviour
     {
         get
         {
+            if (curPanelScript == null)
+            {
+                curPanelScript = transform.GetComponent<UIPanel>();
+            }
             return curPanelScript == null ? -1 : curPanelScript.depth;
         } 
         set

@@ -98,10 +98,10 @@ public class AidAndEventTests
 
         Play.TakeTool(Bandage);
         Assert.Equal("Bandage(Clone)", SelectTool.Instance.curTool.name);
-        Vector2 from = Camera.mainCamera.WorldToScreenPoint(new Vector3(-1.8f, 1.2f, -2f));
-        OperationKindTests.NoException(() => Play.FingerLeftOfTwo(from, Camera.mainCamera.WorldToScreenPoint(new Vector3(1.8f, 1.2f, -2f))));
+        Vector3 left = new Vector3(-1.8f, 1.2f, -2f), right = new Vector3(1.8f, 1.2f, -2f);
+        OperationKindTests.NoException(() => Play.FingerLeftOfTwo(Camera.mainCamera.WorldToScreenPoint(left), Camera.mainCamera.WorldToScreenPoint(right)));
         Assert.Equal(0, SelectTool.Instance.bandageContainer.transform.childCount);    // a finger left of two lays none
-        Play.Do("drag " + Play.At(new Vector3(-1.8f, 1.2f, -2f)) + " " + Play.At(new Vector3(1.8f, 1.2f, -2f)));
+        Play.Do("drag " + Play.At(left) + " " + Play.At(right));
         Assert.True(wound == null);
         Assert.Equal(0, SelectTool.Instance.cureWoundContainer.transform.childCount);
         Assert.Equal(0, SelectTool.Instance.bandageContainer.transform.childCount);

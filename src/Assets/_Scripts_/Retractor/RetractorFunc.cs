@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cyleria_Common;
 
 public class RetractorFunc : ToolInterface
 {

@@ -2460,16 +2460,16 @@ public class UIPlaying : UIPanelFunc
             milliSecFromStart += (int)(Time.deltaTime * 1000);
             DataManager.Instance.milliSecPast = milliSecFromStart;
         }
-        int hour = (int)(milliSecFromStart / (60*1000));
-        int minute = (int)((milliSecFromStart % (60*1000)) / 1000);
+        int minute = (int)(milliSecFromStart / (60*1000));
+        int second = (int)((milliSecFromStart % (60*1000)) / 1000);
         int millisec = (int)(milliSecFromStart % 1000);
-        if (hour > 99 && minute > 59 && millisec > 999)
+        if (minute > 99 && second > 59 && millisec > 999)
         {
-            hour = 99;
-            minute = 59;
+            minute = 99;
+            second = 59;
             millisec = 999;
         }
-        timeFromStartLabel.text = color + hour.ToString("00") + ":" + minute.ToString("00") + ":" + millisec.ToString("000");
+        timeFromStartLabel.text = color + minute.ToString("00") + ":" + second.ToString("00") + ":" + millisec.ToString("000");
     }
 
     private void SetEnergyTime()

@@ -1132,7 +1132,7 @@ public class UIPlaying : UIPanelFunc
     void OnTweenScaleFinish()
     {
         Vector3 worldPos = signName.transform.position;
-        UITutorial.Instance.SetMovAroundGesture(UICamera.currentCamera.WorldToScreenPoint(worldPos), col);
+        UITutorial.Instance.SetMovAroundGesture(UICamera.currentCamera.WorldToScreenPoint(worldPos), gestureColor);
         profileTweenScale.onFinished.Clear();
     }
     /// <summary>
@@ -2083,7 +2083,7 @@ public class UIPlaying : UIPanelFunc
             UITutorial.Instance.ShowHighLightBtn(UITutorial.DisplayBtnType.Case, UITutorial.GestureType.Click);
             UITutorial.Instance.HideNurseLabel();
             Vector3 worldPos = new Vector3(20, -20, 0);
-            UITutorial.Instance.SetClickGesture(worldPos, col, signName);
+            UITutorial.Instance.SetClickGesture(worldPos, gestureColor, signName);
 
             UITutorial.Instance.backBtn.active = false;
             UIPanel tempPanel = profile.GetComponent<UIPanel>();
@@ -2527,7 +2527,7 @@ public class UIPlaying : UIPanelFunc
     float WidthRatio = 0;
     bool signSomething;
     Vector2 lastPos = Vector2.one * -1;
-    Color col = new Color(0, 0.78f, 1, 1);
+    Color gestureColor = new Color(0, 0.78f, 1, 1);
 
     Color transparent = new Color(0,0,0,0);
     float scale = 1;
@@ -2567,7 +2567,7 @@ public class UIPlaying : UIPanelFunc
             {
                 if (Input.touches[0].phase == TouchPhase.Ended && signSomething)
                 {
-                    UITutorial.Instance.SetClickGesture(Vector3.zero, col, signName);
+                    UITutorial.Instance.SetClickGesture(Vector3.zero, gestureColor, signName);
                 }
             }
         }

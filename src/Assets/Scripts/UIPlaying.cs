@@ -2086,8 +2086,8 @@ public class UIPlaying : UIPanelFunc
             UITutorial.Instance.SetClickGesture(worldPos, gestureColor, signName);
 
             UITutorial.Instance.backBtn.active = false;
-            UIPanel tempPanel = profile.GetComponent<UIPanel>();
-            tempPanel.depth = 99;
+            UIPanel profilePanel = profile.GetComponent<UIPanel>();
+            profilePanel.depth = 99;
             UIManager.Instance.SetDisableDepth(98);
             Platform.Flurry_TutorialStep("SignName");
             DataManager.Instance.isKeyStepFinish = true;
@@ -2808,23 +2808,23 @@ public class UIPlaying : UIPanelFunc
     {
         if (DataManager.Instance.curLevelIndex > 0)
         {
-            TweenScale temp = caseBtn.GetComponent<TweenScale>();
-            temp.from = Vector3.one * 0.9f;
-            temp.to = Vector3.one * 1.1f;
-            temp.duration = 0.3f;
-            temp.style = UITweener.Style.PingPong;
-            temp.ResetToBeginning();
-            temp.PlayForward();
+            TweenScale caseBtnScale = caseBtn.GetComponent<TweenScale>();
+            caseBtnScale.from = Vector3.one * 0.9f;
+            caseBtnScale.to = Vector3.one * 1.1f;
+            caseBtnScale.duration = 0.3f;
+            caseBtnScale.style = UITweener.Style.PingPong;
+            caseBtnScale.ResetToBeginning();
+            caseBtnScale.PlayForward();
         }
     }
     void StopCaseBtnTweenScale()
     {
         if (DataManager.Instance.curLevelIndex > 0 && DataManager.Instance.curLevelIndex < 3)
         {
-            TweenScale temp = caseBtn.GetComponent<TweenScale>();
-            temp.style = UITweener.Style.Once;
-            temp.ResetToBeginning();
-            temp.transform.localScale = Vector3.one;
+            TweenScale caseBtnScale = caseBtn.GetComponent<TweenScale>();
+            caseBtnScale.style = UITweener.Style.Once;
+            caseBtnScale.ResetToBeginning();
+            caseBtnScale.transform.localScale = Vector3.one;
         }
     }
     UISprite hookSprite;
@@ -3124,8 +3124,8 @@ public class UIPlaying : UIPanelFunc
         }
         btnSpriteList.Clear();
         btnFuncList.Clear();
-        UILabel tempLabel = toolGrid.transform.GetChild(0).GetChild(0).GetComponent<UILabel>();
-        tempLabel.gameObject.active = false;
+        UILabel templateLabel = toolGrid.transform.GetChild(0).GetChild(0).GetComponent<UILabel>();
+        templateLabel.gameObject.active = false;
         for (int i = 1;i < toolGrid.transform.childCount;i++)
         {
             ButtonBase funcScript = InitSingleButton(toolGrid.transform.GetChild(i).gameObject);

@@ -2752,14 +2752,14 @@ public class UIPlaying : UIPanelFunc
 #endregion
         }
 
-        int count2 = Mathf.Min(right.Count, left.Count);
-        Vector3[] newVertices = new Vector3[count2 * 3];
-        Vector3[] newNormals = new Vector3[count2 * 3];
-        Vector2[] newUV = new Vector2[count2 * 3];
-        int[] newTriangles = new int[(count2 - 1) * 12];
+        int sectionCount = Mathf.Min(right.Count, left.Count);
+        Vector3[] newVertices = new Vector3[sectionCount * 3];
+        Vector3[] newNormals = new Vector3[sectionCount * 3];
+        Vector2[] newUV = new Vector2[sectionCount * 3];
+        int[] newTriangles = new int[(sectionCount - 1) * 12];
         Vector3 pivotPos = (pos[0] + pos[pos.Count - 1]) / 2;
         woundMeshFilter.transform.position = pivotPos;
-        for (int i = 0; i < count2 * 3; i += 3)
+        for (int i = 0; i < sectionCount * 3; i += 3)
         {
             newVertices[i] = pos[i / 3] - pivotPos;
             newVertices[i + 1] = left[i / 3] - pivotPos;
@@ -2767,7 +2767,7 @@ public class UIPlaying : UIPanelFunc
             newNormals[i + 0] = normal[i / 3];
             newNormals[i + 1] = newNormals[i + 0];
             newNormals[i + 2] = newNormals[i + 0];
-            float val = 1 - ((i / 3) * 1.0f) / (count2 - 1);
+            float val = 1 - ((i / 3) * 1.0f) / (sectionCount - 1);
             newUV[i] = new Vector2(0.5f, val);
             if (isWound)
             {
@@ -2780,7 +2780,7 @@ public class UIPlaying : UIPanelFunc
                 newUV[i + 2] = new Vector2(1f, val);
             }
         }
-        for (int i = 0; i < (count2 - 1) * 12; i += 12)
+        for (int i = 0; i < (sectionCount - 1) * 12; i += 12)
         {
             newTriangles[i] = i / 4;
             newTriangles[i + 1] = newTriangles[i] + 4;
@@ -2996,23 +2996,23 @@ public class UIPlaying : UIPanelFunc
     {
         adviceTweenPos.gameObject.SetActiveRecursively(true);
         adviceSprite.spriteName = ToolFunMgr.GetToolNameByType(type);
-        int i = 3;
+        int descriptionIndex = 3;
         switch (type)
         {
             case ToolFunMgr.ToolType.Lazer:
-                i = 3;
+                descriptionIndex = 3;
                 break;
             case ToolFunMgr.ToolType.Tweezers:
-                i = 0;
+                descriptionIndex = 0;
                 break;
             case ToolFunMgr.ToolType.Saw:
-                i = 13;
+                descriptionIndex = 13;
                 break;
             case ToolFunMgr.ToolType.FingerAdvice:
-                i = 17;
+                descriptionIndex = 17;
                 break;
         }
-        adviceLabel.text = operateDescription[i];
+        adviceLabel.text = operateDescription[descriptionIndex];
         if (adviceSprite.GetAtlasSprite() != null)
         {
             adviceSprite.width = 100;

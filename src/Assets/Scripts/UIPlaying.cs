@@ -1423,7 +1423,7 @@ public class UIPlaying : UIPanelFunc
         CTGameTarArea.transform.localPosition = Vector3.right * (ctGameAmplitude + ctGameOffset);
         if (OperationCamMov.Instance.curScence == OperationCamMov.ScenceName.BattlefiledHospital)
         {
-            milliSecFromStart = (int)DataManager.Instance.levelTimeList[DataManager.Instance.curLevelIndex] * 1000;
+            milliSecFromStart = DataManager.Instance.levelTimeList[DataManager.Instance.curLevelIndex] * 1000;
         }
         else
         {
@@ -2437,7 +2437,7 @@ public class UIPlaying : UIPanelFunc
         {
             // 战地医院
             milliSecFromStart -= (int)(Time.deltaTime * 1000);
-            DataManager.Instance.milliSecPast = (int)DataManager.Instance.levelTimeList[DataManager.Instance.curLevelIndex] * 1000 - milliSecFromStart;
+            DataManager.Instance.milliSecPast = DataManager.Instance.levelTimeList[DataManager.Instance.curLevelIndex] * 1000 - milliSecFromStart;
             if(milliSecFromStart < 20000){
 				color = "[ff0000]";
 			}else if(milliSecFromStart < 40000){
@@ -2561,7 +2561,7 @@ public class UIPlaying : UIPanelFunc
             {
                 lastPos = Vector2.one * -1;
             }
-            Vector3 curPos = ScreenPos2TexturePos((Vector3)Input.touches[0].position, signName);
+            Vector3 curPos = ScreenPos2TexturePos(Input.touches[0].position, signName);
             FillPixels(curPos * scale, Color.black);
             if (DataManager.Instance.curLevelIndex < 0)
             {

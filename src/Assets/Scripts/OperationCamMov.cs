@@ -270,9 +270,9 @@ public class OperationCamMov : MonoBehaviour
     /// <summary>
     /// 摄像机是否可以推进和退出；自己控制摄像机的工具在使用时关闭它
     /// </summary>
-    public void SetMovBackState(bool b)
+    public void SetMovBackState(bool canMove)
     {
-        canMovBack = b;
+        canMovBack = canMove;
     }
 
     /// <summary>
@@ -287,9 +287,9 @@ public class OperationCamMov : MonoBehaviour
     /// <summary>
     /// 摄像机退出时回到的位置
     /// </summary>
-    public void SetTarMovOutPos(Vector3 pos, bool b)
+    public void SetTarMovOutPos(Vector3 pos, bool apply)
     {
-        if (b)
+        if (apply)
         {
             movOutPos = pos;
         }

@@ -100,10 +100,10 @@ public class SutureInsideWound : ExpertBase
 
                     for (int j = 0; j < tarKnifeWoundMgr.transform.childCount; j++)
                     {
-                        int v;
-                        if (int.TryParse(tarKnifeWoundMgr.transform.GetChild(j).name, out v))
+                        int areaIndex;
+                        if (int.TryParse(tarKnifeWoundMgr.transform.GetChild(j).name, out areaIndex))
                         {
-                            AreaAndIndex aai = new AreaAndIndex(v, tarKnifeWoundMgr.transform.GetChild(j).gameObject);
+                            AreaAndIndex aai = new AreaAndIndex(areaIndex, tarKnifeWoundMgr.transform.GetChild(j).gameObject);
                             hitAreaList.Add(aai);
                         }
                     }

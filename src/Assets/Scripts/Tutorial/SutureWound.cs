@@ -96,16 +96,16 @@ public class SutureWound : ExpertBase {
     private KnifeWoundMgr FindWound()
     {
         int n = SelectTool.Instance.knifeWoundContainer.transform.childCount;
-        float v = 1000;
+        float minDistance = 1000;
         GameObject tar = null;
         Vector3 woundPos = GetWoundPos();
         for (int i = 0; i < n; i++)
         {
             Vector3 wPos = SelectTool.Instance.knifeWoundContainer.transform.GetChild(i).position;
             float d = Vector3.Distance(wPos, woundPos);
-            if (d < v)
+            if (d < minDistance)
             {
-                v = d;
+                minDistance = d;
                 tar = SelectTool.Instance.knifeWoundContainer.transform.GetChild(i).gameObject;
             }
         }
@@ -129,10 +129,10 @@ public class SutureWound : ExpertBase {
 
         for (int i = 0; i < tar.transform.childCount; i++)
         {
-            int v2;
-            if (int.TryParse(tar.transform.GetChild(i).name, out v2))
+            int areaIndex;
+            if (int.TryParse(tar.transform.GetChild(i).name, out areaIndex))
             {
-                AreaAndIndex aai = new AreaAndIndex(v2, tar.transform.GetChild(i).gameObject);
+                AreaAndIndex aai = new AreaAndIndex(areaIndex, tar.transform.GetChild(i).gameObject);
                 hitAreaList.Add(aai);
             }
         }

@@ -251,7 +251,7 @@ public class UIFinish : UIPanelFunc
         int nowTimeVal = (int)Mathf.Lerp(0, timeCostVal, ceof);
         int nowRewardVal = (int)Mathf.Lerp(0, rewardNum, ceof);
         //将呈现的信息更新到游戏界面中
-        lifeRemainLabel.text = ((nowRemainLifeVal * 1.0f / 4000) * 100).ToString("0.0") + "%";
+        lifeRemainLabel.text = ((nowRemainLifeVal * 1.0f / DataManager.totalHealth) * 100).ToString("0.0") + "%";
         errorLabel.text = errorVal.ToString();
         timeCostLabel.text = (nowTimeVal / 60).ToString("00") + ":" + (nowTimeVal % 60).ToString("00");
         rewardValLabel.text = "+" + nowRewardVal.ToString();
@@ -274,7 +274,7 @@ public class UIFinish : UIPanelFunc
                 int totalStarNum = DataManager.Instance.TotalStarNum;
                 for (; i < 64; ++i)
                 {
-                    bool flag = true;
+                    bool prevLevelPassed = true;
                     if (i % 4 != 3)
                     {
                         int index = i - 1;
@@ -282,13 +282,13 @@ public class UIFinish : UIPanelFunc
                         {
                             index = i - 2;
                         }
-                        int val = PlayerPrefs.GetInt("LevelStar" + index.ToString(), 0);
-                        if (val == 0)
+                        int prevLevelStar = PlayerPrefs.GetInt("LevelStar" + index.ToString(), 0);
+                        if (prevLevelStar == 0)
                         {
-                            flag = false;
+                            prevLevelPassed = false;
                         }
                     }
-                    if (flag && totalStarNum >= DataManager.Instance.unlockStarNumList[i] && 
+                    if (prevLevelPassed && totalStarNum >= DataManager.Instance.unlockStarNumList[i] && 
                             !PlayerPrefs.HasKey("Unlock" + i.ToString()))
                     {
                         PlayerPrefs.SetInt("Unlock" + i.ToString(), 0);
@@ -417,7 +417,7 @@ public class UIFinish : UIPanelFunc
     {
         TextAsset ta = Resources.Load("FamilyName") as TextAsset;
         string[] lines = ta.text.Split('\n');
-        string linestring = lines[UnityEngine.Random.Range(0, lines.Length)];
+        string familyName = lines[UnityEngine.Random.Range(0, lines.Length)];
         if (isMale)
         {
             ta = Resources.Load("ManName") as TextAsset;
@@ -427,10 +427,10 @@ public class UIFinish : UIPanelFunc
             ta = Resources.Load("WomanName") as TextAsset;
         }
         lines = ta.text.Split('\n');
-        string lastname = lines[UnityEngine.Random.Range(0, lines.Length)];
+        string givenName = lines[UnityEngine.Random.Range(0, lines.Length)];
         lines = null;
         ta = null;
-        return lastname + " " + linestring;
+        return givenName + " " + familyName;
     }
 
     private string GetDiseaseDescription(int strIndex)

@@ -115,7 +115,7 @@ public class UITutorial : UIPanelFunc
         woundMgr.enabled = true;
         woundMgr.ManualStart();
         MeshFilter meshFilter = wound.GetComponent<MeshFilter>();
-        meshFilter.mesh = UIPlaying.DrawMesh(meshFilter, SelectTool.Instance.tutorialPos - Vector3.forward, SelectTool.Instance.tutorialPos + Vector3.forward, ShowNurseDuration, true, (1 << 29) | (1 << 12));
+        meshFilter.mesh = UIPlaying.DrawMesh(meshFilter, SelectTool.Instance.tutorialPos - Vector3.forward, SelectTool.Instance.tutorialPos + Vector3.forward, 0.2f, true, (1 << 29) | (1 << 12));
         Debug.Log("num:" + meshFilter.mesh.vertices.Length.ToString());
         woundMgr.GenerateTargetArea();
         GenerateSurturePromptArea(meshFilter);
@@ -125,9 +125,9 @@ public class UITutorial : UIPanelFunc
     {
         get
         {
-            Vector3 temp = nursePos;
-            temp.x = -316;
-            return temp;
+            Vector3 hidePos = nursePos;
+            hidePos.x = -316;
+            return hidePos;
         }
     }
 
@@ -895,13 +895,13 @@ public class UITutorial : UIPanelFunc
         {
             return;
         }
-        Vector3 worldPos = Vector3.zero;
+        Vector3 boneScreenPos = Vector3.zero;
 		Vector3 center = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 		bool startMov = false;
         int boneCounter = 0;
         for (int i = 0; i < SelectTool.Instance.throwContainer.transform.childCount; ++i)
         {
-            if (SelectTool.Instance.throwContainer.transform.GetChild(i).gameObject.layer == 28)
+            if (SelectTool.Instance.throwContainer.transform.GetChild(i).gameObject.layer == (int)GameDefine.GameLayer.FlyBone)
             {
                 Vector3 pos = SelectTool.Instance.throwContainer.transform.GetChild(i).position;
                 Vector3 viewPos = Camera.mainCamera.WorldToScreenPoint(pos);
@@ -911,7 +911,7 @@ public class UITutorial : UIPanelFunc
 				if(dis < Screen.width / 2.5f && pos.y > 4.2f)
 				{
 					startMov = true;
-					worldPos = viewPos;
+					boneScreenPos = viewPos;
 					++ boneCounter;
 				}
             }
@@ -922,7 +922,7 @@ public class UITutorial : UIPanelFunc
 			Instance.HideGesture();
 			if(Input.touches[0].phase == TouchPhase.Ended)
 			{
-				SetMovStraightGesture(worldPos, worldPos + new Vector3(Screen.width / 3, Screen.width / 3, 0), 
+				SetMovStraightGesture(boneScreenPos, boneScreenPos + new Vector3(Screen.width / 3, Screen.width / 3, 0), 
 					UITweener.Style.Loop);
 			}
 		}
@@ -1055,17 +1055,17 @@ public class UITutorial : UIPanelFunc
         displayBtnList.Clear();
     }
 
-    private void GiveBtnBackToOriParent(DisplayBtn temp)
+    private void GiveBtnBackToOriParent(DisplayBtn displayBtn)
     {
-        if (temp.oriParent == null)
+        if (displayBtn.oriParent == null)
         {
-            Destroy(temp.btnGo);
+            Destroy(displayBtn.btnGo);
             return;
         }
-        temp.btnGo.transform.parent = temp.oriParent.transform;
-        temp.btnGo.transform.localPosition = temp.oriLocalPos;
-        temp.btnGo.SetActiveRecursively(false);
-        temp.btnGo.SetActiveRecursively(true);
+        displayBtn.btnGo.transform.parent = displayBtn.oriParent.transform;
+        displayBtn.btnGo.transform.localPosition = displayBtn.oriLocalPos;
+        displayBtn.btnGo.SetActiveRecursively(false);
+        displayBtn.btnGo.SetActiveRecursively(true);
     }
 
     private void GiveBtnBack(DisplayBtnType type)
@@ -1088,8 +1088,7 @@ public class UITutorial : UIPanelFunc
         {
             displayBtnList = new List<DisplayBtn>();
         }
-        DisplayBtn temp = new DisplayBtn(btn, type);
-        displayBtnList.Add(temp);
+        displayBtnList.Add(new DisplayBtn(btn, type));
     }
 
     public void SetTutorialLabel(LabelTextType type)

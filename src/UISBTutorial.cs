@@ -399,10 +399,10 @@ public class UISBTutorial : UIPanelFunc {
         Vector3 showLabelPos = new Vector3(27, labelBack.height + height - 400, 0);
         Vector3 hideNursePos = new Vector3(-nurse.width / 2 - 240, nurse.height / 2 + height - 400, 0);
 
-        Vector3 hideLaBelPos = new Vector3(27, -400, 0);
+        Vector3 hideLabelPos = new Vector3(27, -400, 0);
 
         if (!fromBottom) {
-            hideLaBelPos = new Vector3(-labelBack.width / 2 - 240, labelBack.height + height - 400, 0);
+            hideLabelPos = new Vector3(-labelBack.width / 2 - 240, labelBack.height + height - 400, 0);
         }
 
 
@@ -411,7 +411,7 @@ public class UISBTutorial : UIPanelFunc {
         nurseTweenPos.from = hideNursePos;
         nurseTweenPos.to = showNursePos;
         nurseTweenPos.duration = duration;
-        labelTweenPos.from = hideLaBelPos;
+        labelTweenPos.from = hideLabelPos;
         labelTweenPos.to = showLabelPos;
         labelTweenPos.duration = duration;
         nurseTweenPos.PlayForward();
@@ -580,13 +580,13 @@ public class UISBTutorial : UIPanelFunc {
 
     public void SetToolHighLight(ToolFunMgr.ToolType type) {
 
-        ResistToolState();
+        SaveToolState();
 
         int index = 0;
         for (int i = 0; i < SelectTool.Instance.generateList.Count; i++) {
-            ToolFunMgr.ToolType _type = SelectTool.Instance.generateList[i].toolType;
+            ToolFunMgr.ToolType toolType = SelectTool.Instance.generateList[i].toolType;
 
-            bool isThisTool = type == _type;
+            bool isThisTool = type == toolType;
             if (isThisTool) {
                 index = i;
 
@@ -603,12 +603,12 @@ public class UISBTutorial : UIPanelFunc {
         UIPlaying.Instance.scrollView.transform.localPosition = new Vector3(posOrigin.x, offset, posOrigin.z);
 
         UIPlaying.Instance.scrollView.panel.clipOffset = new Vector2(0, -offset);
-        needResist = false;
+        needSaveToolState = false;
     }
 
     public void SetToolHighLight(int index) {
 
-        ResistToolState();
+        SaveToolState();
 
         int indexTool = toolStep[index];
         for (int i = 0; i < SelectTool.Instance.generateList.Count; i++) {
@@ -622,7 +622,7 @@ public class UISBTutorial : UIPanelFunc {
 
         UIPlaying.Instance.scrollView.panel.clipOffset = new Vector2(0, -offset);
 
-        needResist = false;
+        needSaveToolState = false;
     }
 
     private void CancelToolHighLight() {
@@ -634,14 +634,14 @@ public class UISBTutorial : UIPanelFunc {
         }
 
         oldToolState.Clear();
-        needResist = true;
+        needSaveToolState = true;
     }
 
     private List<bool> oldToolState = new List<bool>();
-    private bool needResist = true;
-    public void ResistToolState() {
+    private bool needSaveToolState = true;
+    public void SaveToolState() {
        
-        if (!needResist) {
+        if (!needSaveToolState) {
             return;
         }
 

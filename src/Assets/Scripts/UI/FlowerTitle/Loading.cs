@@ -68,6 +68,6 @@ public class Loading : MonoBehaviour
     void SetLoadingPercent(int percent)
     {
         percent = Mathf.Clamp(percent, 0, 100);
-        scrollBar.fillAmount = (float)percent * 0.01f;
+        scrollBar.fillAmount = percent * 0.01f;
     }
 }

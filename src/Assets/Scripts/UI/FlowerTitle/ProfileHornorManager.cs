@@ -17,27 +17,27 @@ public class ProfileHornorManager : MonoBehaviour
         for (int i = 0; i < profileCellList.Length; i++ )
         {
             profileCellList[i].SetInfo((AchievementMgr.AchievementType)sortHelper[i]);
-            if (sortHelper[i] == 17)
+            if (sortHelper[i] == (int)AchievementMgr.AchievementType.CTDiagnosis)
             {
                 profileCellList[i].gameObject.SetActiveRecursively(false);
             }
-            if (sortHelper[i] == 18)
+            if (sortHelper[i] == (int)AchievementMgr.AchievementType.ProAnalyser)
             {
                 profileCellList[i].gameObject.SetActiveRecursively(false);
             }
-            if (sortHelper[i] == 9)
+            if (sortHelper[i] == (int)AchievementMgr.AchievementType.WarmUp)
             {
                 profileCellList[i].gameObject.SetActiveRecursively(false);
             }
-            if (sortHelper[i] == 10)
+            if (sortHelper[i] == (int)AchievementMgr.AchievementType.Trouble)
             {
                 profileCellList[i].gameObject.SetActiveRecursively(false);
             }
-            if (sortHelper[i] == 11)
+            if (sortHelper[i] == (int)AchievementMgr.AchievementType.Disaster)
             {
                 profileCellList[i].gameObject.SetActiveRecursively(false);
             }
-            if (sortHelper[i] == 12)
+            if (sortHelper[i] == (int)AchievementMgr.AchievementType.Fired)
             {
                 profileCellList[i].gameObject.SetActiveRecursively(false);
             }

@@ -233,8 +233,8 @@ public class UIShop : UIPanelFunc {
 			startScroll = false;
 		}
 		
-		float num = Mathf.Lerp(startCashNum,endCashNum,ceof);
-		cashNumLabel.text = Mathf.RoundToInt(num).ToString();
+		float shownCash = Mathf.Lerp(startCashNum,endCashNum,ceof);
+		cashNumLabel.text = Mathf.RoundToInt(shownCash).ToString();
 	}
 	
 	

@@ -15,7 +15,7 @@ public class SliderPercent : MonoBehaviour {
     {
         uiSlider = slider.GetComponent<UISlider>();
         uiLabel = gameObject.GetComponent<UILabel>();
-        int val = (int)Mathf.Round(uiSlider.value * 100);
-        uiLabel.text = "[b]" + val.ToString() + '%';
+        int percent = (int)Mathf.Round(uiSlider.value * 100);
+        uiLabel.text = "[b]" + percent.ToString() + '%';
     }
 }

@@ -142,8 +142,7 @@ public class DataManager : MonoBehaviour {
         string key = "LevelStar" + levelIndex.ToString();
         if (PlayerPrefs.HasKey(key))
         {
-            int tmp = PlayerPrefs.GetInt(key);
-            return tmp;
+            return PlayerPrefs.GetInt(key);
         }
         else
         {
@@ -466,8 +465,8 @@ public class DataManager : MonoBehaviour {
 				if (curLevelIndex % 4 == 3) {
 					type = 4;
 				} else {
-					int tmpIndex = (curLevelIndex / 4) * 3 + curLevelIndex % 4;
-					type = levelTypeList [tmpIndex];
+					int typeIndex = (curLevelIndex / 4) * 3 + curLevelIndex % 4;
+					type = levelTypeList [typeIndex];
 				} 
 
                 switch (type)
@@ -874,8 +873,7 @@ public class DataManager : MonoBehaviour {
         set
         {
             notification = value;
-            int tmp = notification ? 1 : 0;
-            PlayerPrefs.SetInt("Notification", tmp);
+            PlayerPrefs.SetInt("Notification", notification ? 1 : 0);
             PlayerPrefs.Save();
         }
     }
@@ -1035,12 +1033,12 @@ public class DataManager : MonoBehaviour {
     {
         get
         {
-            int num = 0;
+            int starNum = 0;
             for (int i = -4; i < 64; i++)
             {
-                num += GetLevelStar(i);
+                starNum += GetLevelStar(i);
             }
-            return num;
+            return starNum;
         }
     }
 
@@ -1083,11 +1081,11 @@ public class DataManager : MonoBehaviour {
 			unlockStarNumList.Clear();
 
 		TextAsset text = Resources.Load("StarNumToUnlock") as TextAsset;
-		string[] tmp = text.text.Split('\n');
-		for (int i = 0; i < tmp.Length; i++){
-			unlockStarNumList.Add(int.Parse(tmp[i]));
+		string[] lines = text.text.Split('\n');
+		for (int i = 0; i < lines.Length; i++){
+			unlockStarNumList.Add(int.Parse(lines[i]));
 		}
-		tmp = null;
+		lines = null;
 		text = null;
 	}
 
@@ -1117,19 +1115,19 @@ public class DataManager : MonoBehaviour {
 		else
 			levelTimeList.Clear();
 		TextAsset text = Resources.Load("LevelTime") as TextAsset;
-		string[] tmp = text.text.Split('\n');
-		for (int i = 0; i < tmp.Length; i++){
-			levelTimeList.Add(int.Parse(tmp[i]));
+		string[] lines = text.text.Split('\n');
+		for (int i = 0; i < lines.Length; i++){
+			levelTimeList.Add(int.Parse(lines[i]));
 		}
 
 		text = Resources.Load("LevelBleeding") as TextAsset;
-		tmp = text.text.Split('\n');
-		for (int i = 0; i < tmp.Length; i++){
-			levelBleedingList.Add(int.Parse (tmp[i]));
+		lines = text.text.Split('\n');
+		for (int i = 0; i < lines.Length; i++){
+			levelBleedingList.Add(int.Parse (lines[i]));
 		}
 
 		text = null;
-		tmp = null;
+		lines = null;
 	}
 
 	bool hasUsedAdrenaline;
@@ -1245,17 +1243,17 @@ public class DataManager : MonoBehaviour {
 		for (int j = 0; j < alltext.Length; j++) 
 		{
 			//获取按“，”切分的字符串
-			string[] tempText = alltext[j].Split(',');		
-			List<int> tempDic = new List<int>();
+			string[] stepTexts = alltext[j].Split(',');		
+			List<int> steps = new List<int>();
 
 			//存放到字典dic中
-			for(int i = 0; i < tempText.Length; i++)
+			for(int i = 0; i < stepTexts.Length; i++)
 			{
-				int id = int.Parse(tempText[i]);// 提示角色
-				tempDic.Add(id);
+				int id = int.Parse(stepTexts[i]);// 提示角色
+				steps.Add(id);
 			}	
-			expertStepDict.Add(j,tempDic);
-			tempText = null;
+			expertStepDict.Add(j,steps);
+			stepTexts = null;
 		}
 		alltext = null;
 	}

@@ -145,21 +145,21 @@ public class AchievementMgr : MonoBehaviour
     {
         infoList = new List<AchievementInfo>();
 
-        TextAsset _textAsset = Resources.Load("Achievement") as TextAsset;
+        TextAsset textAsset = Resources.Load("Achievement") as TextAsset;
 
-        string[] lineArray = _textAsset.text.Split('\n');
+        string[] lineArray = textAsset.text.Split('\n');
 
         for (int i = 0; i < lineArray.Length; i++)
         {
-            string[] descriptionArr = lineArray[i].Split('#');
-            string[] parseArr = descriptionArr[0].Split('@');
+            string[] fields = lineArray[i].Split('#');
+            string[] descriptionParts = fields[0].Split('@');
             AchievementInfo info = new AchievementInfo();
             info.achieveType = (AchievementType)(i + 1);
-            info.tarAchieveVal = int.Parse(descriptionArr[1]);
-            info.description = parseArr[0] + info.tarAchieveVal.ToString() + parseArr[1];
-            info.rewardVal = int.Parse(descriptionArr[3]);
-            info.isRefresh = int.Parse(descriptionArr[4]) == 1;
-            info.rewardType = (AchievementRewardType)(int.Parse(descriptionArr[2]));
+            info.tarAchieveVal = int.Parse(fields[1]);
+            info.description = descriptionParts[0] + info.tarAchieveVal.ToString() + descriptionParts[1];
+            info.rewardVal = int.Parse(fields[3]);
+            info.isRefresh = int.Parse(fields[4]) == 1;
+            info.rewardType = (AchievementRewardType)(int.Parse(fields[2]));
             infoList.Add(info);
         }
     }
@@ -230,7 +230,7 @@ public class AchievementMgr : MonoBehaviour
 
     void SetUnRefresh()
     {
-        infoList[3].achieveVal = DataManager.Instance.TotalOnlineTime + (int)(OnlineTime / 60);
+        infoList[3].achieveVal = DataManager.Instance.TotalOnlineTime + (int)(OnlineTime / DataManager.SecOfOneMinute);
         infoList[7].achieveVal = DataManager.Instance.OperationCompletenum;
         infoList[11].achieveVal = DataManager.Instance.DeathNum;
         infoList[17].achieveVal = DataManager.Instance.CTNumber;
@@ -253,7 +253,7 @@ public class AchievementMgr : MonoBehaviour
     {
         for (int i = 0; i < 3; i++)
         {
-            infoList[i].achieveVal = (int)(OnlineTime / 60);
+            infoList[i].achieveVal = (int)(OnlineTime / DataManager.SecOfOneMinute);
         }
     }
 
@@ -297,12 +297,12 @@ public class AchievementMgr : MonoBehaviour
             }
         }
         Platform.awardAdrenalineNum = 0;
-        DataManager.Instance.TotalOnlineTime += (int)(OnlineTime / 60);
+        DataManager.Instance.TotalOnlineTime += (int)(OnlineTime / DataManager.SecOfOneMinute);
         DataManager.Instance.ClearTodayData();
         RewardReceived = rewardReceived;
         AchieveStartDay = DataManager.TimeSec.Today;
-        long t = AchieveStartDay * 24 * 3600;
-        onlineStartTime = onlineStartTime > t ? onlineStartTime : t;
+        long dayStartTime = AchieveStartDay * 24 * 3600;
+        onlineStartTime = onlineStartTime > dayStartTime ? onlineStartTime : dayStartTime;
         OnlineTime = onlineStartTime > 0 ? DataManager.TimeSec.LocalTime - onlineStartTime : 0;
     }
 

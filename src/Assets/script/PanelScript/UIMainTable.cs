@@ -226,7 +226,7 @@ public class UIMainTable : UIPanelFunc
     private void SetEnergyTime()
     {
         SetSaleTime();
-        if (DataManager.Instance.EnergyNum >= 8)
+        if (DataManager.Instance.EnergyNum >= DataManager.MaxEnergyNum)
         {
             energyTimeLabel.text = 10.ToString("00") + ":" + 0.ToString("00");
             DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime;
@@ -247,16 +247,16 @@ public class UIMainTable : UIPanelFunc
                 DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime;
                 timeSpan = 0;
             }
-            int sec = (int)(timeSpan / 600);
-            int time = 600 - (int)(timeSpan % 600);
-            if (sec > 0)
+            int gainedEnergy = (int)(timeSpan / DataManager.EnergyInterval);
+            int time = DataManager.EnergyInterval - (int)(timeSpan % DataManager.EnergyInterval);
+            if (gainedEnergy > 0)
             {
-                DataManager.Instance.EnergyNum = Mathf.Min(DataManager.Instance.EnergyNum + sec, 8);
-                DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime - (int)(timeSpan % 600);
+                DataManager.Instance.EnergyNum = Mathf.Min(DataManager.Instance.EnergyNum + gainedEnergy, DataManager.MaxEnergyNum);
+                DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime - (int)(timeSpan % DataManager.EnergyInterval);
             }
 
-            int min = time / 60;
-            int second = time % 60;
+            int min = time / DataManager.SecOfOneMinute;
+            int second = time % DataManager.SecOfOneMinute;
 
             energyTimeLabel.text = min.ToString("00") + ":" + second.ToString("00");
         }
@@ -335,7 +335,7 @@ public class UIMainTable : UIPanelFunc
         }
 
         cashNum.text = DataManager.Instance.CashNum.ToString();
-        energyNumLabel.text = DataManager.Instance.EnergyNum.ToString() + "/" + 8.ToString();
+        energyNumLabel.text = DataManager.Instance.EnergyNum.ToString() + "/" + DataManager.MaxEnergyNum.ToString();
         DataManager.Instance.OnCashChange += OnCashChange;
         DataManager.Instance.OnEnergyChange += OnEnergyChange;
         isEnergyChange = false;
@@ -502,7 +502,7 @@ public class UIMainTable : UIPanelFunc
                 energyCeof = 1.0f;
                 isEnergyChange = false;
             }
-            energyNumLabel.text = ((int)Mathf.Lerp(startEnergy, DataManager.Instance.EnergyNum, energyCeof)).ToString() + "/" + 8.ToString();
+            energyNumLabel.text = ((int)Mathf.Lerp(startEnergy, DataManager.Instance.EnergyNum, energyCeof)).ToString() + "/" + DataManager.MaxEnergyNum.ToString();
         }
     }
 

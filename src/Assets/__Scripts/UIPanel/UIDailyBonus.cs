@@ -179,7 +179,7 @@ public class UIDailyBonus : UIPanelFunc
 			return;
 		
 		noNetWork.gameObject.active = false;
-		long totalDay = DataManager.TimeSec.ServerTime/86400L;
+		long totalDay = DataManager.TimeSec.ServerTime/DataManager.SecOfOneDay;
 		int nDay = (int)(totalDay - DataManager.Instance.LastGetBonusDay);
 		
 		if(DataManager.Instance.ContinousDailyBonus==7)

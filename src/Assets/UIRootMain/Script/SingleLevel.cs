@@ -63,8 +63,8 @@ public class SingleLevel : MonoBehaviour {
 					levelIndexLabel.text="No. "+1.ToString()+"";
 				else
 				{
-					int num=index/4*3+index%4+1;
-					levelIndexLabel.text="No. "+num.ToString()+"";
+					int levelNo=index/4*3+index%4+1;
+					levelIndexLabel.text="No. "+levelNo.ToString()+"";
 				}
 			}
 		}
@@ -442,12 +442,12 @@ public class SingleLevel : MonoBehaviour {
 		IsLocked=isLocked;
 	}
 
-	public void StarNumber (int num)
+	public void StarNumber (int starNum)
 	{
-		num=Mathf.Clamp(num,0,3);
+		starNum=Mathf.Clamp(starNum,0,3);
 		for(int i=0;i<3;i++)
 		{
-			if(i<num)
+			if(i<starNum)
 			{
 				stars[i].enabled=true;
 			}

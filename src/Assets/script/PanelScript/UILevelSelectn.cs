@@ -257,7 +257,7 @@ public class UILevelSelect : UIPanelFunc
         int totalStarNum = DataManager.Instance.TotalStarNum;
         for (int i = 0; i < 64; i ++)
         {
-            bool flag = true;
+            bool prevLevelCleared = true;
             if (i % 4 != 3)
             {
                 int preLevelIndex = i - 1;
@@ -268,10 +268,10 @@ public class UILevelSelect : UIPanelFunc
                 int starNum = PlayerPrefs.GetInt("LevelStar" + preLevelIndex.ToString(), 0);
                 if (starNum == 0)
                 {
-                    flag = false;
+                    prevLevelCleared = false;
                 }
             }
-            if (flag && totalStarNum >= DataManager.Instance.unlockStarNumList[i])
+            if (prevLevelCleared && totalStarNum >= DataManager.Instance.unlockStarNumList[i])
             {
                 if (!PlayerPrefs.HasKey("Unlock" + i.ToString()))
                 {

@@ -176,19 +176,19 @@ public class Expert : MonoBehaviour
     {
         //循环枚举该关专家列表，选择一个需要展示的专家
         ExpertBase expert = null;
-        bool isLasting = true;
+        bool allDone = true;
         for (int i = 0; i < stepList.Count; i++)
         {
             expert = GenerateExpertByType((ExpertType)stepList[i]);
             // 如果是第一个未执行的专家，那么就不再考虑后续的专家
             if (!expert.IsDone)
             {
-                isLasting = false;
+                allDone = false;
                 isLastStep = i == stepList.Count - 1;
                 break;
             }
         }
-        if (!isLasting)
+        if (!allDone)
         {
             expert.Start();
             return expert;
@@ -466,8 +466,8 @@ public class Expert : MonoBehaviour
 
     private void GenerateForeignBody(Vector3 pos, KnifeWoundMgr woundMgrScript)
     {
-        GameObject go = Resources.Load("ForeignBody/ring") as GameObject;
-        GameObject foreignBody = (GameObject)Instantiate(go);
+        GameObject ringPrefab = Resources.Load("ForeignBody/ring") as GameObject;
+        GameObject foreignBody = (GameObject)Instantiate(ringPrefab);
         foreignBody.transform.position = pos;
         foreignBody.transform.localEulerAngles = Vector3.up * Random.Range(0, 180);
         foreignBody.transform.parent = woundMgrScript.transform;

@@ -183,9 +183,9 @@ public class KnifeFunc : ToolInterface
                     (curWound != null && woundMeshFilter.mesh.vertices.Length > 12 && 
                     Vector3.Distance(curWound.transform.position, tarArea.transform.position) < 0.8f))
                 {
-                    Vector3 tempPos = SelectTool.Instance.mainCamera.WorldToScreenPoint(curWound.transform.position);
-                    tempPos.z = 0f;
-                    UIPlaying.Instance.PlayHookAnimation(tempPos);
+                    Vector3 screenPos = SelectTool.Instance.mainCamera.WorldToScreenPoint(curWound.transform.position);
+                    screenPos.z = 0f;
+                    UIPlaying.Instance.PlayHookAnimation(screenPos);
                 }
 
                 transform.position = Vector3.one * 100f;              
@@ -298,8 +298,8 @@ public class KnifeFunc : ToolInterface
         surturePromptArea.AddComponent<MeshRenderer>();
         surturePromptAreaMeshFilter.renderer.material = surturePromtMat;
 
-        int num = 30;
-        int surturePromptVerticesNum = woundMesh.mesh.vertices.Length/3/num;
+        int segmentsPerPrompt = 30;
+        int surturePromptVerticesNum = woundMesh.mesh.vertices.Length/3/segmentsPerPrompt;
         surturePromptVerticesNum *= 4;
         Vector3[] surturePromptAreaVertices = new Vector3[surturePromptVerticesNum];
         Vector3[] surturePromptAreaNormals = new Vector3[surturePromptVerticesNum];
@@ -311,24 +311,24 @@ public class KnifeFunc : ToolInterface
 
         for (int k = surturePromptVerticesNum / 4, i = 0; i < k; i++)
         {
-            int cnt = (i * num + num/2) * 3;
-            int ccnt = i * 4;
+            int vertexIndex = (i * segmentsPerPrompt + segmentsPerPrompt/2) * 3;
+            int promptIndex = i * 4;
 
-            Vector3 offsetPos = woundMesh.mesh.vertices[cnt + 1] - woundMesh.mesh.vertices[cnt];
-            surturePromptAreaVertices[ccnt] = woundMesh.mesh.vertices[cnt + 1] + offsetPos;
-            surturePromptAreaVertices[ccnt + 1] = woundMesh.mesh.vertices[cnt + 2] - offsetPos;
-            surturePromptAreaVertices[ccnt + 2] = surturePromptAreaVertices[ccnt] + direction * extend;
-            surturePromptAreaVertices[ccnt + 3] = surturePromptAreaVertices[ccnt + 1] + direction * extend;
+            Vector3 offsetPos = woundMesh.mesh.vertices[vertexIndex + 1] - woundMesh.mesh.vertices[vertexIndex];
+            surturePromptAreaVertices[promptIndex] = woundMesh.mesh.vertices[vertexIndex + 1] + offsetPos;
+            surturePromptAreaVertices[promptIndex + 1] = woundMesh.mesh.vertices[vertexIndex + 2] - offsetPos;
+            surturePromptAreaVertices[promptIndex + 2] = surturePromptAreaVertices[promptIndex] + direction * extend;
+            surturePromptAreaVertices[promptIndex + 3] = surturePromptAreaVertices[promptIndex + 1] + direction * extend;
 
-            surturePromptAreaNormals[ccnt] = woundMesh.mesh.normals[cnt + 1];
-            surturePromptAreaNormals[ccnt + 1] = woundMesh.mesh.normals[cnt + 2];
-            surturePromptAreaNormals[ccnt + 2] = surturePromptAreaNormals[ccnt];
-            surturePromptAreaNormals[ccnt + 3] = surturePromptAreaNormals[ccnt + 1];
+            surturePromptAreaNormals[promptIndex] = woundMesh.mesh.normals[vertexIndex + 1];
+            surturePromptAreaNormals[promptIndex + 1] = woundMesh.mesh.normals[vertexIndex + 2];
+            surturePromptAreaNormals[promptIndex + 2] = surturePromptAreaNormals[promptIndex];
+            surturePromptAreaNormals[promptIndex + 3] = surturePromptAreaNormals[promptIndex + 1];
 
-            surturePromptAreaUvs[ccnt] = new Vector2(1, 1);
-            surturePromptAreaUvs[ccnt + 1] = new Vector2(0, 1);
-            surturePromptAreaUvs[ccnt + 2] = new Vector2(1, 0);
-            surturePromptAreaUvs[ccnt + 3] = new Vector2(0, 0);
+            surturePromptAreaUvs[promptIndex] = new Vector2(1, 1);
+            surturePromptAreaUvs[promptIndex + 1] = new Vector2(0, 1);
+            surturePromptAreaUvs[promptIndex + 2] = new Vector2(1, 0);
+            surturePromptAreaUvs[promptIndex + 3] = new Vector2(0, 0);
 
         }
 
@@ -540,7 +540,7 @@ public class KnifeFunc : ToolInterface
             normals[i + 1] = normals[i];
             normals[i + 2] = normals[i];
 
-            float curDist = 1 - (float)(i / 3) / (float)(interCnt - 1);
+            float curDist = 1 - (float)(i / 3) / (interCnt - 1);
 
             uvs[i] = new Vector2(0.5f, curDist);
             uvs[i + 1] = new Vector2(-0.8f, curDist);
@@ -582,7 +582,7 @@ public class KnifeFunc : ToolInterface
 
         //最后再过滤一遍，为了解决   把切口剪开，手指不松直接反方向 的bug
         if ((woundMeshFilter.mesh != null)
-            && (woundMesh.vertices.Length < (int)((float)woundMeshFilter.mesh.vertices.Length * 0.8f)))
+            && (woundMesh.vertices.Length < (int)(woundMeshFilter.mesh.vertices.Length * 0.8f)))
         {
             Destroy(woundMesh);
             woundMesh = null;
@@ -717,25 +717,25 @@ public class KnifeFunc : ToolInterface
             }
         }
 
-        int val = 20;
+        int bloodLoss = 20;
         if (isLowTool)
         {
-            val = 25;
+            bloodLoss = 25;
         }
 
         if (woundMgrScript != null)
         {
-            woundMgrScript.loseVal = val;
+            woundMgrScript.loseVal = bloodLoss;
         }
-        GenerateWrongBlood(val, woundScreenStartPos, woundScreenEndPos, true);
+        GenerateWrongBlood(bloodLoss, woundScreenStartPos, woundScreenEndPos, true);
         UIPlaying.Instance.CurHalth -= (isLowTool ? 500 : 300) * factor;
-        UIPlaying.Instance.LoseHealthVal += val;
+        UIPlaying.Instance.LoseHealthVal += bloodLoss;
 
-        knifeBleeding = val;
+        knifeBleeding = bloodLoss;
 
         //保存撤销信息;
 
-        DataManager.Instance.undoBleeding = val;
+        DataManager.Instance.undoBleeding = bloodLoss;
         DataManager.Instance.undoHealth = (int)((isLowTool ? 500 : 300) * factor);
         DataManager.Instance.undoWound = curWound;
 
@@ -748,7 +748,7 @@ public class KnifeFunc : ToolInterface
         }
 
         float factor = 1f;
-        float val2 = 5f;
+        float nearDistance = 5f;
         bool hasAnesthesia = false;
         bool hasDis = false;
 
@@ -756,7 +756,7 @@ public class KnifeFunc : ToolInterface
         {
             for (int i = 0; i < SelectTool.Instance.disinfectionPosList.Count; ++i)
             {
-                if (Vector3.Distance(curWound.transform.position, SelectTool.Instance.disinfectionPosList[i]) < val2)
+                if (Vector3.Distance(curWound.transform.position, SelectTool.Instance.disinfectionPosList[i]) < nearDistance)
                 {
                     if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.Tweezers))
                     {
@@ -772,7 +772,7 @@ public class KnifeFunc : ToolInterface
             }
             for (int i = 0; i < SelectTool.Instance.anesthesiaPosList.Count; ++i)
             {
-                if (Vector3.Distance(curWound.transform.position, SelectTool.Instance.anesthesiaPosList[i]) < val2)
+                if (Vector3.Distance(curWound.transform.position, SelectTool.Instance.anesthesiaPosList[i]) < nearDistance)
                 {
                     if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.NeedleA))
                     {
@@ -845,20 +845,20 @@ public class KnifeFunc : ToolInterface
         //大于某个值表示，这是一个长伤口，就生成2个异物，需要按照角标的1/9和1/3生成；
         if (woundLen > 0.75f && foreignBodyNumSingleWound == 2)
         {
-            int cnt = ((mesh.vertices.Length / 9 * 2 + mesh.vertices.Length / 3) / 2 )* 3;
-            Vector3 pos = mesh.vertices[cnt] + curWound.transform.position;
+            int vertexIndex = ((mesh.vertices.Length / 9 * 2 + mesh.vertices.Length / 3) / 2 )* 3;
+            Vector3 pos = mesh.vertices[vertexIndex] + curWound.transform.position;
             GenerateForeignBody(pos);
         }
         else if (woundLen > 0.75f && foreignBodyNumSingleWound == 1)
         {
-            int cnt = ((mesh.vertices.Length / 9 * 2 + mesh.vertices.Length / 9) / 2) *3;
-            Vector3 pos = mesh.vertices[cnt] + curWound.transform.position;
+            int vertexIndex = ((mesh.vertices.Length / 9 * 2 + mesh.vertices.Length / 9) / 2) *3;
+            Vector3 pos = mesh.vertices[vertexIndex] + curWound.transform.position;
             GenerateForeignBody(pos);
         }
         else if (woundLen > 0.75f && foreignBodyNumSingleWound == 0)//长伤口则取1/3角标生成；
         {
-            int cnt = ((mesh.vertices.Length / 9 * 3));
-            Vector3 pos = mesh.vertices[cnt] + curWound.transform.position;
+            int vertexIndex = ((mesh.vertices.Length / 9 * 3));
+            Vector3 pos = mesh.vertices[vertexIndex] + curWound.transform.position;
             GenerateForeignBody(pos);
            
         }
@@ -877,7 +877,7 @@ public class KnifeFunc : ToolInterface
     
     
     //生成错误操作指示物体的方法；
-    private void GenerateWrongBlood(float num, Vector3 screenStart, Vector3 screenEnd, bool isBadOpt)
+    private void GenerateWrongBlood(float bloodLoss, Vector3 screenStart, Vector3 screenEnd, bool isBadOpt)
     {
         if (!OperationCamMov.Instance.isIn)
         {
@@ -895,13 +895,13 @@ public class KnifeFunc : ToolInterface
         MarkNum markNum = go.GetComponent<MarkNum>();
         if (markNum != null)
         {
-            markNum.num = num;
+            markNum.num = bloodLoss;
             markNum.isHammer = false;
         }
         else
         {
             markNum = go.AddComponent<MarkNum>();
-            markNum.num = num;
+            markNum.num = bloodLoss;
             markNum.isHammer = false;
         }
        
@@ -920,7 +920,7 @@ public class KnifeFunc : ToolInterface
 
                 if (Physics.Raycast(ray, out hit, 100f, (1 << 17) | (1 << 20)))
                 {
-                    if (hit.transform.gameObject.layer == 17)
+                    if (hit.transform.gameObject.layer == (int)GameDefine.GameLayer.WorrectBlood)
                     {
                         go.transform.position = hit.point;
                         go.transform.forward = hit.normal;
@@ -933,14 +933,14 @@ public class KnifeFunc : ToolInterface
         {
             int rayLen = 5;//每次移动的长度；
             Vector3 curDir = (screenEnd - screenStart).normalized;
-            int cnt = Mathf.Max(1, (int)(Vector3.Distance(screenEnd, screenStart) / rayLen));
+            int rayCnt = Mathf.Max(1, (int)(Vector3.Distance(screenEnd, screenStart) / rayLen));
 
-            for (int i = 0; i < cnt; ++i)
+            for (int i = 0; i < rayCnt; ++i)
             {
                 ray = Camera.mainCamera.ScreenPointToRay(screenStart + curDir * (rayLen * i));
                 if (Physics.Raycast(ray, out hit, 100f, (1 << 17) | (1 << 20) | (1 << 21)))
                 {
-                    if (hit.transform.gameObject.layer == 21 || hit.transform.gameObject.layer == 17)
+                    if (hit.transform.gameObject.layer == (int)GameDefine.GameLayer.Heart || hit.transform.gameObject.layer == (int)GameDefine.GameLayer.WorrectBlood)
                     {
                         go.transform.position = hit.point;
                         go.transform.forward = hit.normal;

@@ -148,10 +148,10 @@ public class KnifeWoundMgr : MonoBehaviour
 		List<Vector3> normals = new List<Vector3>();
 
 		float margin = 0.05f;
-		bool start = false;
+		bool foundSurface = false;
 		float dis = Vector3.Distance(startPos, endPos);
-		int num = (int)(dis / margin);
-		if(num < 3)	
+		int pointCnt = (int)(dis / margin);
+		if(pointCnt < 3)	
 			return;
 
 		Vector3 dir = (endPos - startPos).normalized;
@@ -160,29 +160,29 @@ public class KnifeWoundMgr : MonoBehaviour
 		ray.origin = Camera.mainCamera.transform.position;
 
 		RaycastHit hit;
-		for(int i = 0; i < num; i++)
+		for(int i = 0; i < pointCnt; i++)
 		{
 			ray.direction = startPos + dir * margin * i - ray.origin;
 			if(Physics.Raycast(ray, out hit, 100, layerMask))
 			{
-				start = true;
+				foundSurface = true;
 				vertices.Add(hit.point);
 				normals.Add(hit.normal);
 			}
 			else
 			{
-				if(start)
+				if(foundSurface)
 					break;
 			}
 		}
 
-		Vector3 v1 = Vector3.Cross(dir,Vector3.up).normalized;
+		Vector3 side = Vector3.Cross(dir,Vector3.up).normalized;
 		float marginTemp = 0.01f;
 		float trans = Mathf.Min(0.8f, vertices.Count * 0.2f);
 		
 		for(int i = 0; i < vertices.Count; i++)
 		{
-			ray.direction = vertices[i] - v1 * marginTemp - ray.origin;
+			ray.direction = vertices[i] - side * marginTemp - ray.origin;
 			if(Physics.Raycast(ray, out hit, 100, layerMask))
 			{
 				verticesLeft.Add(hit.point);
@@ -190,7 +190,7 @@ public class KnifeWoundMgr : MonoBehaviour
 		}
 		for(int i = 0; i < vertices.Count; i++)
 		{
-			ray.direction = vertices[i] + v1 * marginTemp - ray.origin;
+			ray.direction = vertices[i] + side * marginTemp - ray.origin;
 			if(Physics.Raycast(ray, out hit, 100, layerMask))
 			{
 				verticesRight.Add(hit.point);
@@ -198,37 +198,37 @@ public class KnifeWoundMgr : MonoBehaviour
 		}
 		
 		
-		num = Mathf.Min(Mathf.Min(verticesLeft.Count, verticesRight.Count), vertices.Count);
-		if(num < 3)	
+		pointCnt = Mathf.Min(Mathf.Min(verticesLeft.Count, verticesRight.Count), vertices.Count);
+		if(pointCnt < 3)	
 			return;
 		
 		Vector3 normal = Vector3.zero;
 		
-		Vector3[] vs = new Vector3[num * 3];
-		Vector3[] ns = new Vector3[num * 3];
-		Vector2[] uvs = new Vector2[num * 3];
-		int[] triangles = new int[(num - 1) * (3 * 4)];
+		Vector3[] vs = new Vector3[pointCnt * 3];
+		Vector3[] ns = new Vector3[pointCnt * 3];
+		Vector2[] uvs = new Vector2[pointCnt * 3];
+		int[] triangles = new int[(pointCnt - 1) * (3 * 4)];
 
-        for(int i = 0; i < num * 3; i += 3)
+        for(int i = 0; i < pointCnt * 3; i += 3)
 		{
-			int pos = i / 3;
-			vs[i + 0] = vertices[pos];
-			vs[i + 1] = verticesLeft[pos];
-			vs[i + 2] = verticesRight[pos];
-			normal += normals[pos];
-			Vector3 dec = normal / (pos + 1);
-			ns[i + 0] = dec;
-			ns[i + 1] = dec;
-			ns[i + 2] = dec;
+			int pointIndex = i / 3;
+			vs[i + 0] = vertices[pointIndex];
+			vs[i + 1] = verticesLeft[pointIndex];
+			vs[i + 2] = verticesRight[pointIndex];
+			normal += normals[pointIndex];
+			Vector3 avgNormal = normal / (pointIndex + 1);
+			ns[i + 0] = avgNormal;
+			ns[i + 1] = avgNormal;
+			ns[i + 2] = avgNormal;
 			
-			float segment = 1f - pos * 1f / (num - 1);
+			float segment = 1f - pointIndex * 1f / (pointCnt - 1);
 			if(i == 0)	// uv是 0-1范围  一个面片
 			{
 				uvs[i + 0] = new Vector2(0f, 0.5f);
 				uvs[i + 1] = new Vector2(0f, 0f);
 				uvs[i + 2] = new Vector2(0f, 1f);
 			}
-			else if(i == (num - 1) * 3)
+			else if(i == (pointCnt - 1) * 3)
 			{
 				uvs[i + 0] = new Vector2(1f, 0.5f);
 				uvs[i + 1] = new Vector2(1f, 0f);
@@ -240,7 +240,7 @@ public class KnifeWoundMgr : MonoBehaviour
 				uvs[i + 1] = new Vector2(0.1f, 0f);
 				uvs[i + 2] = new Vector2(0.1f, 1f);
 			}
-			else if(i == (num - 2) * 3)
+			else if(i == (pointCnt - 2) * 3)
 			{
 				uvs[i + 0] = new Vector2(0.9f, 0.5f);
 				uvs[i + 1] = new Vector2(0.9f, 0f);
@@ -254,7 +254,7 @@ public class KnifeWoundMgr : MonoBehaviour
 			}
 		}
 
-		for(int i = 0; i < (num - 1) * (3 * 4); i += 12)
+		for(int i = 0; i < (pointCnt - 1) * (3 * 4); i += 12)
 		{
 			triangles[i + 0] = i / 4;
 			triangles[i + 1] = triangles[i + 0] + 3;
@@ -307,15 +307,15 @@ public class KnifeWoundMgr : MonoBehaviour
 		bool rightAssit = (cur > total2-total2/3);
 		for(int i = 0; i < uvs.Length; i += 3)
 		{
-			int curTemp = i/3;
-			int distance = Mathf.Abs(curTemp-cur);
+			int segment = i/3;
+			int distance = Mathf.Abs(segment-cur);
 
-			if(leftAssit && curTemp < total2/4)
+			if(leftAssit && segment < total2/4)
 			{
 				uvs[i+1].x = defaultP.x;
 				uvs[i+2].x = ceilP.x;
 			}
-			if(rightAssit && curTemp > total2-total2/4)
+			if(rightAssit && segment > total2-total2/4)
 			{
 				uvs[i+1].x = defaultP.x;
 				uvs[i+2].x = ceilP.x;
@@ -394,7 +394,7 @@ public class KnifeWoundMgr : MonoBehaviour
 
 		transform.parent = cureWoundContainer.transform;
 
-		GameObject ng = null;
+		GameObject nearestPrompt = null;
 		float minDis = 1000f;
 		if(SelectTool.Instance != null)
 		{
@@ -405,12 +405,12 @@ public class KnifeWoundMgr : MonoBehaviour
 				if(dis < minDis)
 				{
 					minDis = dis;
-					ng = SelectTool.Instance.surturePromptContainer.transform.GetChild(i).gameObject;
+					nearestPrompt = SelectTool.Instance.surturePromptContainer.transform.GetChild(i).gameObject;
 				}
 			}
-			if(ng != null)
+			if(nearestPrompt != null)
 			{
-				Destroy(ng);
+				Destroy(nearestPrompt);
 			}
 		}
 		
@@ -432,12 +432,12 @@ public class KnifeWoundMgr : MonoBehaviour
 		suture.transform.localPosition = Vector3.zero;
 		suture.transform.localRotation = Quaternion.identity;
 		suture.layer = 9;
-		MeshFilter parent = suture.AddComponent<MeshFilter>();
-		MeshRenderer child = suture.AddComponent<MeshRenderer>();
+		MeshFilter sutureFilter = suture.AddComponent<MeshFilter>();
+		MeshRenderer sutureRenderer = suture.AddComponent<MeshRenderer>();
 		
 		Vector3[] vertices = (Vector3[])meshFilter.mesh.vertices.Clone();
-		Vector3[] normals1= (Vector3[])meshFilter.mesh.normals.Clone();
-		int[] triangles1 = (int[])meshFilter.mesh.triangles.Clone();
+		Vector3[] normals= (Vector3[])meshFilter.mesh.normals.Clone();
+		int[] triangles = (int[])meshFilter.mesh.triangles.Clone();
 		Vector2[] uvs = new Vector2[meshFilter.mesh.uv.Length];
 		
 		bool swap = true;
@@ -480,12 +480,12 @@ public class KnifeWoundMgr : MonoBehaviour
 				swapItem = true;
 			}
 		}
-		parent.mesh.vertices = vertices;
-		parent.mesh.normals = normals1;
-		parent.mesh.triangles = triangles1;
-		parent.mesh.uv= uvs;
+		sutureFilter.mesh.vertices = vertices;
+		sutureFilter.mesh.normals = normals;
+		sutureFilter.mesh.triangles = triangles;
+		sutureFilter.mesh.uv= uvs;
 		
-		(parent).renderer.material = sutureLineMat;
+		(sutureFilter).renderer.material = sutureLineMat;
 	}
 	
 	
@@ -497,9 +497,9 @@ public class KnifeWoundMgr : MonoBehaviour
 		if(hitAreaList == null)
 			hitAreaList = new List<GameObject>();
 		
-		Mesh m = transform.GetComponent<MeshFilter>().mesh;
+		Mesh woundMesh = transform.GetComponent<MeshFilter>().mesh;
 
-		Mesh A2Target = new Mesh();
+		Mesh targetMesh = new Mesh();
 		
 		float length = 2.0f; // 生成目标区域的长度
 		if(OperationCamMov.Instance.isIn)
@@ -523,28 +523,28 @@ public class KnifeWoundMgr : MonoBehaviour
 		mVertices [2] = new Vector3(-length / 2f, 0, -width / 2f);
 		mVertices [3] = new Vector3(length / 2f, 0, -width / 2f);
 
-		A2Target.vertices = mVertices;
-		A2Target.triangles = mTriangles;
-		A2Target.normals = mNormals;	// 指定了 法线
+		targetMesh.vertices = mVertices;
+		targetMesh.triangles = mTriangles;
+		targetMesh.normals = mNormals;	// 指定了 法线
 
-		float sutureLength = Vector3.Distance(m.vertices[m.vertices.Length-3], m.vertices[0]);	// 缝合线的长度
+		float sutureLength = Vector3.Distance(woundMesh.vertices[woundMesh.vertices.Length-3], woundMesh.vertices[0]);	// 缝合线的长度
 
 		int total = (int)(sutureLength/width) * 4;	// 缝合区域的总个数
 
-		Vector3 dirSuture = m.vertices[m.vertices.Length-3] - m.vertices[0];
+		Vector3 dirSuture = woundMesh.vertices[woundMesh.vertices.Length-3] - woundMesh.vertices[0];
 
 		if(total < 8)
 		{
-			int sutureObjDis = m.vertices.Length / 6;	// 缝合Obj之间的间距
+			int sutureObjDis = woundMesh.vertices.Length / 6;	// 缝合Obj之间的间距
 			for (int i=0;i<2;i++)
 			{
 				GameObject goTarget = new GameObject();
-				goTarget.AddComponent<MeshFilter>().mesh = A2Target;	// 添加mesh
-				goTarget.AddComponent<MeshCollider>().sharedMesh=A2Target;	// 添加碰撞器
+				goTarget.AddComponent<MeshFilter>().mesh = targetMesh;	// 添加mesh
+				goTarget.AddComponent<MeshCollider>().sharedMesh=targetMesh;	// 添加碰撞器
 				int index = i % 2 == 0 ? 1 : 2;
-				Vector3 offset = (m.vertices[sutureObjDis * 3 + index] - m.vertices[sutureObjDis * 3]).normalized * length / 2f;
-				goTarget.transform.position = transform.position +  m.vertices[sutureObjDis  * 3] + offset;
-				goTarget.transform.up = m.normals[sutureObjDis  * 3 + index];	// 当前mesh网格的normals
+				Vector3 offset = (woundMesh.vertices[sutureObjDis * 3 + index] - woundMesh.vertices[sutureObjDis * 3]).normalized * length / 2f;
+				goTarget.transform.position = transform.position +  woundMesh.vertices[sutureObjDis  * 3] + offset;
+				goTarget.transform.up = woundMesh.normals[sutureObjDis  * 3 + index];	// 当前mesh网格的normals
 				goTarget.transform.parent = transform;
 				goTarget.layer = i % 2 == 0 ? 23 : 24;
 				goTarget.transform.forward = dirSuture;
@@ -553,17 +553,17 @@ public class KnifeWoundMgr : MonoBehaviour
 		}
 		else
         {
-            int sutureObjDis = m.vertices.Length / (3 * total);
+            int sutureObjDis = woundMesh.vertices.Length / (3 * total);
 			for(int i = 0; i < total; i++)
 			{
 				GameObject goTarget = new GameObject(i.ToString());
-				goTarget.AddComponent<MeshFilter>().mesh=A2Target;
-				goTarget.AddComponent<MeshCollider>().sharedMesh=A2Target;
+				goTarget.AddComponent<MeshFilter>().mesh=targetMesh;
+				goTarget.AddComponent<MeshCollider>().sharedMesh=targetMesh;
 				int index = i % 2 == 0 ? 1 : 2;
-				Vector3 offset = (m.vertices[sutureObjDis*3*(i / 2 * 2 + 1) + index] - 
-				                  m.vertices[sutureObjDis*3*(i / 2 *2 + 1)]).normalized * length / 2f;
-				goTarget.transform.position = transform.position + m.vertices[sutureObjDis*3*(i / 2 * 2 + 1)] + offset;
-				goTarget.transform.up=m.normals[sutureObjDis*3*(i / 2 * 2 + 1) + index];
+				Vector3 offset = (woundMesh.vertices[sutureObjDis*3*(i / 2 * 2 + 1) + index] - 
+				                  woundMesh.vertices[sutureObjDis*3*(i / 2 *2 + 1)]).normalized * length / 2f;
+				goTarget.transform.position = transform.position + woundMesh.vertices[sutureObjDis*3*(i / 2 * 2 + 1)] + offset;
+				goTarget.transform.up=woundMesh.normals[sutureObjDis*3*(i / 2 * 2 + 1) + index];
 				goTarget.transform.parent = transform;
 				goTarget.layer = i % 2 == 0 ? 23 : 24;
 				goTarget.transform.forward = dirSuture;

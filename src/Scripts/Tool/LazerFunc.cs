@@ -132,9 +132,9 @@ public class LazerFunc : ToolInterface {
 	{
 		if(Input.touchCount == 1)
         {
-            Vector3 tempPos = Input.GetTouch(0).position;
-            tempPos.x -= posOffset;
-		    ray = Camera.mainCamera.ScreenPointToRay(tempPos);
+            Vector3 touchPos = Input.GetTouch(0).position;
+            touchPos.x -= posOffset;
+		    ray = Camera.mainCamera.ScreenPointToRay(touchPos);
 		
 		    if(Physics.Raycast(ray,out hit))
 			{
@@ -154,9 +154,9 @@ public class LazerFunc : ToolInterface {
                     //切换物体的时候吧cutpoint中计时器设0
                     if (hit.transform.gameObject != hitObj)
 	                {
-	                    CutPoint tempScript = hit.transform.gameObject.GetComponent<CutPoint>();
+	                    CutPoint hitCutPoint = hit.transform.gameObject.GetComponent<CutPoint>();
 
-                        if (tempScript != null && cutPointScript != null && tempScript.organBaseScript != cutPointScript.organBaseScript)
+                        if (hitCutPoint != null && cutPointScript != null && hitCutPoint.organBaseScript != cutPointScript.organBaseScript)
 	                    {
 	                        cutPointScript.CutTime = 0;
 	                    }
@@ -229,9 +229,9 @@ public class LazerFunc : ToolInterface {
 
             lazerLine.transform.position = _endPos;
             lazerLine.transform.up = _startPos - _endPos;
-            Vector3 tempScale = lazerLine.transform.localScale;
-            tempScale.y = Vector3.Distance(_startPos, _endPos);
-            lazerLine.transform.localScale = tempScale;
+            Vector3 lineScale = lazerLine.transform.localScale;
+            lineScale.y = Vector3.Distance(_startPos, _endPos);
+            lazerLine.transform.localScale = lineScale;
 
             tail.transform.position = _endPos;
         }
@@ -247,9 +247,9 @@ public class LazerFunc : ToolInterface {
             return;
         }
 
-        GameObject tempEffect = Instantiate(lazerEffect) as GameObject;
-        tempEffect.transform.parent = lazerLine.transform;
-        tempEffect.transform.localPosition = Vector3.up;
+        GameObject effect = Instantiate(lazerEffect) as GameObject;
+        effect.transform.parent = lazerLine.transform;
+        effect.transform.localPosition = Vector3.up;
         
     }
 
@@ -299,7 +299,7 @@ public class LazerFunc : ToolInterface {
         if (Physics.Raycast(ray, out organHit, 100f, operateMask))
         {
 
-            if (organHit.transform.gameObject.layer == 21)
+            if (organHit.transform.gameObject.layer == (int)GameDefine.GameLayer.Heart)
             {
                 if (oldOrgan == null)
                 {
@@ -402,13 +402,13 @@ public class LazerFunc : ToolInterface {
 
         if (lazerBlack != null && !force)
 		{
-			GameObject tempGo = (GameObject)Instantiate(lazerBlack,hit.point, Quaternion.identity);
-			tempGo.transform.forward = hit.normal;
-			tempGo.transform.GetChild(0).parent = TweezersCutton.medicineContainer.transform;
-			Destroy(tempGo);
+			GameObject blackLine = (GameObject)Instantiate(lazerBlack,hit.point, Quaternion.identity);
+			blackLine.transform.forward = hit.normal;
+			blackLine.transform.GetChild(0).parent = TweezersCutton.medicineContainer.transform;
+			Destroy(blackLine);
 			
 			combineScript.CombineChildMesh(blackLineMat, false);
-			tempGo.transform.forward = hit.normal;
+			blackLine.transform.forward = hit.normal;
 			lastPos = hit.point;
 		}
 	}

@@ -89,23 +89,23 @@ public class NeedleFunc : ToolInterface {
     {
         int operateMask = (1 << 12) | (1 << 17) | (1 << 29);
 
-        Vector3 tempPos = Vector3.zero;
-        bool haveSartPos = false;
+        Vector3 startPoint = Vector3.zero;
+        bool haveStartPos = false;
 
         ray = Camera.mainCamera.ScreenPointToRay(touchStartPos);
 
         if (Physics.Raycast(ray, out hit, 100f, operateMask))
         {
-            haveSartPos = true;
-            tempPos = hit.point;
+            haveStartPos = true;
+            startPoint = hit.point;
         }
 
         ray = Camera.mainCamera.ScreenPointToRay(touchEndPos);
 
 
-        if (Physics.Raycast(ray, out hit, 100f, operateMask) && haveSartPos)
+        if (Physics.Raycast(ray, out hit, 100f, operateMask) && haveStartPos)
         {
-            lineRenderer.SetPosition(0, tempPos);
+            lineRenderer.SetPosition(0, startPoint);
         	lineRenderer.SetPosition(1, hit.point);
         }
 

@@ -17,7 +17,7 @@ public class Intestine : OrganBase
 		}
 		else
 		{
-			gameObject.layer = 21;
+			gameObject.layer = (int)GameDefine.GameLayer.Heart;
 		}
 	}
 }

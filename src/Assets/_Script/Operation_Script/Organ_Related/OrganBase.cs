@@ -28,7 +28,7 @@ public class OrganBase : MonoBehaviour
             }
 			if(!isOrganCutOff && UIPlaying.Instance != null)
 			{
-				UIPlaying.Instance.SetCompletePercentLabel(cutTime / (float)MaxCutTime);
+				UIPlaying.Instance.SetCompletePercentLabel(cutTime / MaxCutTime);
 			}
         }
         get

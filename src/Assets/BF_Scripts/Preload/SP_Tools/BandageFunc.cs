@@ -232,9 +232,9 @@ public class BandageFunc : ToolInterface
                 //在缝合时， 显示加血动画
                 if (UIPlaying.Instance != null)
                 {
-                    Vector3 hookPool = SelectTool.Instance.mainCamera.WorldToScreenPoint(curWoundMesh.transform.position);
-                    hookPool.z = 0;
-                    UIPlaying.Instance.PlayHookAnimation(hookPool);
+                    Vector3 screenPos = SelectTool.Instance.mainCamera.WorldToScreenPoint(curWoundMesh.transform.position);
+                    screenPos.z = 0;
+                    UIPlaying.Instance.PlayHookAnimation(screenPos);
                 }
                 
             }
@@ -292,7 +292,7 @@ public class BandageFunc : ToolInterface
 
     private Mesh DrawWoundMesh(Vector3 screenStart, Vector3 screenEnd)
     {
-        Mesh m = new Mesh();
+        Mesh mesh = new Mesh();
 
         int layerMask = 1 << 12 | 1 << 29;
         woundPos.Clear();
@@ -332,7 +332,7 @@ public class BandageFunc : ToolInterface
         if (woundPos.Count < 3)
         {
             woundMeshFilter.transform.position = Vector3.zero;
-            return m;
+            return mesh;
         }
 
 
@@ -340,15 +340,15 @@ public class BandageFunc : ToolInterface
         woundLen = Vector3.Distance(woundPos[0], woundPos[woundPos.Count - 1]);
 
         Vector3 start = woundPos[0];
-        float step2 = 0.05f;
+        float stepLen = 0.05f;
         woundPos.Clear();
 
-        rayCount = (int)(woundLen / step2);
+        rayCount = (int)(woundLen / stepLen);
         for (int ii = 0; ii < rayCount; ii++)
         {
 			
             ray.origin = Camera.mainCamera.transform.position;
-            ray.direction = (start + woundDir * step2 * ii - ray.origin);
+            ray.direction = (start + woundDir * stepLen * ii - ray.origin);
             if (Physics.Raycast(ray, out hit, 100, layerMask))
             {
                 woundPos.Add(hit.point);
@@ -404,27 +404,27 @@ public class BandageFunc : ToolInterface
 
 
 
-        int rayCount3 = Mathf.Min(rightWoundPos.Count, leftWoundPos.Count);
+        int pointCount = Mathf.Min(rightWoundPos.Count, leftWoundPos.Count);
 
 
-        if (rayCount3 < 3)
+        if (pointCount < 3)
         {
             woundMeshFilter.transform.position = Vector3.zero;
-            return m;
+            return mesh;
         }
 
 
 
-        Vector3[] verts = new Vector3[rayCount3 * 3];
-        Vector3[] normals = new Vector3[rayCount3 * 3];
-        Vector2[] uvs = new Vector2[rayCount3 * 3];
-        int[] tris = new int[(rayCount3 - 1) * 12];
+        Vector3[] verts = new Vector3[pointCount * 3];
+        Vector3[] normals = new Vector3[pointCount * 3];
+        Vector2[] uvs = new Vector2[pointCount * 3];
+        int[] tris = new int[(pointCount - 1) * 12];
 
         Vector3 woundCenter = (woundPos[0] + woundPos[woundPos.Count - 1]) / 2;
         woundMeshFilter.transform.position = woundCenter;
 
 
-        for (int ii = 0; ii < rayCount3 * 3; ii += 3)
+        for (int ii = 0; ii < pointCount * 3; ii += 3)
         {
             verts[ii] = woundPos[ii / 3] - woundCenter;
             verts[ii + 2] = leftWoundPos[ii / 3] - woundCenter;
@@ -435,13 +435,13 @@ public class BandageFunc : ToolInterface
             normals[ii + 2] = normals[ii];
             normals[ii + 1] = normals[ii];
 
-            uvs[ii] = new Vector2(0.5f, 1f - (float)(ii / 3) / (rayCount3 - 1));
-            uvs[ii + 1] = new Vector2(0, 1f - (float)(ii / 3) / (rayCount3 - 1));
-            uvs[ii + 2] = new Vector2(1, 1f - (float)(ii / 3) / (rayCount3 - 1));
+            uvs[ii] = new Vector2(0.5f, 1f - (float)(ii / 3) / (pointCount - 1));
+            uvs[ii + 1] = new Vector2(0, 1f - (float)(ii / 3) / (pointCount - 1));
+            uvs[ii + 2] = new Vector2(1, 1f - (float)(ii / 3) / (pointCount - 1));
 
         }
 
-        for (int ii = 0; ii < (rayCount3 - 1) * 12; ii += 12)
+        for (int ii = 0; ii < (pointCount - 1) * 12; ii += 12)
         {
             tris[ii] = ii / 4;
             tris[ii + 1] = tris[ii] + 3;
@@ -457,16 +457,16 @@ public class BandageFunc : ToolInterface
             tris[ii + 11] = tris[ii] + 3;
         }
 
-        m.vertices = verts;
-        m.normals = normals;
-        m.uv = uvs;
-        m.triangles = tris;
+        mesh.vertices = verts;
+        mesh.normals = normals;
+        mesh.uv = uvs;
+        mesh.triangles = tris;
         if (DataManager.Instance.IsLowPerformance)
         {
             bandageLineRenderer.SetPosition(0, verts[0] + woundMeshFilter.transform.position);
             bandageLineRenderer.SetPosition(1, verts[verts.Length - 3] + woundMeshFilter.transform.position);
         }
-        return m;
+        return mesh;
     }
 
     #endregion
@@ -479,8 +479,8 @@ public class BandageFunc : ToolInterface
         {
             for (int i = 0; i < SelectTool.Instance.bandageContainer.transform.childCount; i++)
             {
-                GameObject bandageMesh = SelectTool.Instance.bandageContainer.transform.GetChild(i).gameObject;
-                Destroy(bandageMesh);
+                GameObject bandage = SelectTool.Instance.bandageContainer.transform.GetChild(i).gameObject;
+                Destroy(bandage);
             }
         }
         Destroy(bandageMesh);

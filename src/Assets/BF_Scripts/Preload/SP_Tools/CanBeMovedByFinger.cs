@@ -21,7 +21,7 @@ public class CanBeMovedByFinger : MonoBehaviour
 			ray = Camera.mainCamera.ScreenPointToRay(Input.GetTouch(0).position);
 			if( Physics.Raycast(ray,out hit,100,1 << 14) && hit.transform == transform)
 			{
-				Vector3 screenSpeed = (Vector3)Input.GetTouch(0).deltaPosition;
+				Vector3 screenSpeed = Input.GetTouch(0).deltaPosition;
 				transform.rigidbody.AddForce((-Vector3.right * screenSpeed.x + -Vector3.forward * screenSpeed.y) * 10);
 
 			}

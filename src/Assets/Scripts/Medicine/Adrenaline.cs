@@ -191,10 +191,10 @@ public class Adrenaline : ToolInterface
         UIPlaying.Instance.canMovCam = false;
         OperationCamMov.Instance.LockFinger();
 
-        Vector3 poss = SelectTool.Instance.patientBody.transform.TransformPoint(SelectTool.Instance.chuChanLocalPos);
+        Vector3 chestPos = SelectTool.Instance.patientBody.transform.TransformPoint(SelectTool.Instance.chuChanLocalPos);
 
         //病人胸口处
-        OperationCamMov.Instance.transform.position = poss + Vector3.up * (7.4f);
+        OperationCamMov.Instance.transform.position = chestPos + Vector3.up * (7.4f);
         OperationCamMov.Instance.transform.eulerAngles = new Vector3(90, 180, 0);
 
 

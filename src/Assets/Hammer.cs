@@ -2,7 +2,7 @@ public class Hammer : ToolInterface {
     public UnityEngine.GameObject hammerGO;
     public UnityEngine.GameObject operatPos;
     private UnityEngine.Camera toolCam;
-    private UnityEngine.GameObject throwFinger;
+    private UnityEngine.GameObject throwContainer;
     private UnityEngine.Ray ray;
     private UnityEngine.RaycastHit hit;
     private UnityEngine.GameObject curHitGo;
@@ -15,17 +15,17 @@ public class Hammer : ToolInterface {
     public override void ToolBegin() {
         hitBoneCnt = 0;
         toolCam = SelectTool.Instance.toolCamera;
-        throwFinger = SelectTool.Instance.throwContainer;
+        throwContainer = SelectTool.Instance.throwContainer;
         hitOrganList = new System.Collections.Generic.List<UnityEngine.GameObject>();
         base.transform.localEulerAngles = new UnityEngine.Vector3(51.16f, 254.66f, 2.43f);
         hammerWound = (UnityEngine.Resources.Load("HammerWoundCenter") as UnityEngine.GameObject);
         toolOperateLayer.value = 271585280;
         hammerGO.renderer.material.shader = UnityEngine.Shader.Find("Unlit/Texture");
         if(DataManager.Instance.curLevelIndex < 0) {
-            UnityEngine.Vector3 v1 = UnityEngine.Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.centerBone.transform.position);
-            UnityEngine.Vector3 v2 = UICamera.currentCamera.ScreenToWorldPoint(v1);
-            v2.z = 0;
-            UITutorial.Instance.SetClickGesture(UITutorial.Instance.transform.InverseTransformPoint(v2), null);
+            UnityEngine.Vector3 boneScreenPos = UnityEngine.Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.centerBone.transform.position);
+            UnityEngine.Vector3 uiPos = UICamera.currentCamera.ScreenToWorldPoint(boneScreenPos);
+            uiPos.z = 0;
+            UITutorial.Instance.SetClickGesture(UITutorial.Instance.transform.InverseTransformPoint(uiPos), null);
         }
         else if (DataManager.Instance.curLevelIndex == 0) {
             UIPlaying.Instance.adviceIndex = 5;
@@ -40,15 +40,15 @@ public class Hammer : ToolInterface {
             AudioManager.Instance.PlaySound(AudioManager.AudioType.S_Hammer);
             if(hit.transform.gameObject.layer == (int)GameDefine.GameLayer.Bone) {
                 curHitGo = hit.transform.gameObject;
-                BoneConnect con = curHitGo.GetComponent<BoneConnect>();
-                if(con != null) {
-                    con.OnBoneBreak();
+                BoneConnect boneConnect = curHitGo.GetComponent<BoneConnect>();
+                if(boneConnect != null) {
+                    boneConnect.OnBoneBreak();
                 }
                 if(null == curHitGo.rigidbody) {
                     curHitGo.AddComponent<UnityEngine.Rigidbody>();
                 }
                 curHitGo.AddComponent<DestroyIfFar>();
-                curHitGo.transform.parent = throwFinger.transform;
+                curHitGo.transform.parent = throwContainer.transform;
                 curHitGo.layer = (int)GameDefine.GameLayer.FlyBone;
                 curHitGo.AddComponent<DestroyIfInvisible>();
                 hitBoneCnt++;
@@ -104,8 +104,8 @@ public class Hammer : ToolInterface {
             }
         }
         if(isInList && IsBadOperate()) {
-            float markNum = (DataManager.Instance.curLevelIndex >= 3) ? 15 : 0;
-            GenerateWrongBlood(hit, markNum);
+            float bloodLoss = (DataManager.Instance.curLevelIndex >= 3) ? 15 : 0;
+            GenerateWrongBlood(hit, bloodLoss);
             if(DataManager.Instance.curLevelIndex >= 3) {
                 WrongOptPunish();
             }
@@ -148,7 +148,7 @@ public class Hammer : ToolInterface {
         UIPlaying.Instance.LoseHealthVal += 15;
         UIPlaying.Instance.CurHalth -= 200;
     }
-    private void GenerateWrongBlood(UnityEngine.RaycastHit tempHit, float num) {
+    private void GenerateWrongBlood(UnityEngine.RaycastHit tempHit, float bloodLoss) {
         if(!OperationCamMov.Instance.isIn) {
             return;
         }
@@ -161,7 +161,7 @@ public class Hammer : ToolInterface {
         if(null == markNum) {
             markNum = wrongOptGo.AddComponent<MarkNum>();
         }
-        markNum.num = num;
+        markNum.num = bloodLoss;
         markNum.isHammer = true;
     }
     private void GenerateParticle(bool isHittingBone) {

@@ -8,10 +8,10 @@ public class HeartTool : ToolInterface {
         lastCanToolUsed = false;
         UIPlaying.Instance.toolCancelBtn.transform.parent.gameObject.SetActiveRecursively(false);
         if (DataManager.Instance.curLevelIndex < 0) {
-            UnityEngine.Vector3 v1 = UnityEngine.Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.heartOriPos);
-            UnityEngine.Vector3 v2 = UICamera.currentCamera.ScreenToWorldPoint(v1);
-            v2.z = 0;
-            UITutorial.Instance.SetClickGesture(UITutorial.Instance.transform.InverseTransformPoint(v2), null);
+            UnityEngine.Vector3 heartScreenPos = UnityEngine.Camera.mainCamera.WorldToScreenPoint(SelectTool.Instance.heartOriPos);
+            UnityEngine.Vector3 uiPos = UICamera.currentCamera.ScreenToWorldPoint(heartScreenPos);
+            uiPos.z = 0;
+            UITutorial.Instance.SetClickGesture(UITutorial.Instance.transform.InverseTransformPoint(uiPos), null);
         }
     }
     public override void ToolFunction() {

@@ -234,14 +234,14 @@ public class SelectTool : MonoBehaviour
 		}
 	
 		//for AED,AED is 0,revolver is count-1
-		int temp = 0;
+		int offset = 0;
 
 		if (copyList.Count > 14) {
 			toolList [0] = copyList [copyList.Count - 1];
-			temp=1;					
+			offset=1;					
 		}
-		for (int i=temp; i<copyList.Count; i++) {
-			toolList [i] = copyList [mapIndex [i - temp]];		
+		for (int i=offset; i<copyList.Count; i++) {
+			toolList [i] = copyList [mapIndex [i - offset]];		
 
 			if(toolList[i].name=="ChuChan"){
 				this.AEDIndex=i;
@@ -851,8 +851,8 @@ public class SelectTool : MonoBehaviour
 		
 		string[] comSinglePosArr = posArr [0].Split (' ');
 		for (int i=0; i<comSinglePosArr.Length; i++) {
-			string[] trans = comSinglePosArr [i].Split (',');
-			Vector3 pos = new Vector3 (float.Parse (trans [0], System.Globalization.CultureInfo.InvariantCulture), float.Parse (trans [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (trans [2], System.Globalization.CultureInfo.InvariantCulture));
+			string[] coords = comSinglePosArr [i].Split (',');
+			Vector3 pos = new Vector3 (float.Parse (coords [0], System.Globalization.CultureInfo.InvariantCulture), float.Parse (coords [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (coords [2], System.Globalization.CultureInfo.InvariantCulture));
 			if (i<comSinglePosArr.Length-8){
 				this.comPatientPosList.Add (comPatientBody.transform.TransformPoint (pos));
 				
@@ -866,8 +866,8 @@ public class SelectTool : MonoBehaviour
 		string[] singlePosArr = posArr [patientIndex].Split (' ');
 		
 		for (int i=0; i<singlePosArr.Length; i++) {
-			string[] trans = singlePosArr [i].Split (',');			
-			Vector3 pos = new Vector3 (float.Parse (trans [0], System.Globalization.CultureInfo.InvariantCulture), float.Parse (trans [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (trans [2], System.Globalization.CultureInfo.InvariantCulture));
+			string[] coords = singlePosArr [i].Split (',');			
+			Vector3 pos = new Vector3 (float.Parse (coords [0], System.Globalization.CultureInfo.InvariantCulture), float.Parse (coords [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (coords [2], System.Globalization.CultureInfo.InvariantCulture));
 			if (i<singlePosArr.Length-8){
 				this.operatePosList.Add (patientBody.transform.TransformPoint (pos));
 				
@@ -927,9 +927,9 @@ public class SelectTool : MonoBehaviour
 			Vector3 dir = bone.position - tutorialBone.transform.position + Vector3.up * 30;
 			dir=dir.normalized;
 			int index=UnityEngine.Random.Range(1,5);
-			Vector3 dir2=Vector3.up*index+Vector3.right*(5-index);
-			dir2=dir2.normalized;
-			bone.rigidbody.AddTorque(dir2*500);
+			Vector3 torqueDir=Vector3.up*index+Vector3.right*(5-index);
+			torqueDir=torqueDir.normalized;
+			bone.rigidbody.AddTorque(torqueDir*500);
 			bone.rigidbody.AddForce(dir*400*UnityEngine.Random.Range(1,4));
 		}
 	}

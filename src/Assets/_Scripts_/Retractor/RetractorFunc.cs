@@ -23,7 +23,7 @@ public class RetractorFunc : ToolInterface
 
     bool isMultiTouchSupported;
     bool canDrag;
-    float t;
+    float retractProgress;
     public bool force;
     bool doOnece;
     float startDis;
@@ -126,13 +126,13 @@ public class RetractorFunc : ToolInterface
 
         if (woundMesh != null)
         {
-            Vector2[] arr = woundMesh.mesh.uv;
+            Vector2[] uvs = woundMesh.mesh.uv;
             for (int i = 0; i < woundMesh.mesh.vertices.Length; i += 3)
             {
-                arr[i + 1].x = .15f;
-                arr[i + 2].x = .85f;
+                uvs[i + 1].x = .15f;
+                uvs[i + 2].x = .85f;
             }
-            woundMesh.mesh.uv = arr;
+            woundMesh.mesh.uv = uvs;
         }
     }
 
@@ -209,7 +209,7 @@ public class RetractorFunc : ToolInterface
                             }
                             transform.position = woundScreenPos;
                             moveScript.enabled = false;
-                            t = 0f;
+                            retractProgress = 0f;
                             FindOperatePos(woundCenter);
                             CheckOperate();
                             canSearch = false;
@@ -270,7 +270,7 @@ public class RetractorFunc : ToolInterface
                         }
                         transform.position = woundScreenPos;
                         moveScript.enabled = false;
-                        t = 0f;
+                        retractProgress = 0f;
                         FindOperatePos(woundCenter);
                         canSearch = false;
 
@@ -291,9 +291,9 @@ public class RetractorFunc : ToolInterface
             if (canDrag)
             {
                 GetFingerRetract();
-                if (t > 1f)
+                if (retractProgress > 1f)
                 {
-                    t = 1f;
+                    retractProgress = 1f;
                     #region//cam mov in operate
                     if (UIPlaying.Instance != null)
                     {
@@ -379,8 +379,8 @@ public class RetractorFunc : ToolInterface
                     TutorialOnDragFinish();
                     #endregion
                 }
-                UIPlaying.Instance.SetCompletePercentLabel(t);
-                RetractWound(t);
+                UIPlaying.Instance.SetCompletePercentLabel(retractProgress);
+                RetractWound(retractProgress);
             }
             HoldPosition();
         }
@@ -462,7 +462,7 @@ public class RetractorFunc : ToolInterface
     {
         if (force)
         {
-            t += .5f * Time.deltaTime;
+            retractProgress += .5f * Time.deltaTime;
             return;
         }
         OperationCamMov.Instance.LockTwoFinger();
@@ -482,7 +482,7 @@ public class RetractorFunc : ToolInterface
                     float endDis = Vector3.Distance(Input.touches[0].position, Input.touches[1].position);
                     if (endDis > startDis)
                     {
-                        t += (endDis - startDis) / (Screen.width * 2);
+                        retractProgress += (endDis - startDis) / (Screen.width * 2);
                         
                         startDis = endDis;
                     }
@@ -491,7 +491,7 @@ public class RetractorFunc : ToolInterface
         }
         else
         {
-            t += .5f * Time.deltaTime;
+            retractProgress += .5f * Time.deltaTime;
         }
     }
 
@@ -574,11 +574,11 @@ public class RetractorFunc : ToolInterface
 		woundCenter = woundMesh.mesh.vertices[woundMesh.mesh.vertices.Length / 6 * 3] + wound.transform.position;
 
         woundScreenPos = mainCam.WorldToScreenPoint(woundCenter);
-        int tmp = Screen.width >> 1;
-        int tmp2 = Screen.height >> 1;
-        float tt = 10f * Screen.width / Screen.height;
-        woundScreenPos.x = ((woundScreenPos.x - tmp) / tmp) * tt;
-        woundScreenPos.y = ((woundScreenPos.y - tmp2) / tmp2) * 10f;
+        int halfWidth = Screen.width >> 1;
+        int halfHeight = Screen.height >> 1;
+        float xScale = 10f * Screen.width / Screen.height;
+        woundScreenPos.x = ((woundScreenPos.x - halfWidth) / halfWidth) * xScale;
+        woundScreenPos.y = ((woundScreenPos.y - halfHeight) / halfHeight) * 10f;
         woundScreenPos.z = 2f;
         woundScreenPos += toolCam.transform.position;
 
@@ -599,13 +599,13 @@ public class RetractorFunc : ToolInterface
         ceof = Mathf.Clamp01(ceof);
         float near = .3f;
 
-        Vector2[] arr = woundMesh.mesh.uv;
+        Vector2[] uvs = woundMesh.mesh.uv;
         for (int i = 0; i < woundMesh.mesh.vertices.Length; i += 3)
         {
-            arr[i + 1].x = Mathf.Lerp(.15f, near, ceof);
-            arr[i + 2].x = Mathf.Lerp(.85f, 1f - near, ceof);
+            uvs[i + 1].x = Mathf.Lerp(.15f, near, ceof);
+            uvs[i + 2].x = Mathf.Lerp(.85f, 1f - near, ceof);
         }
-        woundMesh.mesh.uv = arr;
+        woundMesh.mesh.uv = uvs;
 
         float dis = woundWidth * near / .5f * ceof;
         leftGo.transform.localPosition = leftGoOriPos + dis * Vector3.forward;

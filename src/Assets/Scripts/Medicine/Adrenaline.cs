@@ -221,7 +221,7 @@ public class Adrenaline : ToolInterface
         int halfW = Screen.width >> 1;
 
 
-        float ceof = 8.7f * (float)Screen.width / (halfH * 2);
+        float ceof = 8.7f * Screen.width / (halfH * 2);
         Vector3 adrenalinePos = new Vector3(Screen.width / 2, Screen.height / 4, 0);
 
         adrenalinePos.x = (adrenalinePos.x - halfW) / halfW * ceof;

@@ -920,7 +920,7 @@ public class KnifeFunc : ToolInterface
 
                 if (Physics.Raycast(ray, out hit, 100f, (1 << 17) | (1 << 20)))
                 {
-                    if (hit.transform.gameObject.layer == (int)GameDefine.GameLayer.WorrectBlood)
+                    if (hit.transform.gameObject.layer == 17)
                     {
                         go.transform.position = hit.point;
                         go.transform.forward = hit.normal;
@@ -940,7 +940,7 @@ public class KnifeFunc : ToolInterface
                 ray = Camera.mainCamera.ScreenPointToRay(screenStart + curDir * (rayLen * i));
                 if (Physics.Raycast(ray, out hit, 100f, (1 << 17) | (1 << 20) | (1 << 21)))
                 {
-                    if (hit.transform.gameObject.layer == (int)GameDefine.GameLayer.Heart || hit.transform.gameObject.layer == (int)GameDefine.GameLayer.WorrectBlood)
+                    if (hit.transform.gameObject.layer == 21 || hit.transform.gameObject.layer == 17)
                     {
                         go.transform.position = hit.point;
                         go.transform.forward = hit.normal;

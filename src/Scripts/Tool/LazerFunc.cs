@@ -299,7 +299,7 @@ public class LazerFunc : ToolInterface {
         if (Physics.Raycast(ray, out organHit, 100f, operateMask))
         {
 
-            if (organHit.transform.gameObject.layer == (int)GameDefine.GameLayer.Heart)
+            if (organHit.transform.gameObject.layer == 21)
             {
                 if (oldOrgan == null)
                 {

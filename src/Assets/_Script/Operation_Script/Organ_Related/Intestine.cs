@@ -17,7 +17,7 @@ public class Intestine : OrganBase
 		}
 		else
 		{
-			gameObject.layer = (int)GameDefine.GameLayer.Heart;
+			gameObject.layer = 21;
 		}
 	}
 }
